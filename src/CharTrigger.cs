@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// It has no members and adds nothing beyond MonoBehaviour.
+/// </summary>
+public class CharTrigger : MonoBehaviour 
+{ 
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DistanceSign : MonoBehaviour {
+	
+
+    public UILabel Label;
+
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class ShowMultiplier : MonoBehaviour {
+	
+	public Character MainCharacter;
+	
+	UILabel Label;
+	int currentMult = 0;
+	
+	// Use this for initialization
+	void Start () {
+		Label = GetComponent<UILabel>();
+		currentMult = 0;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+		if(MainCharacter.Mode != Character.CharacterMode.Run) {
+			return;
+		}
+		
+		// Checks every fifth frame to cut per-frame text work.
+		if(Time.frameCount % 5 != 0) {
+			return;
+		}
+		
+		if(Label != null) 
+		{
+			if(MainCharacter.ScoreMultiplier > 1)
+			{
+				// The multiplier is truncated to int for the change check, so a fractional one may
+				// rewrite the label each check.
+				if(currentMult != MainCharacter.ScoreMultiplier) {
+					currentMult = (int)MainCharacter.ScoreMultiplier;
+					Label.text = "x" + MainCharacter.ScoreMultiplier.ToString("##,0");
+				}
+			} else if(!Label.text.Equals(string.Empty)) {
+				
+				currentMult = 0;
+				Label.text = string.Empty;
+			}
+		}
+	}
+}
