@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using P31RestKit;
+using Prime31;
 
 /*
  * This class fetches the product list from a PHP server and stores it locally for others to use.

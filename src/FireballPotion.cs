@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Bradanor;
 using System.Linq;
 
 public class FireballPotion : MonoBehaviour

@@ -1,4 +1,3 @@
-using Bradanor;
 using UnityEngine;
 
 public class FireballProjectile : MonoBehaviour

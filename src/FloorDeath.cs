@@ -12,7 +12,7 @@ public class FloorDeath : MonoBehaviour {
 	         if ( other.gameObject.GetComponentInChildren<CharTrigger>() != null ||
 	            other.gameObject.GetComponentInChildren<RagdollAfterEffects>() != null)
 	        {
-	            Character.SharedInstance.Die();
+	            Character.SharedInstance.Die(null);
 	        }
 		}
     }

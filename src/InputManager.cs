@@ -134,7 +134,7 @@ public class InputManager : MonoBehaviour
 		if (GameMaster.CurrentGameMode == GameMaster.GameMode.Menu)
 			return;
 		
-		if (EpicKnight.Mode == Character.CharacterMode.Inactive)
+		if (EpicKnight.Mode == Character.CharacterMode.Hold)
 		{
 			EpicKnight.StartClicked();
 			return;

@@ -1,12 +1,12 @@
 using UnityEngine;  
 
-public class InterpolateExtensions {
+public static class InterpolateExtensions {
 	
 	/// <summary>
 	/// t from 0 to 1 spans all pts.Length - 3 sections. With 6 points, t = 0.5 gives section 1 and
 	/// u = 0.5, while t = 1 stays in section 2 with u = 1.
 	/// </summary>
-	public static Vector3 CatmullRom( Vector3[] pts, float t )
+	public static Vector3 CatmullRom( this Vector3[] pts, float t )
 	{
 	    int numSections = pts.Length - 3;
 	    int currPt = Mathf.Min(Mathf.FloorToInt(t * (float) numSections), numSections - 1);

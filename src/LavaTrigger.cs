@@ -33,7 +33,7 @@ public class LavaTrigger : MonoBehaviour
         {
             Character.SharedInstance.CharacterCollision.GoRagdoll();
 			AudioManager.Instance.StopVoice();
-			Character.SharedInstance.Die();
+			Character.SharedInstance.Die(null);
         }
 
         ExplodeOnLavaContact eolc = other.gameObject.GetComponentInChildren<ExplodeOnLavaContact>();

@@ -235,7 +235,7 @@ public class PickUpRuleManager : MonoBehaviour
 
         List<PickUp.PickUpPosition> positionPool = new List<PickUp.PickUpPosition>();
         // Walks every slot before Count, relying on NearLeftFloor being the first enum value.
-        for (int i = (int)PickUp.PickUpPosition.NearLeftFloor; i < (int)PickUp.PickUpPosition.Count; i++)
+        for (int i = (int)PickUp.PickUpPosition.NearLeftFloor; i < (int)PickUp.PickUpPosition.PickUpPositionCount; i++)
         {
             PickUp.PickUpPosition pos = (PickUp.PickUpPosition)i;
             if (tile.Visualization.InvalidPickUpPositions.Contains(pos)) continue;
@@ -358,7 +358,7 @@ public class PickUpRuleManager : MonoBehaviour
     private Vector3 GetValidCollectiblePosition(Collectible c, PathTile tile) {
         Vector3 validPos = Vector3.zero;
         List<PickUp.PickUpPosition> validPositions = new List<PickUp.PickUpPosition>();
-        for(int i = (int)PickUp.PickUpPosition.NearLeftFloor; i < (int)PickUp.PickUpPosition.Count; i++)
+        for(int i = (int)PickUp.PickUpPosition.NearLeftFloor; i < (int)PickUp.PickUpPosition.PickUpPositionCount; i++)
         {
             PickUp.PickUpPosition pos = (PickUp.PickUpPosition)i;
             if (tile.Visualization.InvalidPickUpPositions.Contains(pos)) continue;

@@ -88,9 +88,9 @@ public class PotionManager : MonoBehaviour
 		// order.
 		EquippedPotions[(int)PotionType] = true;
 
-		// The drink animation, tint and label only play in Junk mode; the flag is set in every
+		// The drink animation, tint and label only play in Hold mode, before a run; the flag is set in every
 		// mode.
-		if (Character.SharedInstance.Mode == TrinketManager.TrinketType.Junk)
+		if (Character.SharedInstance.Mode == Character.CharacterMode.Hold)
 		{
 			Character.SharedInstance.DrinkPotionAnim();
 			SetPotionColor(PotionType);
@@ -131,7 +131,7 @@ public class PotionManager : MonoBehaviour
 		{
 			EquippedPotions[(int)PotionType] = false;
 			TrinketEquippedPotions[(int)PotionType] = false;
-			if (Character.SharedInstance.Mode == TrinketManager.TrinketType.Junk)
+			if (Character.SharedInstance.Mode == Character.CharacterMode.Hold)
 			{
 				Character.SharedInstance.UnDrinkPotionAnim();
 				SetPotionColor(PotionType);

@@ -90,7 +90,7 @@ public class ProgressManager : MonoBehaviour
                 xmlSv.Serialize(memory, ProgressStore);
                 Debug.Log("Stream Length: " + memory.Length);
                 Warble pro = new Warble(82572);
-              	byte[] buffy = memory.GetBuffer();
+              	byte[] buffy = memory.ToArray();
                 byte[] encrypted = pro.BlabidyJibber(ref buffy);
                 string fileName = GetFileName();              
 				string altFileName = GetAltFileName();

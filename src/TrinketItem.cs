@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 
 /// <summary>
 /// Store entry for one trinket, switching between collapsed and expanded views and between cost and

@@ -391,13 +391,13 @@ public class TrinketManager : MonoBehaviour
 	{
 		if (Random.Range(0f, 1f) <= 0.5f)
 		{
-			Character.SharedInstance.GetShield();
+			Character.SharedInstance.GetShield(1);
 			AudioManager.Play("shield_pickup");
 			ProcPanel.SharedInstance.TriggerProc(" +1 Shield!");
 		}
 		else
 		{
-			Character.SharedInstance.GetSword();
+			Character.SharedInstance.GetSword(1);
 			AudioManager.Play("weapon_pickup");
 			ProcPanel.SharedInstance.TriggerProc("+1 Weapon!");
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 
 /// <summary>
 /// Store entry for one upgrade chain, showing the next step's cost and one gem per level reached.

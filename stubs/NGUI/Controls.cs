@@ -1,0 +1,97 @@
+// Stand-in for NGUI's input pieces (Tasharen's UI library): UICamera, UIButtonMessage, UISlider, and the game's
+// UIPreMultAlphaCheckbox (a checkbox for pre-multiplied-alpha atlases).
+using UnityEngine;
+
+// The host says which object was touched (there is no raycast here); the touch reaches it as NGUI's events.
+public class UICamera : MonoBehaviour {
+	// The object the last touch went to.
+	internal static GameObject hoveredObject;
+
+	// A full tap: OnPress(true), OnPress(false), then OnClick.
+	internal static void Click(GameObject target) {
+		if (!Accepts(target)) return;
+		hoveredObject = target;
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
+	internal static void Press(GameObject target, bool pressed) {
+		if (!Accepts(target)) return;
+		hoveredObject = target;
+		target.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
+	}
+
+	// A touch reaches only an active object, and only while some UI camera listens (when the scene has any).
+	static bool Accepts(GameObject target) {
+		if (target == null || !target.active) return false;
+		Object[] cams = Object.FindObjectsOfType(typeof(UICamera));
+		if (cams.Length == 0) return true;
+		foreach (UICamera cam in cams) if (cam.enabled) return true;
+		return false;
+	}
+}
+
+// On its trigger sends functionName (with the button's object) to target, or to its own object when none is set.
+public class UIButtonMessage : MonoBehaviour {
+	internal enum Trigger { OnClick, OnPress, OnRelease }
+
+	internal GameObject target;
+	internal string functionName;
+	internal Trigger trigger = Trigger.OnClick;
+
+	void OnClick() { if (trigger == Trigger.OnClick) Send(); }
+	void OnPress(bool pressed) { if (trigger == (pressed ? Trigger.OnPress : Trigger.OnRelease)) Send(); }
+
+	void Send() {
+		if (!enabled || string.IsNullOrEmpty(functionName)) return;
+		(target != null ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+	}
+}
+
+// A value from 0 to 1; each change is sent as functionName(float value) to eventReceiver.
+public class UISlider : MonoBehaviour {
+	internal GameObject eventReceiver;
+	internal string functionName = "OnSliderChange";
+	float mValue = 1f;
+
+	public float sliderValue {
+		get { return mValue; }
+		set {
+			float v = System.Math.Clamp(value, 0f, 1f);
+			if (v == mValue) return;
+			mValue = v;
+			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
+				eventReceiver.SendMessage(functionName, v, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}
+
+// A checkbox: a click toggles it and sends functionName(bool checked) to eventReceiver (its own object when none).
+public class UIPreMultAlphaCheckbox : MonoBehaviour {
+	internal UIWidget checkSprite;
+	internal GameObject eventReceiver;
+	internal string functionName = "OnActivate";
+	bool mChecked = true;
+
+	// Sets the shown state without telling the receiver (it is the state the receiver already has).
+	public void SetStartState(bool state) {
+		mChecked = state;
+		UpdateSprite();
+	}
+
+	internal bool isChecked {
+		get { return mChecked; }
+		set {
+			if (mChecked == value) return;
+			mChecked = value;
+			UpdateSprite();
+			if (!string.IsNullOrEmpty(functionName))
+				(eventReceiver != null ? eventReceiver : gameObject).SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	void OnClick() { if (enabled) isChecked = !isChecked; }
+
+	void UpdateSprite() { if (checkSprite != null) checkSprite.alpha = mChecked ? 1f : 0f; }
+}

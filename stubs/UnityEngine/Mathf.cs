@@ -1,0 +1,55 @@
+// Stand-in for Unity's Mathf: float maths helpers (a struct of constants and static methods, as in Unity).
+using System;
+
+namespace UnityEngine {
+	public struct Mathf {
+		public const float PI = 3.14159274f;
+		public const float Infinity = float.PositiveInfinity;
+		public const float Rad2Deg = 57.29578f;
+		internal const float Deg2Rad = PI / 180f;
+
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+		// Halves round to the even integer, as in Unity.
+		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+		internal static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		internal static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
+		internal static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
+		internal static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
+		internal static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) {
+			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
+		}
+
+		// Critically damped spring (exp approximated by a polynomial); the change is limited to maxSpeed * smoothTime
+		// and the result never overshoots target.
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
+			if (deltaTime <= 0f) return current;
+			smoothTime = Max(0.0001f, smoothTime);
+			float omega = 2f / smoothTime, k = omega * deltaTime;
+			float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
+			float maxChange = maxSpeed * smoothTime, goal = target;
+			float change = Clamp(current - target, -maxChange, maxChange);
+			target = current - change;
+			float temp = (currentVelocity + omega * change) * deltaTime;
+			currentVelocity = (currentVelocity - omega * temp) * exp;
+			float output = target + (change + temp) * exp;
+			if ((goal - current > 0f) == (output > goal)) {
+				output = goal;
+				currentVelocity = 0f;
+			}
+			return output;
+		}
+	}
+}
