@@ -20,7 +20,12 @@ internal static class FacebookWebPage {
 			// PlaceOrder(product id, order key, player version)
 			int productId = Convert.ToInt32(args[0]);
 			string key = Convert.ToString(args[1]);
-			bool paid = TestPaid && FacebookServer.BookOrder(productId);
+			bool paid = false;
+			try {
+				paid = TestPaid && FacebookServer.BookOrder(productId);
+			} catch (Exception e) {
+				Debug.LogError("Web page stand-in: order not booked: " + e.Message);
+			}
 			Answer(typeof(FacebookProducts), paid ? "CreditsPurchaseSuccess" : "CreditsPurchaseFail", key);
 		} break;
 		case "GetUserID":

@@ -29,7 +29,7 @@ public abstract class UITweener : MonoBehaviour {
 		else if (style == Style.PingPong) {
 			if (mFactor > 1f) { mFactor = 2f - mFactor; mDir = -1; }
 			else if (mFactor < 0f) { mFactor = -mFactor; mDir = 1; }
-		} else if (mFactor >= 1f || mFactor <= 0f) {
+		} else if (mDir > 0 ? mFactor >= 1f : mFactor <= 0f) {
 			mFactor = System.Math.Clamp(mFactor, 0f, 1f);
 			finished = true;
 		}

@@ -6,7 +6,8 @@ using System.Collections.Generic;
 
 public static class PoolManager {
 	static readonly SpawnPoolsDict pools = new SpawnPoolsDict();
-	public static SpawnPoolsDict Pools { get { return pools; } }
+	// Pools destroyed without OnDestroy (the host's reset) drop out here.
+	public static SpawnPoolsDict Pools { get { pools.Purge(); return pools; } }
 }
 
 public class SpawnPoolsDict : Dictionary<string, SpawnPool> {
@@ -23,6 +24,12 @@ public class SpawnPoolsDict : Dictionary<string, SpawnPool> {
 		Remove(poolName);
 		if (pool) UnityEngine.Object.Destroy(pool.gameObject);
 		return true;
+	}
+
+	internal void Purge() {
+		List<string> dead = null;
+		foreach (KeyValuePair<string, SpawnPool> kv in this) if (kv.Value == null) (dead = dead ?? new List<string>()).Add(kv.Key);
+		if (dead != null) foreach (string k in dead) Remove(k);
 	}
 }
 

@@ -28,8 +28,8 @@ public class iTween : MonoBehaviour {
 	// Starts a tween of the given kind on target with the inspector-style arguments; a running tween of the same
 	// kind (move, scale, rotate, shake) on that object is stopped first.
 	internal static iTween Launch(GameObject target, iTweenEvent.TweenType type, IDictionary<string, object> values) {
-		foreach (iTween old in target.GetComponentsInChildren<iTween>())
-			if (old.gameObject == target && Kind(old.type) == Kind(type)) old.Halt();
+		foreach (iTween old in On(target))
+			if (Kind(old.type) == Kind(type)) old.Halt();
 		iTween t = target.AddComponent<iTween>();
 		t.type = type;
 		if (values != null) foreach (KeyValuePair<string, object> kv in values) t.args[kv.Key] = kv.Value;
@@ -50,8 +50,14 @@ public class iTween : MonoBehaviour {
 	}
 
 	public static void Stop(GameObject target) {
-		foreach (iTween t in target.GetComponentsInChildren<iTween>())
-			if (t.gameObject == target) t.Halt();
+		foreach (iTween t in On(target)) t.Halt();
+	}
+
+	// The tweens on this object itself, active or not.
+	static List<iTween> On(GameObject target) {
+		List<iTween> list = new List<iTween>();
+		foreach (Component c in target.m_Components) if (c is iTween) list.Add((iTween)c);
+		return list;
 	}
 
 	public static void ShakePosition(GameObject target, Vector3 amount, float time) {
