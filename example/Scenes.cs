@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Example {
 	internal static partial class Scenes {
 		internal const string LoaderScene = "Loader", GameScene = "Game", SurveyScene = "ABTestScene";
-		internal const int FloorLayer = 0, IgnoreRaycast = 2, SolidLayer = 8;
+		internal const int FloorLayer = 0, IgnoreRaycast = 2, SolidLayer = 8, MenuLayer = 9;
 
 		// Registers the three scenes with the engine stand-in (a test calls this, then loads the loader).
 		internal static void Register() {

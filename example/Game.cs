@@ -1,0 +1,171 @@
+// The host's loop: starts the game at its loader scene and runs the player loop in fixed 1/60 s frames on typed commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+namespace Example {
+	internal static class Game {
+		internal const string Help =
+			"step [N]            advance N frames of 1/60 s (default 1)\n" +
+			"key NAME            press a key for one frame (Escape, Return, LeftArrow, Space, A, ...)\n" +
+			"swipe DIR           swipe left, right, up or down (a touch moving over a few frames)\n" +
+			"click NAME          tap the active object NAME (a name, a path end like 'Row/BuyButton', or a button's text)\n" +
+			"press NAME          press and release the active object NAME\n" +
+			"slider NAME VALUE   move a slider to VALUE (0 to 1)\n" +
+			"pause | resume      the application goes to the background / comes back\n" +
+			"quit                quit the application\n" +
+			"show                the screen: the active panels, their texts and buttons\n" +
+			"help                this list";
+
+		// Builds the scenes and loads the loader scene, as the player's start does.
+		internal static void Start(bool debugKeys = false, float abTestSeconds = 0f, bool facebook = false) {
+			Scenes.DebugKeys = debugKeys;
+			Scenes.FacebookBuild = facebook;
+			if (facebook) { FacebookServer.Start(); FacebookWebPage.Install(); }
+			Scenes.ABTestSeconds = abTestSeconds;
+			Scenes.Register();
+			Application.LoadLevel(Scenes.LoaderScene);
+		}
+
+		// Runs commands, one a line, until the end of input or until the game quits; at the end of input the
+		// application is closed (OnApplicationQuit), as a player closing it.
+		internal static void Run(TextReader input, TextWriter output) {
+			string line;
+			while (!Host.QuitRequested && (line = input.ReadLine()) != null) {
+				if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
+				output.WriteLine("> " + line.Trim());
+				if (!Command(line, output)) return;
+			}
+			if (!Host.QuitRequested) Host.Quit();
+		}
+
+		// Runs one command; false once the game has quit.
+		internal static bool Command(string line, TextWriter output) {
+			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			string verb = words.Length > 0 ? words[0].ToLowerInvariant() : "", arg = words.Length > 1 ? words[1].Trim() : "";
+			try {
+				switch (verb) {
+				case "step": Steps(arg.Length > 0 ? int.Parse(arg) : 1); break;
+				case "key":
+					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+					Host.SetKey(key, true);
+					Steps(1);
+					Host.SetKey(key, false);
+					break;
+				case "swipe": Swipe(arg.ToLowerInvariant()); break;
+				case "click":
+				case "press":
+					GameObject target = Find(arg);
+					if (target == null) { output.WriteLine("No active object named '" + arg + "'."); break; }
+					if (verb == "click") UICamera.Click(target);
+					else { UICamera.Press(target, true); Steps(1); UICamera.Press(target, false); }
+					Steps(1);
+					break;
+				case "slider":
+					int space = arg.LastIndexOf(' ');
+					GameObject go = space > 0 ? Find(arg.Substring(0, space)) : null;
+					UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+					if (slider == null) { output.WriteLine("No active slider named '" + arg + "'."); break; }
+					slider.sliderValue = float.Parse(arg.Substring(space + 1), System.Globalization.CultureInfo.InvariantCulture);
+					Steps(1);
+					break;
+				case "pause": Host.Pause(true); break;
+				case "resume": Host.Pause(false); break;
+				case "quit": Host.Quit(); return false;
+				case "show": output.Write(Screen()); break;
+				case "help": output.WriteLine(Help); break;
+				default: output.WriteLine("Unknown command '" + verb + "'; type help."); break;
+				}
+			} catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException) {
+				output.WriteLine("Bad argument '" + arg + "' for " + verb + ".");
+			}
+			return !Host.QuitRequested;
+		}
+
+		static void Steps(int n) {
+			for (int i = 0; i < n && !Host.QuitRequested; i++) Host.Step();
+		}
+
+		// A touch that starts mid-screen and moves 180 pixels over three frames, then lifts.
+		static void Swipe(string dir) {
+			Vector2 d = dir == "left" ? new Vector2(-1f, 0f) : dir == "right" ? new Vector2(1f, 0f) : dir == "up" ? new Vector2(0f, 1f)
+				: dir == "down" ? new Vector2(0f, -1f) : throw new ArgumentException(dir);
+			Touch(d, 0f, TouchPhase.Began);
+			for (int i = 1; i <= 3; i++) Touch(d, 60f * i, TouchPhase.Moved);
+			Touch(d, 180f, TouchPhase.Ended);
+		}
+		static void Touch(Vector2 dir, float distance, TouchPhase phase) {
+			Host.SetTouches(new Touch(new Vector2(400f + dir.x * distance, 300f + dir.y * distance), phase));
+			Steps(1);
+		}
+
+		// The active object with that name, or whose path ends with it ("Row/BuyButton"), or a button showing that text.
+		internal static GameObject Find(string name) {
+			List<GameObject> all = new List<GameObject>();
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) all.Add(t.gameObject);
+			foreach (GameObject go in all) if (go.name == name) return go;
+			foreach (GameObject go in all) if (Path(go).EndsWith("/" + name, StringComparison.Ordinal)) return go;
+			foreach (GameObject go in all) if (string.Equals(go.name, name, StringComparison.OrdinalIgnoreCase)) return go;
+			foreach (GameObject go in all) {
+				UILabel label = go.GetComponent<UILabel>();
+				Transform parent = go.transform.parent;
+				if (label != null && parent != null && parent.GetComponent<BoxCollider>() != null && string.Equals(label.text, name, StringComparison.OrdinalIgnoreCase))
+					return parent.gameObject;
+			}
+			return null;
+		}
+		static string Path(GameObject go) {
+			string p = go.name;
+			for (Transform t = go.transform.parent; t != null; t = t.parent) p = t.name + "/" + p;
+			return "/" + p;
+		}
+
+		// What the player would see: the mode, then each shown screen (outermost active panel, or a top object of the UI) with
+		// its texts and buttons; menu screens show through the menu camera, the rest through the game camera, dialogs always.
+		internal static string Screen() {
+			StringBuilder sb = new StringBuilder();
+			GameMaster gm = GameMaster.SharedInstance;
+			MenuGUICamera menu = (MenuGUICamera)UnityEngine.Object.FindObjectOfType(typeof(MenuGUICamera));
+			bool menuOn = menu != null && menu.GetComponent<Camera>().enabled, gameOn = menu == null || menu.MainGameCamera.GetComponent<Camera>().enabled;
+			if (gm != null)
+				sb.AppendLine("mode: " + gm.CurrentGameMode + (gm.Paused ? " (paused)" : "") + ", knight: " + gm.TheCharacter.Mode +
+					", camera: " + (menuOn ? "menu" + (menu.IsZoomedIn ? " (zoomed in)" : "") : "game"));
+			else sb.AppendLine("scene: " + Application.s_LoadedLevelName);
+			List<Transform> groups = new List<Transform>();
+			Dictionary<Transform, List<string>> texts = new Dictionary<Transform, List<string>>();
+			Dictionary<Transform, List<Transform>> buttons = new Dictionary<Transform, List<Transform>>();
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
+				Transform screen = null;
+				for (Transform p = t; p != null; p = p.parent) if (p.GetComponent<UIPanel>() != null) screen = p;
+				if (screen == null && t.root.name == "UI Root") for (Transform p = t; p.parent != null; p = p.parent) screen = p;
+				if (screen == null) continue;
+				bool shown = screen.GetComponent<DialogBox>() != null || (screen.gameObject.layer == Scenes.MenuLayer ? menuOn : gameOn);
+				UILabel label = t.GetComponent<UILabel>();
+				BoxCollider box = t.GetComponent<BoxCollider>();
+				bool isButton = box != null && box.enabled && !box.isTrigger, caption = t.parent != null && t.parent.GetComponent<BoxCollider>() != null;
+				if (!shown || (label == null || !label.enabled || label.text.Trim().Length == 0 || caption) && !isButton) continue;
+				if (!texts.ContainsKey(screen)) { groups.Add(screen); texts[screen] = new List<string>(); buttons[screen] = new List<Transform>(); }
+				if (isButton) buttons[screen].Add(t);
+				else texts[screen].Add((t.name == "Label" ? "" : t.name + ": ") + label.text.Replace("\n", " / "));
+			}
+			foreach (Transform screen in groups) {
+				sb.AppendLine("[" + screen.name + "]");
+				foreach (string s in texts[screen]) sb.AppendLine("  " + s);
+				// A button is named as the click command finds it: by its name, or with its parent's when the name repeats.
+				List<Transform> bs = buttons[screen];
+				if (bs.Count > 0) sb.AppendLine("  buttons: " + string.Join(", ", bs.ConvertAll(b =>
+					(bs.FindAll(o => o.name == b.name).Count > 1 ? b.parent.name + "/" : "") + b.name + Caption(b))));
+			}
+			return sb.ToString();
+		}
+		static string Caption(Transform button) {
+			foreach (Transform c in button) {
+				UILabel l = c.GetComponent<UILabel>();
+				if (l != null && c.gameObject.active && l.text.Length > 0) return " '" + l.text + "'";
+			}
+			return "";
+		}
+	}
+}
