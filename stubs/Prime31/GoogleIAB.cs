@@ -26,6 +26,12 @@ public class GoogleIABManager {
 	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static event Action<string> consumePurchaseFailedEvent;
 
+	// A fresh process has no subscribers (a Host.Reset drops scripts without OnDisable).
+	internal static void ResetState() {
+		billingSupportedEvent = null; billingNotSupportedEvent = null; queryInventorySucceededEvent = null; queryInventoryFailedEvent = null;
+		purchaseSucceededEvent = null; purchaseFailedEvent = null; consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
+	}
+
 	// Each callback reaches the handlers subscribed when it is delivered (next frame).
 	internal static void BillingSupported() { ServiceCallbacks.Post(() => { if (billingSupportedEvent != null) billingSupportedEvent(); }); }
 	internal static void BillingNotSupported(string error) { ServiceCallbacks.Post(() => { if (billingNotSupportedEvent != null) billingNotSupportedEvent(error); }); }
@@ -47,6 +53,7 @@ public class GoogleIAB {
 		TestPaid = false;
 		owned.Clear();
 		bound = false;
+		GoogleIABManager.ResetState();
 	}
 
 	public static void init(string publicKey) {
