@@ -109,9 +109,9 @@ namespace Example {
 			gui.PanelToDrag = gui.Scroller;
 			gui.FallbackPanel = fallback;
 			gui.LootItemPrefab = LootRow("GetLootItem");
-			gui.FacebookItemPrefab = LootRow("FacebookLootItem");
-			gui.TwitterItemPrefab = LootRow("TwitterLootItem");
-			gui.OfferWallItemPrefab = LootRow("OfferWallItem");
+			gui.FacebookItemPrefab = FreeLootRow("FacebookLootItem", "Like us on Facebook");
+			gui.TwitterItemPrefab = FreeLootRow("TwitterLootItem", "Follow us on Twitter");
+			gui.OfferWallItemPrefab = FreeLootRow("OfferWallItem", "Free coin offers");
 			LootTotal(p);
 			Add<RestorePurchasesButton>(Button(p, "RestorePurchasesButton", "Restore Purchases"));
 			Back(panel, store);
@@ -127,6 +127,18 @@ namespace Example {
 				i.Collapsed = r.Collapsed; i.Expanded = r.Expanded;
 			});
 			return r.Root;
+		}
+
+		// A free row (like, follow, offer wall): it says what it offers and never expands; the amount is filled in by SetUp.
+		static GameObject FreeLootRow(string name, string what) {
+			GameObject r = Prefab(name);
+			Add<UIDragPanelContents>(r);
+			Label(r, "Offer", what);
+			Add<GetLootItem>(r, i => {
+				i.AmountLabel = Label(r, "Name"); i.icon = Sprite(r, "Icon", name.ToLower());
+				i.BuyLootButton = Add<BuyLootButton>(Button(r, "BuyButton", "Get")); i.DragPanel = r.GetComponent<UIDragPanelContents>();
+			});
+			return r;
 		}
 
 		static void BuildFeats(UIPanel panel, UIPanel main) {

@@ -249,4 +249,25 @@ public class StoreTests {
 			NoErrors();
 		}
 	}
+
+	[Fact]
+	public void PaidBundlesAndTheBoosterGrantTheirContentsOnce() {
+		using (Play play = new Play()) {
+			GoogleIAB.TestPaid = true;
+			Menu(play, "StoreButton").Do("click GetLootButton", "step 30", "click 10 Potion Bundle/BuyButton", "step 5");
+			Assert.Contains("You've purchased 20 of each Potion!", play.Screen);
+			play.Do("click OK", "click 11 Trinket Bundle/BuyButton", "step 5", "click OK", "click 13 Booster/BuyButton", "step 5");
+			Assert.Contains("You purchased the Loot Booster!", play.Screen);
+			play.Do("click OK", "step 30");
+			for (PotionManager.PotionTypes p = 0; p < PotionManager.PotionTypes.MAX; p++)
+				Assert.Equal(20, PotionManager.SharedInstance.GetPotionQuantity(p));
+			Assert.True(TrinketManager.SharedInstance.IsTrinketUnlocked(TrinketManager.TrinketType.ArmoryKey));
+			Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-41"));
+			Assert.True(ProgressManager.SharedInstance.GetProgressStore().LootBoosterUnlocked);
+			Assert.DoesNotContain("11 Trinket Bundle", play.Screen);
+			Assert.DoesNotContain("13 Booster", play.Screen);
+			Assert.Contains("10 Potion Bundle", play.Screen);
+			NoErrors();
+		}
+	}
 }
