@@ -186,6 +186,8 @@ public class ProgressManager : MonoBehaviour
                   if(n == 0) break;
                   bytesRead += n; toRead -= n;
                }
+               // Closed before a wipe in DeserializeProgress saves over this file.
+               saveData.Close();
 			   
 			   Warble pro = new Warble(82572);
 			

@@ -164,7 +164,7 @@ public class TwitterInit : MonoBehaviour {
 		if (TwitterAndroid.isLoggedIn())
 		{
 			
-			twitterBox = DialogManager.SharedInstance.AddDialogBox(string.Empty, TweetPile.SharedInstance.GetRandomTwitterMessage());
+			twitterBox = DialogManager.SharedInstance.AddDialogBox(string.Empty, TweetPile.SharedInstance.GetRandomTwitterMessage(), true);
             twitterBox.AddDismissButton("Cancel");
             twitterBox.AddButton("Tweet!", EditDialogBox.postTweet);
         }
