@@ -48,9 +48,9 @@ namespace Example {
 			Add<HUDFPS>(services);
 			Add<TwitterInit>(services, t => t.FacebookEnabled = true);
 			Add<TweetPile>(services, t => {
-				t.Tweets = List(t.ExampleString + " #OneEpicKnight");
+				t.Tweets = List(t.ExampleString + " #DungeonRun");
 				t.Posts = List("I ran {1:#,#} meters and collected {0:#,#} loot!");
-				t.TweetURL = "http://one-epic-knight.example";
+				t.TweetURL = "http://game.example";
 			});
 			Add<ReviewBegManager>(services, r => r.platform = ReviewBegManager.ReviewBegPlatform.GooglePlay);
 			Add<EffectsManager>(services, e => e.SmallLavaBurst = Prefab("lava_burst_small"));
@@ -143,7 +143,7 @@ namespace Example {
 
 		static void BuildSkins(GameObject go) {
 			SkinManager sm = Add<SkinManager>(go);
-			string[] names = { "Epic Knight", "Mayor Knight", "Chicken Suit", "Marathon Knight", "Dread Knight" };
+			string[] names = { "Knight", "Mayor Knight", "Chicken Suit", "Marathon Knight", "Dread Knight" };
 			int[] costs = { 0, 20000, 30000, 40000, 50000 };
 			sm.Skins = new SkinnedMeshRenderer[names.Length];
 			for (int i = 0; i < names.Length; i++) {

@@ -256,7 +256,7 @@ public class ExtrasTests {
 				Assert.Contains("buttons: TwitterBug, FacebookBug", play.Screen);
 				play.Do("click TwitterBug", "step 30");
 				Assert.True(TwitterAndroid.isLoggedIn());
-				Assert.Contains("#OneEpicKnight http://one-epic-knight.example", play.Screen);
+				Assert.Contains("#DungeonRun http://game.example", play.Screen);
 				play.Do("click Tweet!", "step 5");
 				Assert.Single(TwitterAndroid.updates);
 				Assert.Contains("Message posted!", play.Screen);
