@@ -1492,6 +1492,8 @@ public class Character : MonoBehaviour
 	public bool Resurrect()
 	{
 		PathMaster.SharedInstance.SetTilesActiveUntilTurn(currentTile, null);
+		// Running past a turn leaves no next tile; the distances below are then measured from the current one.
+		if(nextTile == null) nextTile = currentTile;
 		
 		// Get nearest rez spot forward
 		GameObject RezTarget = null;
