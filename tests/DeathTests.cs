@@ -69,4 +69,136 @@ public class DeathTests {
 			}
 		}
 	}
+
+	[Fact]
+	public void BeatingTheStoredRecordsShowsBannersAndTheEndOfRunSavesTheNewRecords() {
+		string data;
+		int score;
+		using (Play play = Staged(true)) {
+			data = play.Data;
+			Store.HighScore = 1501; Store.HighestDistance = 201;	// an earlier run's records
+			// Insane Speed starts the run in Mana Madness; Not Dying brings the knight back once.
+			play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
+			UILabel banner = MidRunAchievement.SharedInstance.mypanel.NameLabel;
+			Assert.True(Until(play, () => banner.text == "NEW BEST DISTANCE!", 2000));
+			Assert.Contains("You beat your best distance of 201!", play.Screen);
+			Assert.True(Until(play, () => banner.text == "NEW HIGH SCORE!", 2000));
+			Assert.Contains("You beat your high score of 1501!", play.Screen);
+			Assert.True(Knight.Score >= 2.5f * Knight.distanceTraveled);
+			Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 3000));
+			score = Knight.Score;
+			int distance = (int)Knight.distanceTraveled;
+			play.Do("step 130", "key Return", "step 5");
+			Assert.Equal(score, Store.HighScore);
+			Assert.Equal(distance, Store.HighestDistance);
+		}
+		using (new Play(data)) Assert.Equal(score, Store.HighScore);
+	}
+
+	[Fact]
+	public void ReturnAfterDeathShowsTheRunsResultsAndRunAgainStartsAnother() {
+		using (Play play = Staged()) {
+			play.Do("click StartButton");
+			Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver));
+			play.Do("key Return", "step 5");	// too soon: a restart is allowed after 2 s
+			Assert.Equal(GameMaster.GameMode.GameOver, Mode);
+			play.Do("step 120", "key Return", "step 150");
+			Assert.Equal(GameMaster.GameMode.Menu, Mode);
+			Assert.Contains("RunScore: " + Store.HighScore.ToString("#,0"), play.Screen);
+			Assert.Contains("RunLoot: " + Store.CurrentLoot, play.Screen);
+			play.Do("click RunAgainButton", "step 120");
+			Assert.Equal(GameMaster.GameMode.Staging, Mode);
+			Assert.Equal(Character.CharacterMode.Hold, Knight.Mode);
+		}
+	}
+
+	[Fact]
+	public void AfterARunWithNoPromotionTheReviewPromptIsAsked() {
+		using (Play play = Staged()) {
+			Assert.DoesNotContain("review request", play.Log);
+			RunToGameOverScreen(play);
+			Assert.Contains("review request \"Tell Us What You Think!\"", play.Log);
+		}
+	}
+
+	[Fact]
+	public void TheFirstRunOfTheDayGivesAFreePotionOnce() {
+		using (Play play = Staged()) {
+			Assert.DoesNotContain("First run of the day!", play.Screen);
+			RunToGameOverScreen(play);
+			play.Do("click RunAgainButton", "step 120");
+			Assert.Contains("First run of the day!", play.Screen);
+			int before = 0;
+			foreach (PotionManager.PotionTypes t in Enum.GetValues(typeof(PotionManager.PotionTypes))) before += PotionManager.SharedInstance.GetPotionQuantity(t);
+			play.Do("click Woohoo!", "step 5");
+			int after = 0;
+			foreach (PotionManager.PotionTypes t in Enum.GetValues(typeof(PotionManager.PotionTypes))) after += PotionManager.SharedInstance.GetPotionQuantity(t);
+			Assert.Equal(before + 1, after);
+			Assert.DoesNotContain("First run of the day!", play.Screen);
+			RunToGameOverScreen(play);
+			play.Do("click RunAgainButton", "step 120");
+			Assert.DoesNotContain("First run of the day!", play.Screen);
+		}
+	}
+
+	[Fact]
+	public void ARareCollectibleIsPickedUpSavedAndShownAfterTheRun() {
+		for (int attempt = 0; ; attempt++) {
+			using (Play play = Staged(true)) {
+				// The rule manager's own debug switch places a collectible wherever a pickup may go (one in 1,000 tiles otherwise).
+				ProgressManager.SharedInstance.PickUpRuleManager.CollectibleSpamDebugMode = true;
+				play.Do("key L", "click StartButton");
+				// The knight keeps to the middle lane: try again when no collectible lay in it before the run ended.
+				Until(play, () => Knight.CollectablesThisRun.Count > 0 || Mode == GameMaster.GameMode.GameOver, 4000);
+				if (Knight.CollectablesThisRun.Count == 0 && attempt < 5) continue;
+				Assert.NotEmpty(Knight.CollectablesThisRun);
+				Collectible.CollectibleType type = Knight.CollectablesThisRun[0];
+				Assert.Contains(type, Store.Collectibles);
+				Assert.True(CollectibleFanfare.SharedInstance.gameObject.active);
+				Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 4000));
+				play.Do("step 130", "key Return", "step 150");
+				Assert.Contains("[PostRunFeatsGUI]", play.Screen);
+				Assert.DoesNotContain("[GameOverGUI]", play.Screen);
+				return;
+			}
+		}
+	}
+
+	[Fact]
+	public void EarnedAchievementsShowMidRunAndTheOfferedBountyPaysItsLoot() {
+		using (Play play = Staged(true)) {
+			// A seasoned profile: every bounty done but Mana Madness and Back from the Dead.
+			foreach (Achievement a in ObjectiveManager.SharedInstance.AchievementsToSuggest)
+				if (a.Identifier != "A-21" && a.Identifier != "A-35") ProgressManager.SharedInstance.AddProgressToAchievement(a.Identifier, a.NumberToComplete, false);
+			play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton", "step 1");
+			Achievement bounty = ObjectivePanel.SharedInstance.Objective;
+			Assert.Contains(bounty.Identifier, new[] { "A-21", "A-35" });
+			Assert.Contains("Bounty: 100 Loot!", play.Screen);
+			UILabel banner = MidRunAchievement.SharedInstance.mypanel.NameLabel;
+			// Mana Madness comes at the start, Back from the Dead on the revival; the bounty's banner tells of its reward.
+			foreach (string name in new[] { "Mana Madness", "Back from the Dead" }) {
+				Assert.True(Until(play, () => banner.text == name, 3000));
+				Assert.Equal(name == bounty.Name, play.Screen.Contains("You earned 100 bonus loot!"));
+			}
+			Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-21"));
+			Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-35"));
+			Assert.True(Knight.lootCollected >= 100);
+		}
+	}
+
+	[Fact]
+	public void EquippedPotionsAndThePotionPouchActDuringTheRun() {
+		using (Play play = Staged(true)) {
+			TrinketManager.SharedInstance.UnlockTrinket(TrinketManager.TrinketType.PouchOPotions);	// bought earlier
+			play.Do("key J", "click EquipInsaneSpeed", "click EquipPouchOPotions", "step 2", "click StartButton", "step 60");
+			Assert.True(Knight.ManaMad);
+			Assert.Equal(0, PotionManager.SharedInstance.GetPotionQuantity(PotionManager.PotionTypes.InsaneSpeed));
+			// Every 100 m the pouch has the knight drink one more potion, told on the proc panel.
+			Assert.True(Until(play, () => Knight.distanceTraveled >= 100, 2000));
+			play.Do("step 2");
+			Assert.Matches("Potion of .* Chugged!", play.Screen);
+			// The chugged potion joins the equipped one among the potions this run used.
+			Assert.Equal(2, TrinketManager.SharedInstance.PotionsUsed.Count);
+		}
+	}
 }
