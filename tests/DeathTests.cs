@@ -47,24 +47,26 @@ public class DeathTests {
 	}
 
 	[Fact]
-	public void NotDyingPotionRevivesOnceAlsoAfterRunningPastATurn() {
+	public void DeathInManaMadnessPastATurnRevivesAndTheNotDyingPotionIsKeptForLater() {
 		for (int attempt = 0; ; attempt++) {
 			using (Play play = Staged(true)) {
-				play.Do("key L", "click StartButton");
+				// Insane Speed starts the run in Mana Madness, which smashes what stands in the way: turns are what kill.
+				play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
 				Assert.True(Until(play, Dead));
-				// The path is random: try again until the death is the one past a turn (no tile ahead).
-				if (Knight.nextTile != null && attempt < 8) continue;
+				if (Knight.nextTile != null && attempt < 10) continue;	// the path is random: a death past a turn (no tile ahead) is wanted
 				Assert.Null(Knight.nextTile);
+				Assert.True(Knight.DiedDuringMana);
 				play.Do("step 200");
 				Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
 				Assert.Equal(GameMaster.GameMode.Running, Mode);
-				Assert.False(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
+				// Exactly one source is used: the madness death, not the potion.
+				Assert.False(Knight.DiedDuringMana);
+				Assert.True(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
 				Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-35"));
 				float revivedAt = Knight.distanceTraveled;
-				Assert.True(Until(play, Dead));
+				Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 4000));
 				Assert.True(Knight.distanceTraveled > revivedAt);
-				play.Do("step 5");
-				Assert.Equal(GameMaster.GameMode.GameOver, Mode);
+				Assert.False(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
 				return;
 			}
 		}
@@ -147,10 +149,11 @@ public class DeathTests {
 			using (Play play = Staged(true)) {
 				// The rule manager's own debug switch places a collectible wherever a pickup may go (one in 1,000 tiles otherwise).
 				ProgressManager.SharedInstance.PickUpRuleManager.CollectibleSpamDebugMode = true;
-				play.Do("key L", "click StartButton");
+				// Mana Madness (Insane Speed) and a revival (Not Dying) carry the knight further down the random path.
+				play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
 				// The knight keeps to the middle lane: try again when no collectible lay in it before the run ended.
 				Until(play, () => Knight.CollectablesThisRun.Count > 0 || Mode == GameMaster.GameMode.GameOver, 4000);
-				if (Knight.CollectablesThisRun.Count == 0 && attempt < 5) continue;
+				if (Knight.CollectablesThisRun.Count == 0 && attempt < 7) continue;
 				Assert.NotEmpty(Knight.CollectablesThisRun);
 				Collectible.CollectibleType type = Knight.CollectablesThisRun[0];
 				Assert.Contains(type, Store.Collectibles);
@@ -200,5 +203,42 @@ public class DeathTests {
 			// The chugged potion joins the equipped one among the potions this run used.
 			Assert.Equal(2, TrinketManager.SharedInstance.PotionsUsed.Count);
 		}
+	}
+
+	static float Distance(PathTile t) {
+		Vector3 d = Knight.transform.position - t.transform.position;
+		return new Vector2(d.x, d.z).magnitude;
+	}
+
+	[Fact]
+	public void TheFirstRunIsTheTutorialAndFinishingItIsSaved() {
+		string data;
+		using (Play play = new Play()) {
+			data = play.Data;
+			Assert.True(TutorialManager.SharedInstance.TutorialMode);
+			play.Do("click StartButton");
+			// The player follows the hints: turn at each corner, jump the spikes and the critters met without a sword.
+			PathTile turned = null, jumped = null;
+			string hintAtTurn = null;
+			for (int f = 0; f < 6000 && !ProgressManager.SharedInstance.TutorialComplete(); f++) {
+				PathTile cur = Knight.currentTile, next = Knight.nextTile;
+				bool left = cur != null && cur.TileClass == PathTile.TileClassification.LTurn, right = cur != null && cur.TileClass == PathTile.TileClassification.RTurn;
+				if ((left || right) && cur != turned && Distance(cur) < 4f) {
+					turned = cur;
+					hintAtTurn = hintAtTurn ?? play.Screen;
+					play.Do(left ? "key LeftArrow" : "key RightArrow");
+				} else if (next != null && next != cur && next != jumped && Distance(next) < 11f && (next.TileClass == PathTile.TileClassification.Trap ||
+						next.TileClass == PathTile.TileClassification.Critter && Knight.SwordBlocks == 0)) {
+					jumped = next;
+					play.Do("key UpArrow");
+				} else play.Do("step 1");
+				Assert.False(Knight.IsDead());
+			}
+			Assert.Contains("Swipe to turn at corners!", hintAtTurn);
+			Assert.Contains("playing tutorial phrase", play.Log);
+			Assert.Contains("Tutorial complete!", play.Log);
+			Assert.False(TutorialManager.SharedInstance.TutorialMode);
+		}
+		using (new Play(data)) Assert.False(TutorialManager.SharedInstance.TutorialMode);
 	}
 }
