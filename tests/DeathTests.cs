@@ -1,0 +1,244 @@
+// J08 traps and death, J09 revive, J10 score and records, J11 end of run, J12 rare collectibles, J14 achievements and bounties,
+// J19 potion and trinket effects, J29 tutorial, J20 daily free potion, J39 review request, through the example host.
+using System;
+using UnityEngine;
+using Xunit;
+
+public class DeathTests {
+	static Character Knight { get { return Character.SharedInstance; } }
+	static GameMaster.GameMode Mode { get { return GameMaster.SharedInstance.CurrentGameMode; } }
+	static Progress Store { get { return ProgressManager.SharedInstance.GetProgressStore(); } }
+	static bool Dead() { return Knight.IsDead(); }
+
+	// A fresh start with the tutorial switched off in Options, back at the start screen; debugKeys is GameMaster's inspector flag.
+	static Play Staged(bool debugKeys = false) {
+		Play p = new Play();
+		GameMaster.SharedInstance.DebugKeys = debugKeys;
+		return p.Do("click MenuButton", "step 120", "click OptionsButton", "step 30", "click TutorialCheck", "step 5",
+			"click BackButton", "step 30", "click PlayButton", "step 120");
+	}
+
+	// Steps one frame at a time until done holds, at most max frames.
+	static bool Until(Play p, Func<bool> done, int max = 3000) {
+		for (int i = 0; i < max && !done(); i++) p.Do("step 1");
+		return done();
+	}
+
+	// Runs with no steering until the knight dies for good, then waits for the game-over screen's auto restart.
+	static void RunToGameOverScreen(Play p) {
+		p.Do("click StartButton");
+		Assert.True(Until(p, () => Mode == GameMaster.GameMode.GameOver, 4000));
+		Assert.True(Until(p, () => Mode == GameMaster.GameMode.Menu, 400));
+		p.Do("step 90");
+	}
+
+	[Fact]
+	public void TheTutorialsSpikeTrapRisesAndKillsTheKnightWhoDoesNotJump() {
+		using (Play play = new Play()) {
+			play.Do("click StartButton");
+			Assert.True(Until(play, Dead));
+			Spikes spikes = Knight.currentTile.Visualization.GetComponentInChildren<Spikes>();
+			Assert.NotNull(spikes);
+			Assert.True(spikes.Deployed || spikes.Deploying);
+			Assert.Contains("DIE!", play.Log);
+			Assert.Equal(GameMaster.GameMode.GameOver, Mode);
+			Assert.True(Knight.RagDollBase.GetComponent<Collider>().enabled);
+		}
+	}
+
+	[Fact]
+	public void DeathInManaMadnessPastATurnRevivesAndTheNotDyingPotionIsKeptForLater() {
+		for (int attempt = 0; ; attempt++) {
+			using (Play play = Staged(true)) {
+				// Insane Speed starts the run in Mana Madness, which smashes what stands in the way: turns are what kill.
+				play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
+				Assert.True(Until(play, Dead));
+				if (Knight.nextTile != null && attempt < 10) continue;	// the path is random: a death past a turn (no tile ahead) is wanted
+				Assert.Null(Knight.nextTile);
+				Assert.True(Knight.DiedDuringMana);
+				play.Do("step 200");
+				Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
+				Assert.Equal(GameMaster.GameMode.Running, Mode);
+				// Exactly one source is used: the madness death, not the potion.
+				Assert.False(Knight.DiedDuringMana);
+				Assert.True(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
+				Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-35"));
+				float revivedAt = Knight.distanceTraveled;
+				Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 4000));
+				Assert.True(Knight.distanceTraveled > revivedAt);
+				Assert.False(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
+				return;
+			}
+		}
+	}
+
+	[Fact]
+	public void BeatingTheStoredRecordsShowsBannersAndTheEndOfRunSavesTheNewRecords() {
+		string data;
+		int score;
+		using (Play play = Staged(true)) {
+			data = play.Data;
+			Store.HighScore = 1501; Store.HighestDistance = 201;	// an earlier run's records
+			// Insane Speed starts the run in Mana Madness; Not Dying brings the knight back once.
+			play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
+			UILabel banner = MidRunAchievement.SharedInstance.mypanel.NameLabel;
+			Assert.True(Until(play, () => banner.text == "NEW BEST DISTANCE!", 2000));
+			Assert.Contains("You beat your best distance of 201!", play.Screen);
+			Assert.True(Until(play, () => banner.text == "NEW HIGH SCORE!", 2000));
+			Assert.Contains("You beat your high score of 1501!", play.Screen);
+			Assert.True(Knight.Score >= 2.5f * Knight.distanceTraveled);
+			Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 3000));
+			score = Knight.Score;
+			int distance = (int)Knight.distanceTraveled;
+			play.Do("step 130", "key Return", "step 5");
+			Assert.Equal(score, Store.HighScore);
+			Assert.Equal(distance, Store.HighestDistance);
+		}
+		using (new Play(data)) Assert.Equal(score, Store.HighScore);
+	}
+
+	[Fact]
+	public void ReturnAfterDeathShowsTheRunsResultsAndRunAgainStartsAnother() {
+		using (Play play = Staged()) {
+			play.Do("click StartButton");
+			Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver));
+			play.Do("key Return", "step 5");	// too soon: a restart is allowed after 2 s
+			Assert.Equal(GameMaster.GameMode.GameOver, Mode);
+			play.Do("step 120", "key Return", "step 150");
+			Assert.Equal(GameMaster.GameMode.Menu, Mode);
+			Assert.Contains("RunScore: " + Store.HighScore.ToString("#,0"), play.Screen);
+			Assert.Contains("RunLoot: " + Store.CurrentLoot, play.Screen);
+			play.Do("click RunAgainButton", "step 120");
+			Assert.Equal(GameMaster.GameMode.Staging, Mode);
+			Assert.Equal(Character.CharacterMode.Hold, Knight.Mode);
+		}
+	}
+
+	[Fact]
+	public void AfterARunWithNoPromotionTheReviewPromptIsAsked() {
+		using (Play play = Staged()) {
+			Assert.DoesNotContain("review request", play.Log);
+			RunToGameOverScreen(play);
+			Assert.Contains("review request \"Tell Us What You Think!\"", play.Log);
+		}
+	}
+
+	[Fact]
+	public void TheFirstRunOfTheDayGivesAFreePotionOnce() {
+		using (Play play = Staged()) {
+			Assert.DoesNotContain("First run of the day!", play.Screen);
+			RunToGameOverScreen(play);
+			play.Do("click RunAgainButton", "step 120");
+			Assert.Contains("First run of the day!", play.Screen);
+			int before = 0;
+			foreach (PotionManager.PotionTypes t in Enum.GetValues(typeof(PotionManager.PotionTypes))) before += PotionManager.SharedInstance.GetPotionQuantity(t);
+			play.Do("click Woohoo!", "step 5");
+			int after = 0;
+			foreach (PotionManager.PotionTypes t in Enum.GetValues(typeof(PotionManager.PotionTypes))) after += PotionManager.SharedInstance.GetPotionQuantity(t);
+			Assert.Equal(before + 1, after);
+			Assert.DoesNotContain("First run of the day!", play.Screen);
+			RunToGameOverScreen(play);
+			play.Do("click RunAgainButton", "step 120");
+			Assert.DoesNotContain("First run of the day!", play.Screen);
+		}
+	}
+
+	[Fact]
+	public void ARareCollectibleIsPickedUpSavedAndShownAfterTheRun() {
+		for (int attempt = 0; ; attempt++) {
+			using (Play play = Staged(true)) {
+				// The rule manager's own debug switch places a collectible wherever a pickup may go (one in 1,000 tiles otherwise).
+				ProgressManager.SharedInstance.PickUpRuleManager.CollectibleSpamDebugMode = true;
+				// Mana Madness (Insane Speed) and a revival (Not Dying) carry the knight further down the random path.
+				play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
+				// The knight keeps to the middle lane: try again when no collectible lay in it before the run ended.
+				Until(play, () => Knight.CollectablesThisRun.Count > 0 || Mode == GameMaster.GameMode.GameOver, 4000);
+				if (Knight.CollectablesThisRun.Count == 0 && attempt < 7) continue;
+				Assert.NotEmpty(Knight.CollectablesThisRun);
+				Collectible.CollectibleType type = Knight.CollectablesThisRun[0];
+				Assert.Contains(type, Store.Collectibles);
+				Assert.True(CollectibleFanfare.SharedInstance.gameObject.active);
+				Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 4000));
+				play.Do("step 130", "key Return", "step 150");
+				Assert.Contains("[PostRunFeatsGUI]", play.Screen);
+				Assert.DoesNotContain("[GameOverGUI]", play.Screen);
+				return;
+			}
+		}
+	}
+
+	[Fact]
+	public void EarnedAchievementsShowMidRunAndTheOfferedBountyPaysItsLoot() {
+		using (Play play = Staged(true)) {
+			// A seasoned profile: every bounty done but Mana Madness and Back from the Dead.
+			foreach (Achievement a in ObjectiveManager.SharedInstance.AchievementsToSuggest)
+				if (a.Identifier != "A-21" && a.Identifier != "A-35") ProgressManager.SharedInstance.AddProgressToAchievement(a.Identifier, a.NumberToComplete, false);
+			play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton", "step 1");
+			Achievement bounty = ObjectivePanel.SharedInstance.Objective;
+			Assert.Contains(bounty.Identifier, new[] { "A-21", "A-35" });
+			Assert.Contains("Bounty: 100 Loot!", play.Screen);
+			UILabel banner = MidRunAchievement.SharedInstance.mypanel.NameLabel;
+			// Mana Madness comes at the start, Back from the Dead on the revival; the bounty's banner tells of its reward.
+			foreach (string name in new[] { "Mana Madness", "Back from the Dead" }) {
+				Assert.True(Until(play, () => banner.text == name, 3000));
+				Assert.Equal(name == bounty.Name, play.Screen.Contains("You earned 100 bonus loot!"));
+			}
+			Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-21"));
+			Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-35"));
+			Assert.True(Knight.lootCollected >= 100);
+		}
+	}
+
+	[Fact]
+	public void EquippedPotionsAndThePotionPouchActDuringTheRun() {
+		using (Play play = Staged(true)) {
+			TrinketManager.SharedInstance.UnlockTrinket(TrinketManager.TrinketType.PouchOPotions);	// bought earlier
+			play.Do("key J", "click EquipInsaneSpeed", "click EquipPouchOPotions", "step 2", "click StartButton", "step 60");
+			Assert.True(Knight.ManaMad);
+			Assert.Equal(0, PotionManager.SharedInstance.GetPotionQuantity(PotionManager.PotionTypes.InsaneSpeed));
+			// Every 100 m the pouch has the knight drink one more potion, told on the proc panel.
+			Assert.True(Until(play, () => Knight.distanceTraveled >= 100, 2000));
+			play.Do("step 2");
+			Assert.Matches("Potion of .* Chugged!", play.Screen);
+			// The chugged potion joins the equipped one among the potions this run used.
+			Assert.Equal(2, TrinketManager.SharedInstance.PotionsUsed.Count);
+		}
+	}
+
+	static float Distance(PathTile t) {
+		Vector3 d = Knight.transform.position - t.transform.position;
+		return new Vector2(d.x, d.z).magnitude;
+	}
+
+	[Fact]
+	public void TheFirstRunIsTheTutorialAndFinishingItIsSaved() {
+		string data;
+		using (Play play = new Play()) {
+			data = play.Data;
+			Assert.True(TutorialManager.SharedInstance.TutorialMode);
+			play.Do("click StartButton");
+			// The player follows the hints: turn at each corner, jump the spikes and the critters met without a sword.
+			PathTile turned = null, jumped = null;
+			string hintAtTurn = null;
+			for (int f = 0; f < 6000 && !ProgressManager.SharedInstance.TutorialComplete(); f++) {
+				PathTile cur = Knight.currentTile, next = Knight.nextTile;
+				bool left = cur != null && cur.TileClass == PathTile.TileClassification.LTurn, right = cur != null && cur.TileClass == PathTile.TileClassification.RTurn;
+				if ((left || right) && cur != turned && Distance(cur) < 4f) {
+					turned = cur;
+					hintAtTurn = hintAtTurn ?? play.Screen;
+					play.Do(left ? "key LeftArrow" : "key RightArrow");
+				} else if (next != null && next != cur && next != jumped && Distance(next) < 11f && (next.TileClass == PathTile.TileClassification.Trap ||
+						next.TileClass == PathTile.TileClassification.Critter && Knight.SwordBlocks == 0)) {
+					jumped = next;
+					play.Do("key UpArrow");
+				} else play.Do("step 1");
+				Assert.False(Knight.IsDead());
+			}
+			Assert.Contains("Swipe to turn at corners!", hintAtTurn);
+			Assert.Contains("playing tutorial phrase", play.Log);
+			Assert.Contains("Tutorial complete!", play.Log);
+			Assert.False(TutorialManager.SharedInstance.TutorialMode);
+		}
+		using (new Play(data)) Assert.False(TutorialManager.SharedInstance.TutorialMode);
+	}
+}
