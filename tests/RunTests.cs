@@ -1,4 +1,5 @@
 // J02 start a run, J03 run and steer, J04 the path, J05 loot, J06 power-ups, J07 smashing, through the example host.
+// Runs without the tutorial only meet hazards from the sixth tile; a test that needs something there picks a seeded path.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -65,6 +66,7 @@ public class RunTests {
 			Assert.True(StartingArea.SharedInstance.RightDoor.transform.eulerAngles.y > 45f);
 			play.Do("step 40", "key LeftArrow", "step 60");
 			Assert.Equal(Character.Lane.Left, Knight.CurrentLane);
+			Assert.Equal(0, Debug.s_ErrorCount);
 		}
 		// The drunk potion stays drunk on the next start.
 		using (Play again = new Play(data))
@@ -124,6 +126,115 @@ public class RunTests {
 			Assert.True(RunUntil(play, () => Knight.transform.forward.z > 0.99f, 60));
 			Assert.Equal(Character.Lane.Left, Knight.CurrentLane);
 			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
+			Assert.Equal(0, Debug.s_ErrorCount);
+		}
+	}
+
+	static bool InPool(string pool, Transform t, bool despawned) {
+		return PoolManager.Pools[pool].prefabPools.Exists(p => (despawned ? p.despawned : p.spawned).Contains(t));
+	}
+
+	// J04, and issue 3: a pickup PickUpRuleManager spawned from the PickUps pool goes back to it with its tile.
+	[Fact]
+	public void ThePathGrowsAheadAndPassedTilesGoBackToThePools() {
+		using (Play play = Veteran(t => t.Count == 6 && t[3].pickup != null && t[5].TileClass == PathTile.TileClassification.Obstacle)) {
+			List<PathTile> tiles = PathMaster.SharedInstance.AllTiles;
+			List<PathTile> start = new List<PathTile>(tiles);
+			PathTile first = tiles[0], third = tiles[3];
+			Transform pickup = third.pickup.transform, viz = third.Visualization.transform;
+			Assert.True(InPool("PickUps", pickup, false));
+			Assert.True(InPool("TileVisualizations", viz, false));
+			// Run in a side lane clear of the pickup and of the barrels in the middle.
+			play.Do("click StartButton", "step 125");
+			Steer(play, LaneAt(pickup.position) == Character.Lane.Left ? Character.Lane.Right : Character.Lane.Left);
+			Assert.True(RunUntil(play, () => !tiles.Contains(third), 1000));
+			Assert.True(first == null && third == null);
+			Assert.False(viz.gameObject.active);
+			Assert.True(InPool("TileVisualizations", viz, true));
+			Assert.False(pickup.gameObject.active);
+			Assert.True(InPool("PickUps", pickup, true));
+			// Tiles were laid ahead as the knight arrived, reaching well past it.
+			Assert.True(tiles.FindAll(t => !start.Contains(t)).Count >= 3);
+			Assert.True(tiles.Exists(t => t.transform.position.z > Knight.transform.position.z + 50f));
+			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
+			Assert.Equal(0, Debug.s_ErrorCount);
+		}
+	}
+
+	static bool OneLaneTrail(PathTile t) {
+		return t.TreasureTrail != null && t.TreasureTrail.startLane == t.TreasureTrail.endLane;
+	}
+
+	[Fact]
+	public void LootAlongTheKnightsLaneIsGrabbedAndCounted() {
+		using (Play play = Veteran(t => t.Count == 6 && OneLaneTrail(t[1]) && OneLaneTrail(t[2]) && t[1].TreasureTrail.startLane == t[2].TreasureTrail.startLane)) {
+			List<PathTile> tiles = PathMaster.SharedInstance.AllTiles;
+			TreasureTrail[] trails = { tiles[1].TreasureTrail, tiles[2].TreasureTrail };
+			List<Loot> loot = new List<Loot>(trails[0].GetComponentsInChildren<Loot>());
+			loot.AddRange(trails[1].GetComponentsInChildren<Loot>());
+			int value = 0;
+			foreach (Loot l in loot) value += l.lootValue;
+			Assert.True(loot.Count >= 4);
+			play.Do("click StartButton", "step 125");
+			Steer(play, trails[0].startLane);
+			Assert.True(RunUntil(play, () => Knight.transform.position.z > 50f, 900));
+			Assert.Equal(value, Knight.lootCollected);
+			Assert.Contains("Coins: " + value, play.Screen);
+			// Grabbed loot went back to the Loot pool: the trails hold none.
+			Assert.Empty(trails[0].GetComponentsInChildren<Loot>());
+			Assert.Empty(trails[1].GetComponentsInChildren<Loot>());
+			Assert.Equal(0, Debug.s_ErrorCount);
+		}
+	}
+
+	static bool FloorPickup<T>(PathTile t) where T : Component {
+		return t.pickup != null && t.pickup.GetComponent<T>() != null && t.pickup.transform.position.y < 1f;
+	}
+
+	// Runs through a pickup lying on the floor: into its lane, then on until the knight is past it.
+	static void RunThrough(Play play, GameObject pickup) {
+		Vector3 at = pickup.transform.position;
+		Steer(play, LaneAt(at));
+		Assert.True(RunUntil(play, () => Knight.transform.position.z > at.z + 1f, 900));
+	}
+
+	[Fact]
+	public void RunningIntoASwordAndAManaCrystalArmsAndCharges() {
+		using (Play play = Veteran(t => t.Count == 6 && FloorPickup<Sword>(t[3]) && FloorPickup<ManaCrystal>(t[5])
+				&& LaneAt(t[5].pickup.transform.position) != Character.Lane.Middle)) {
+			List<PathTile> tiles = PathMaster.SharedInstance.AllTiles;
+			GameObject sword = tiles[3].pickup, crystal = tiles[5].pickup;
+			play.Do("click StartButton", "step 125");
+			RunThrough(play, sword);
+			Assert.True(Knight.HasSword());
+			Assert.Equal(StoreManager.GetSwordSwings(), Knight.SwordBlocks);
+			Assert.False(sword.active);
+			Assert.True(InPool("PickUps", sword.transform, true));
+			RunThrough(play, crystal);
+			Assert.Equal(1, Knight.ManaCount);
+			Assert.False(crystal.active);
+			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
+			Assert.Equal(0, Debug.s_ErrorCount);
+		}
+	}
+
+	[Fact]
+	public void AShieldSmashesTheFirstObstacleOrTrapAndScores() {
+		using (Play play = Veteran(t => t.Count == 6 && FloorPickup<Shield>(t[3]) && (t[5].TileClass == PathTile.TileClassification.Obstacle
+				|| t[5].Visualization.VizTrapType == PathTile.GeneralTrapType.SpikeTrap))) {
+			PathTile hazard = PathMaster.SharedInstance.AllTiles[5];
+			AbstractDestroyable[] smashable = hazard.Visualization.GetComponentsInChildren<AbstractDestroyable>();
+			play.Do("click StartButton", "step 125");
+			RunThrough(play, PathMaster.SharedInstance.AllTiles[3].pickup);
+			int blocks = Knight.ShieldBlocks;
+			Assert.Equal(StoreManager.GetShieldBlocks(), blocks);
+			Steer(play, Character.Lane.Middle);
+			Assert.True(RunUntil(play, () => Knight.transform.position.z > hazard.transform.position.z + 5f, 900));
+			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
+			Assert.Equal(blocks - 1, Knight.ShieldBlocks);
+			Assert.Equal(1, Knight.ObstaclesSmashed);
+			Assert.Contains(smashable, d => !d.gameObject.active);
+			Assert.Equal(0, Debug.s_ErrorCount);
 		}
 	}
 }
