@@ -329,7 +329,9 @@ namespace Example {
 				c.SwordPrefabs.Add(Held("held_sword_0" + (i + 1)));
 				c.ShieldPrefabs.Add(Held("held_shield_0" + (i + 1)));
 			}
+			// Held in the sword hand like a sword, and dropped like one when the knight dies mid-rampage.
 			c.TurkeyLegPrefab = Prefab("turkey_leg");
+			Add<Rigidbody>(c.TurkeyLegPrefab, r => r.isKinematic = true);
 			Add<TurkeySword>(c.TurkeyLegPrefab, t => {
 				t.BaseLeg = Prefab("turkey_leg_whole");
 				for (int i = 1; i <= 4; i++) t.Legs.Add(Prefab("turkey_leg_bite_0" + i));

@@ -64,12 +64,23 @@ namespace Example {
 			GameObject cube = Go("JellyCube", jelly.gameObject, default(Vector3), SolidLayer);
 			cube.tag = "CritterChild";
 			Anim(cube, "idle:1", "impact:0.5", "roll_right:0.5", "roll_left:0.5");
+			Audio(cube, "jellycube_roll");	// played as it rolls to another lane
 			Add<JellyCube>(cube, j => { j.LaneChangeTimerMax = 2f; j.PercChanceToChangeLane = 30; j.ShiftSpeed = 6f; j.DestructionEffect = Prefab("jelly_bits"); });
 			Box(cube, new Vector3(0f, 1f, 0f), new Vector3(2.5f, 2f, 2.5f));
 			TileVisualization treasure = Viz("dungeon_treasure_room_01_prefab", PathTile.TileClassification.Treasure, room);
 			treasure.FillWithTreasure = true;
 			treasure.SupressPowerUp = true;
 			foreach (TileVisualization v in new[] { turnLeft, turnRight, tee, leftT, rightT, treasure }) v.CanPrecedeTreasureRoom = false;
+			// What Mana Madness steers by: a trigger across the tile that the knight enters as it reaches the turn's first row of lane
+			// nodes (the turn intent is used, or dropped, on the next step), or one before the lava pit.
+			InputManager.InputIntention[] steer = { InputManager.InputIntention.TurnLeft, InputManager.InputIntention.TurnRight,
+				InputManager.InputIntention.TurnRandom, InputManager.InputIntention.TurnLeft, InputManager.InputIntention.TurnRight, InputManager.InputIntention.Jump };
+			TileVisualization[] steered = { turnLeft, turnRight, tee, leftT, rightT, lava };
+			for (int i = 0; i < steered.Length; i++) {
+				InputManager.InputIntention intent = steer[i];
+				Vector3 at = new Vector3(0f, 1f, intent == InputManager.InputIntention.Jump ? -7f : 1f - Lane);
+				Trigger<MoveTrigger>(steered[i].gameObject, "move_trigger", at, new Vector3(20f, 4f, 2f)).GetComponent<MoveTrigger>().intent = intent;
+			}
 			foreach (TileVisualization v in new[] { straight, turnLeft, turnRight, tee, leftT, rightT, spikes, portcullis, lava, barrels, gork, jelly, treasure })
 				rules.VizPrefabs.Add(v.gameObject);
 

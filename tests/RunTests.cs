@@ -237,4 +237,50 @@ public class RunTests {
 			Assert.Equal(0, Debug.s_ErrorCount);
 		}
 	}
+
+	[Fact]
+	public void AJumpForTheTurkeyLegStartsARampageThatSmashesAndMultiplies() {
+		using (Play play = Veteran(t => t.Count == 6 && t[3].pickup != null && t[3].pickup.GetComponent<Rampage>() != null
+				&& t[5].TileClass == PathTile.TileClassification.Obstacle)) {
+			GameObject leg = PathMaster.SharedInstance.AllTiles[3].pickup;
+			Vector3 at = leg.transform.position;
+			Assert.True(at.y > 3f);	// out of reach but for a jump
+			play.Do("click StartButton", "step 125");
+			Steer(play, LaneAt(at));
+			Assert.True(RunUntil(play, () => Knight.transform.position.z > at.z - 9f, 900));
+			play.Do("key UpArrow");
+			Assert.True(RunUntil(play, () => Knight.transform.position.z > at.z + 1f, 120));
+			Assert.True(Knight.IsRampaging());
+			Assert.False(leg.active);
+			Assert.Equal(StoreManager.GetRampageMultiplier(), Knight.ScoreMultiplier);
+			// The barrels in the middle go down to the rampage, shield or not.
+			Steer(play, Character.Lane.Middle);
+			Assert.True(RunUntil(play, () => Knight.transform.position.z > 105f, 600));
+			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
+			Assert.Equal(1, Knight.ObstaclesSmashed);
+			// The smash's multiplier gain is scaled by the rampage's too.
+			Assert.Equal(2 * StoreManager.GetRampageMultiplier(), Knight.ScoreMultiplier);
+			Assert.Equal(0, Debug.s_ErrorCount);
+		}
+	}
+
+	// Four crystals (the debug key's, to be quick) bring Mana Madness, which takes the first run's turns by itself.
+	[Fact]
+	public void ManaMadnessTakesTheTurnsByItself() {
+		using (Play play = new Play()) {
+			play.Do("click StartButton");
+			Assert.True(RunUntil(play, () => Knight.transform.position.z >= 329f, 2000));
+			play.Do("key UpArrow");	// over the spikes
+			Assert.True(RunUntil(play, () => Knight.transform.position.z >= 440f, 600));
+			GameMaster.SharedInstance.DebugKeys = true;
+			play.Do("key M", "key M", "key M");
+			Assert.False(Knight.ManaMad);
+			play.Do("key M", "step 1");
+			Assert.True(Knight.ManaMad);
+			Assert.True(RunUntil(play, () => Knight.transform.forward.x > 0.99f, 200));
+			Assert.True(RunUntil(play, () => Knight.transform.forward.z > 0.99f, 400));
+			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
+			Assert.Equal(0, Debug.s_ErrorCount);
+		}
+	}
 }
