@@ -10,12 +10,14 @@ public class DeathTests {
 	static Progress Store { get { return ProgressManager.SharedInstance.GetProgressStore(); } }
 	static bool Dead() { return Knight.IsDead(); }
 
-	// A fresh start with the tutorial switched off in Options, back at the start screen; debugKeys is GameMaster's inspector flag.
-	static Play Staged(bool debugKeys = false) {
+	// A fresh start with the tutorial switched off in Options (which lays the path, on the given seed if any), back at the
+	// start screen; debugKeys is GameMaster's inspector flag.
+	static Play Staged(bool debugKeys = false, int seed = 0) {
 		Play p = new Play();
 		GameMaster.SharedInstance.DebugKeys = debugKeys;
-		return p.Do("click MenuButton", "step 120", "click OptionsButton", "step 30", "click TutorialCheck", "step 5",
-			"click BackButton", "step 30", "click PlayButton", "step 120");
+		p.Do("click MenuButton", "step 120", "click OptionsButton", "step 30");
+		if (seed != 0) UnityEngine.Random.InitState(seed);
+		return p.Do("click TutorialCheck", "step 5", "click BackButton", "step 30", "click PlayButton", "step 120");
 	}
 
 	// Steps one frame at a time until done holds, at most max frames.
@@ -47,26 +49,24 @@ public class DeathTests {
 	}
 
 	[Fact]
-	public void DeathInManaMadnessPastATurnRevivesAndTheNotDyingPotionIsKeptForLater() {
-		for (int attempt = 0; ; attempt++) {
-			using (Play play = Staged(true)) {
-				// Insane Speed starts the run in Mana Madness, which smashes what stands in the way: turns are what kill.
-				play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
+	public void ADeathPastATurnWithTheNotDyingPotionRevivesTheKnightOnce() {
+		for (int seed = 1; ; seed++) {
+			using (Play play = Staged(true, seed)) {
+				play.Do("key L", "click StartButton");	// Not Dying equipped
 				Assert.True(Until(play, Dead));
-				if (Knight.nextTile != null && attempt < 10) continue;	// the path is random: a death past a turn (no tile ahead) is wanted
+				// The seeded paths differ: one where the knight gets past the first hazard and runs off a turn (no tile ahead) is wanted.
+				if (Knight.nextTile != null && seed < 30) continue;
 				Assert.Null(Knight.nextTile);
-				Assert.True(Knight.DiedDuringMana);
 				play.Do("step 200");
 				Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
 				Assert.Equal(GameMaster.GameMode.Running, Mode);
-				// Exactly one source is used: the madness death, not the potion.
-				Assert.False(Knight.DiedDuringMana);
-				Assert.True(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
+				Assert.False(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
 				Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-35"));
+				// The potion was the one source: the next death ends the run.
 				float revivedAt = Knight.distanceTraveled;
 				Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 4000));
 				Assert.True(Knight.distanceTraveled > revivedAt);
-				Assert.False(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
+				Assert.Equal(Character.CharacterMode.Dead, Knight.Mode);
 				return;
 			}
 		}
