@@ -18,6 +18,7 @@ sealed class Play : IDisposable {
 		Console.SetOut(log);
 		Host.Reset();
 		GoogleIAB.ResetState();
+		UnityEngine.Random.InitState(1);	// the same path each time
 		Example.Game.Start();
 		Do("step 150");
 	}
