@@ -129,12 +129,12 @@ namespace Example {
 			});
 			gm.GoalsPanel = Banner<ObjectivePanel, ObjectiveOffset>(ui, "GoalsPanel", (p, o) => {
 				o.objectivepanel = p; p.offset = o.gameObject; p.DurationToShow = 3f;
-				p.mypanel = AchievementRow(o.gameObject, "AchievementPanel"); p.LootRewardLabel = Label(o.gameObject, "LootReward");
+				p.mypanel = AchievementRow(Go("AchievementPanel", o.gameObject)); p.LootRewardLabel = Label(o.gameObject, "LootReward");
 				p.extendtween = Slide(o.gameObject, -60f, "FinishExtend"); p.retracttween = Slide(o.gameObject, 60f, "FinishRetract");
 			});
 			gm.MidRunAchievementPanel = Banner<MidRunAchievement, MidRunOffset>(ui, "MidRunAchievement", (p, o) => {
 				o.midrunpanel = p; p.offset = o.gameObject; p.DurationToShow = 3f;
-				p.mypanel = AchievementRow(o.gameObject, "AchievementPanel");
+				p.mypanel = AchievementRow(Go("AchievementPanel", o.gameObject));
 				p.ChallengeCompletePanel = Go("ChallengeComplete", o.gameObject);
 				p.DoubleLootText = Label(p.ChallengeCompletePanel, "BonusLoot");
 				p.extendtween = Slide(o.gameObject, -60f, "FinishExtend"); p.retracttween = Slide(o.gameObject, 60f, "FinishRetract");
@@ -201,8 +201,8 @@ namespace Example {
 		static iTweenEvent Slide(GameObject go, float y, string onComplete) {
 			return Tween(go, iTweenEvent.TweenType.MoveBy, "amount", new Vector3(0f, y, 0f), "time", 0.5f, "islocal", true, "oncomplete", onComplete);
 		}
-		static AchievementPanel AchievementRow(GameObject parent, string name) {
-			GameObject row = Go(name, parent);
+		// An achievement's row (banners, feats screens): the AchievementPanel on row, with its labels and sprites.
+		static AchievementPanel AchievementRow(GameObject row) {
 			return Add<AchievementPanel>(row, a => {
 				a.NameLabel = Label(row, "Name"); a.DescriptionLabel = Label(row, "Description");
 				a.AchievementIcon = Sprite(row, "Icon"); a.BackgroundSprite = Sprite(row, "Background", "achievement_bg");

@@ -158,10 +158,7 @@ namespace Example {
 		static GameObject RowPrefab() {
 			GameObject p = Prefab("AchievementRow");
 			Add<UIDragPanelContents>(p);
-			Add<AchievementPanel>(p, a => {
-				a.NameLabel = Label(p, "Name"); a.DescriptionLabel = Label(p, "Description");
-				a.AchievementIcon = Sprite(p, "Icon"); a.BackgroundSprite = Sprite(p, "Background", "achievement_bg");
-			});
+			AchievementRow(p);
 			return p;
 		}
 

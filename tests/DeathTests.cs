@@ -13,24 +13,17 @@ public class DeathTests {
 	// A fresh start with the tutorial switched off in Options (which lays the path, on the given seed if any), back at the
 	// start screen; debugKeys is GameMaster's inspector flag.
 	static Play Staged(bool debugKeys = false, int seed = 0) {
-		Play p = new Play();
-		GameMaster.SharedInstance.DebugKeys = debugKeys;
+		Play p = new Play(debugKeys: debugKeys);
 		p.Do("click MenuButton", "step 120", "click OptionsButton", "step 30");
 		if (seed != 0) UnityEngine.Random.InitState(seed);
 		return p.Do("click TutorialCheck", "step 5", "click BackButton", "step 30", "click PlayButton", "step 120");
 	}
 
-	// Steps one frame at a time until done holds, at most max frames.
-	static bool Until(Play p, Func<bool> done, int max = 3000) {
-		for (int i = 0; i < max && !done(); i++) p.Do("step 1");
-		return done();
-	}
-
 	// Runs with no steering until the knight dies for good, then waits for the game-over screen's auto restart.
 	static void RunToGameOverScreen(Play p) {
 		p.Do("click StartButton");
-		Assert.True(Until(p, () => Mode == GameMaster.GameMode.GameOver, 4000));
-		Assert.True(Until(p, () => Mode == GameMaster.GameMode.Menu, 400));
+		Assert.True(p.Until(() => Mode == GameMaster.GameMode.GameOver, 4000));
+		Assert.True(p.Until(() => Mode == GameMaster.GameMode.Menu, 400));
 		p.Do("step 90");
 	}
 
@@ -38,7 +31,7 @@ public class DeathTests {
 	public void TheTutorialsSpikeTrapRisesAndKillsTheKnightWhoDoesNotJump() {
 		using (Play play = new Play()) {
 			play.Do("click StartButton");
-			Assert.True(Until(play, Dead));
+			Assert.True(play.Until(Dead));
 			Spikes spikes = Knight.currentTile.Visualization.GetComponentInChildren<Spikes>();
 			Assert.NotNull(spikes);
 			Assert.True(spikes.Deployed || spikes.Deploying);
@@ -53,7 +46,7 @@ public class DeathTests {
 		for (int seed = 1; ; seed++) {
 			using (Play play = Staged(true, seed)) {
 				play.Do("key L", "click StartButton");	// Not Dying equipped
-				Assert.True(Until(play, Dead));
+				Assert.True(play.Until(Dead));
 				// The seeded paths differ: one where the knight gets past the first hazard and runs off a turn (no tile ahead) is wanted.
 				if (Knight.nextTile != null && seed < 30) continue;
 				Assert.Null(Knight.nextTile);
@@ -64,7 +57,7 @@ public class DeathTests {
 				Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-35"));
 				// The potion was the one source: the next death ends the run.
 				float revivedAt = Knight.distanceTraveled;
-				Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 4000));
+				Assert.True(play.Until(() => Mode == GameMaster.GameMode.GameOver, 4000));
 				Assert.True(Knight.distanceTraveled > revivedAt);
 				Assert.Equal(Character.CharacterMode.Dead, Knight.Mode);
 				return;
@@ -82,12 +75,12 @@ public class DeathTests {
 			// Insane Speed starts the run in Mana Madness; Not Dying brings the knight back once.
 			play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
 			UILabel banner = MidRunAchievement.SharedInstance.mypanel.NameLabel;
-			Assert.True(Until(play, () => banner.text == "NEW BEST DISTANCE!", 2000));
+			Assert.True(play.Until(() => banner.text == "NEW BEST DISTANCE!", 2000));
 			Assert.Contains("You beat your best distance of 201!", play.Screen);
-			Assert.True(Until(play, () => banner.text == "NEW HIGH SCORE!", 2000));
+			Assert.True(play.Until(() => banner.text == "NEW HIGH SCORE!", 2000));
 			Assert.Contains("You beat your high score of 1501!", play.Screen);
 			Assert.True(Knight.Score >= 2.5f * Knight.distanceTraveled);
-			Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 3000));
+			Assert.True(play.Until(() => Mode == GameMaster.GameMode.GameOver, 3000));
 			score = Knight.Score;
 			int distance = (int)Knight.distanceTraveled;
 			play.Do("step 130", "key Return", "step 5");
@@ -101,7 +94,7 @@ public class DeathTests {
 	public void ReturnAfterDeathShowsTheRunsResultsAndRunAgainStartsAnother() {
 		using (Play play = Staged()) {
 			play.Do("click StartButton");
-			Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver));
+			Assert.True(play.Until(() => Mode == GameMaster.GameMode.GameOver));
 			play.Do("key Return", "step 5");	// too soon: a restart is allowed after 2 s
 			Assert.Equal(GameMaster.GameMode.GameOver, Mode);
 			play.Do("step 120", "key Return", "step 150");
@@ -152,13 +145,13 @@ public class DeathTests {
 				// Mana Madness (Insane Speed) and a revival (Not Dying) carry the knight further down the random path.
 				play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
 				// The knight keeps to the middle lane: try again when no collectible lay in it before the run ended.
-				Until(play, () => Knight.CollectablesThisRun.Count > 0 || Mode == GameMaster.GameMode.GameOver, 4000);
+				play.Until(() => Knight.CollectablesThisRun.Count > 0 || Mode == GameMaster.GameMode.GameOver, 4000);
 				if (Knight.CollectablesThisRun.Count == 0 && attempt < 7) continue;
 				Assert.NotEmpty(Knight.CollectablesThisRun);
 				Collectible.CollectibleType type = Knight.CollectablesThisRun[0];
 				Assert.Contains(type, Store.Collectibles);
 				Assert.True(CollectibleFanfare.SharedInstance.gameObject.active);
-				Assert.True(Until(play, () => Mode == GameMaster.GameMode.GameOver, 4000));
+				Assert.True(play.Until(() => Mode == GameMaster.GameMode.GameOver, 4000));
 				play.Do("step 130", "key Return", "step 150");
 				Assert.Contains("[PostRunFeatsGUI]", play.Screen);
 				Assert.DoesNotContain("[GameOverGUI]", play.Screen);
@@ -180,7 +173,7 @@ public class DeathTests {
 			UILabel banner = MidRunAchievement.SharedInstance.mypanel.NameLabel;
 			// Mana Madness comes at the start, Back from the Dead on the revival; the bounty's banner tells of its reward.
 			foreach (string name in new[] { "Mana Madness", "Back from the Dead" }) {
-				Assert.True(Until(play, () => banner.text == name, 3000));
+				Assert.True(play.Until(() => banner.text == name, 3000));
 				Assert.Equal(name == bounty.Name, play.Screen.Contains("You earned 100 bonus loot!"));
 			}
 			Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-21"));
@@ -197,7 +190,7 @@ public class DeathTests {
 			Assert.True(Knight.ManaMad);
 			Assert.Equal(0, PotionManager.SharedInstance.GetPotionQuantity(PotionManager.PotionTypes.InsaneSpeed));
 			// Every 100 m the pouch has the knight drink one more potion, told on the proc panel.
-			Assert.True(Until(play, () => Knight.distanceTraveled >= 100, 2000));
+			Assert.True(play.Until(() => Knight.distanceTraveled >= 100, 2000));
 			play.Do("step 2");
 			Assert.Matches("Potion of .* Chugged!", play.Screen);
 			// The chugged potion joins the equipped one among the potions this run used.

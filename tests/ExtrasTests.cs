@@ -7,28 +7,6 @@ using Prime31;
 using Xunit;
 
 public class ExtrasTests {
-	// A start with the host's options, as Play starts it (fresh data folder unless given, 150 frames).
-	sealed class Launch : IDisposable {
-		internal readonly string Data;
-		readonly StringWriter log = new StringWriter();
-		readonly TextWriter stdout = Console.Out;
-		internal Launch(bool debugKeys = false, float abTest = 0f, bool facebook = false) {
-			Data = Directory.CreateTempSubdirectory("game").FullName;
-			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
-			Console.SetOut(log);
-			Host.Reset();
-			Example.Game.Start(debugKeys, abTest, facebook);
-			Do("step 150");
-		}
-		internal Launch Do(params string[] commands) {
-			foreach (string c in commands) Example.Game.Command(c, log);
-			return this;
-		}
-		internal string Log { get { return log.ToString(); } }
-		internal string Screen { get { return Example.Game.Screen(); } }
-		public void Dispose() { Console.SetOut(stdout); }
-	}
-
 	static readonly string[] ToMenu = { "click MenuButton", "step 120" };
 	// Switches the tutorial off in the options and starts a run from the menu.
 	static readonly string[] RunWithoutTutorial = { "click MenuButton", "step 120", "click OptionsButton", "step 30", "click TutorialCheck",
@@ -306,7 +284,7 @@ public class ExtrasTests {
 
 	[Fact]
 	public void ABTestEndsTheRunWithAFreshProfileAndOpensTheSurvey() {
-		using (Launch game = new Launch(abTest: 5f)) {
+		using (Play game = new Play(abTest: 5f)) {
 			Profile.AddLoot(900);
 			game.Do("click StartButton", "step 400");
 			Assert.Equal("ABTestScene", Application.s_LoadedLevelName);
@@ -341,7 +319,7 @@ public class ExtrasTests {
 			plain.Do("key F", "key Alpha1");
 			Assert.Equal(0, Profile.GetUpgradeLevelForChainType(UpgradeChain.UpgradeType.Weapon));
 		}
-		using (Launch game = new Launch(debugKeys: true)) {
+		using (Play game = new Play(debugKeys: true)) {
 			game.Do("key F", "key L", "key Alpha1", "key Alpha1");
 			Assert.Equal(2, Profile.GetUpgradeLevelForChainType(UpgradeChain.UpgradeType.Weapon));
 			Assert.Contains(Profile.GetPotionQuantities(), p => p.potionType == PotionManager.PotionTypes.Fireball && p.Quantity == 1);
@@ -350,7 +328,7 @@ public class ExtrasTests {
 	}
 
 	// Steps frames until the server stand-in's answer has arrived (at most 5 s).
-	static void Until(Launch game, Func<bool> done) {
+	static void Until(Play game, Func<bool> done) {
 		for (int i = 0; i < 500 && !done(); i++) {
 			System.Threading.Thread.Sleep(10);
 			game.Do("step 1");
@@ -366,7 +344,7 @@ public class ExtrasTests {
 		probe.Stop();
 		Environment.SetEnvironmentVariable("GAME_PAGE_URL", "http://127.0.0.1:" + port + "/");
 		try {
-			using (Launch game = new Launch(facebook: true)) {
+			using (Play game = new Play(facebook: true)) {
 				FacebookProducts shop = FacebookProducts.instance;
 				Until(game, () => shop.initialised);
 				Assert.Equal(3, shop.products.Count);

@@ -11,15 +11,15 @@ sealed class Play : IDisposable {
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter stdout = Console.Out;
 
-	// A start of the game; a second start on the same data folder finds what the first saved.
-	internal Play(string data = null) {
+	// A start of the game with the host's options; a second start on the same data folder finds what the first saved.
+	internal Play(string data = null, bool debugKeys = false, float abTest = 0f, bool facebook = false) {
 		Data = data ?? Directory.CreateTempSubdirectory("game").FullName;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
 		Console.SetOut(log);
 		Host.Reset();
 		GoogleIAB.ResetState();
 		UnityEngine.Random.InitState(1);	// the same path each time
-		Example.Game.Start();
+		Example.Game.Start(debugKeys, abTest, facebook);
 		Do("step 150");
 	}
 
@@ -27,6 +27,12 @@ sealed class Play : IDisposable {
 	internal Play Do(params string[] commands) {
 		foreach (string c in commands) Example.Game.Command(c, log);
 		return this;
+	}
+
+	// Steps one frame at a time until done holds, at most max frames.
+	internal bool Until(Func<bool> done, int max = 3000) {
+		for (int i = 0; i < max && !done(); i++) Do("step 1");
+		return done();
 	}
 
 	internal string Log { get { return log.ToString(); } }

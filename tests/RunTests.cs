@@ -24,20 +24,11 @@ public class RunTests {
 		return play;
 	}
 
-	// Steps until done holds (true) or max frames pass (false).
-	static bool RunUntil(Play play, Func<bool> done, int max) {
-		for (int i = 0; i < max; i++) {
-			if (done()) return true;
-			play.Do("step 1");
-		}
-		return done();
-	}
-
 	// Shifts lane by lane with the arrow keys.
 	static void Steer(Play play, Character.Lane lane) {
 		while (Knight.CurrentLane != lane) {
 			play.Do(lane < Knight.CurrentLane ? "key LeftArrow" : "key RightArrow", "step 1");
-			Assert.True(RunUntil(play, () => !Knight.isChangingLanes, 120));
+			Assert.True(play.Until(() => !Knight.isChangingLanes, 120));
 		}
 	}
 
@@ -77,21 +68,21 @@ public class RunTests {
 	public void KeysAndSwipesShiftLanesJumpAndSlide() {
 		using (Play play = Veteran()) {
 			play.Do("click StartButton", "step 125", "key LeftArrow", "step 1");
-			Assert.True(RunUntil(play, () => !Knight.isChangingLanes, 120));
+			Assert.True(play.Until(() => !Knight.isChangingLanes, 120));
 			Assert.Equal(Character.Lane.Left, Knight.CurrentLane);
 			Assert.True(Knight.CharacterStage.transform.position.x < -3f);
 			play.Do("swipe right", "step 1");
-			Assert.True(RunUntil(play, () => !Knight.isChangingLanes, 120));
+			Assert.True(play.Until(() => !Knight.isChangingLanes, 120));
 			Assert.Equal(Character.Lane.Middle, Knight.CurrentLane);
 			Assert.Equal(0f, Knight.CharacterStage.transform.position.x, 2);
 			// A jump rises off the floor and lands; a slide lasts its second.
 			play.Do("key UpArrow", "step 20");
 			Assert.True(Knight.IsJumping());
 			Assert.True(Knight.HeightAboveGround > 2f);
-			Assert.True(RunUntil(play, () => !Knight.IsJumping(), 60));
+			Assert.True(play.Until(() => !Knight.IsJumping(), 60));
 			play.Do("swipe down", "step 1");
 			Assert.True(Knight.isSliding());
-			Assert.True(RunUntil(play, () => !Knight.isSliding(), 70));
+			Assert.True(play.Until(() => !Knight.isSliding(), 70));
 			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
 			Assert.Equal(0, Debug.s_ErrorCount);
 		}
@@ -103,9 +94,9 @@ public class RunTests {
 	public void ATurnIsTakenOnlyWhereTheStepPassesATurnTilesNodes() {
 		using (Play play = new Play()) {
 			play.Do("click StartButton");
-			Assert.True(RunUntil(play, () => Knight.transform.position.z >= 329f, 2000));
+			Assert.True(play.Until(() => Knight.transform.position.z >= 329f, 2000));
 			play.Do("key UpArrow");	// over the spikes
-			Assert.True(RunUntil(play, () => Knight.currentTile != null && Knight.currentTile.TileClass == PathTile.TileClassification.RTurn, 600));
+			Assert.True(play.Until(() => Knight.currentTile != null && Knight.currentTile.TileClass == PathTile.TileClassification.RTurn, 600));
 			PathTile turn = Knight.currentTile;
 			Vector3 centre = turn.transform.position;
 			play.Do("key RightArrow");
@@ -121,9 +112,9 @@ public class RunTests {
 			Assert.True(turn.TurnPerformed);
 			// Then the left turn, swiped from the middle lane, comes out in the left lane of the new way.
 			play.Do("key LeftArrow");
-			Assert.True(RunUntil(play, () => Knight.currentTile != null && Knight.currentTile.TileClass == PathTile.TileClassification.LTurn, 400));
+			Assert.True(play.Until(() => Knight.currentTile != null && Knight.currentTile.TileClass == PathTile.TileClassification.LTurn, 400));
 			play.Do("swipe left");
-			Assert.True(RunUntil(play, () => Knight.transform.forward.z > 0.99f, 60));
+			Assert.True(play.Until(() => Knight.transform.forward.z > 0.99f, 60));
 			Assert.Equal(Character.Lane.Left, Knight.CurrentLane);
 			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
 			Assert.Equal(0, Debug.s_ErrorCount);
@@ -147,7 +138,7 @@ public class RunTests {
 			// Run in a side lane clear of the pickup and of the barrels in the middle.
 			play.Do("click StartButton", "step 125");
 			Steer(play, LaneAt(pickup.position) == Character.Lane.Left ? Character.Lane.Right : Character.Lane.Left);
-			Assert.True(RunUntil(play, () => !tiles.Contains(third), 1000));
+			Assert.True(play.Until(() => !tiles.Contains(third), 1000));
 			Assert.True(first == null && third == null);
 			Assert.False(viz.gameObject.active);
 			Assert.True(InPool("TileVisualizations", viz, true));
@@ -177,7 +168,7 @@ public class RunTests {
 			Assert.True(loot.Count >= 4);
 			play.Do("click StartButton", "step 125");
 			Steer(play, trails[0].startLane);
-			Assert.True(RunUntil(play, () => Knight.transform.position.z > 50f, 900));
+			Assert.True(play.Until(() => Knight.transform.position.z > 50f, 900));
 			Assert.Equal(value, Knight.lootCollected);
 			Assert.Contains("Coins: " + value, play.Screen);
 			// Grabbed loot went back to the Loot pool: the trails hold none.
@@ -195,7 +186,7 @@ public class RunTests {
 	static void RunThrough(Play play, GameObject pickup) {
 		Vector3 at = pickup.transform.position;
 		Steer(play, LaneAt(at));
-		Assert.True(RunUntil(play, () => Knight.transform.position.z > at.z + 1f, 900));
+		Assert.True(play.Until(() => Knight.transform.position.z > at.z + 1f, 900));
 	}
 
 	[Fact]
@@ -229,7 +220,7 @@ public class RunTests {
 			int blocks = Knight.ShieldBlocks;
 			Assert.Equal(StoreManager.GetShieldBlocks(), blocks);
 			Steer(play, Character.Lane.Middle);
-			Assert.True(RunUntil(play, () => Knight.transform.position.z > hazard.transform.position.z + 5f, 900));
+			Assert.True(play.Until(() => Knight.transform.position.z > hazard.transform.position.z + 5f, 900));
 			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
 			Assert.Equal(blocks - 1, Knight.ShieldBlocks);
 			Assert.Equal(1, Knight.ObstaclesSmashed);
@@ -247,15 +238,15 @@ public class RunTests {
 			Assert.True(at.y > 3f);	// out of reach but for a jump
 			play.Do("click StartButton", "step 125");
 			Steer(play, LaneAt(at));
-			Assert.True(RunUntil(play, () => Knight.transform.position.z > at.z - 9f, 900));
+			Assert.True(play.Until(() => Knight.transform.position.z > at.z - 9f, 900));
 			play.Do("key UpArrow");
-			Assert.True(RunUntil(play, () => Knight.transform.position.z > at.z + 1f, 120));
+			Assert.True(play.Until(() => Knight.transform.position.z > at.z + 1f, 120));
 			Assert.True(Knight.IsRampaging());
 			Assert.False(leg.active);
 			Assert.Equal(StoreManager.GetRampageMultiplier(), Knight.ScoreMultiplier);
 			// The barrels in the middle go down to the rampage, shield or not.
 			Steer(play, Character.Lane.Middle);
-			Assert.True(RunUntil(play, () => Knight.transform.position.z > 105f, 600));
+			Assert.True(play.Until(() => Knight.transform.position.z > 105f, 600));
 			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
 			Assert.Equal(1, Knight.ObstaclesSmashed);
 			// The smash's multiplier gain is scaled by the rampage's too.
@@ -269,16 +260,16 @@ public class RunTests {
 	public void ManaMadnessTakesTheTurnsByItself() {
 		using (Play play = new Play()) {
 			play.Do("click StartButton");
-			Assert.True(RunUntil(play, () => Knight.transform.position.z >= 329f, 2000));
+			Assert.True(play.Until(() => Knight.transform.position.z >= 329f, 2000));
 			play.Do("key UpArrow");	// over the spikes
-			Assert.True(RunUntil(play, () => Knight.transform.position.z >= 440f, 600));
+			Assert.True(play.Until(() => Knight.transform.position.z >= 440f, 600));
 			GameMaster.SharedInstance.DebugKeys = true;
 			play.Do("key M", "key M", "key M");
 			Assert.False(Knight.ManaMad);
 			play.Do("key M", "step 1");
 			Assert.True(Knight.ManaMad);
-			Assert.True(RunUntil(play, () => Knight.transform.forward.x > 0.99f, 200));
-			Assert.True(RunUntil(play, () => Knight.transform.forward.z > 0.99f, 400));
+			Assert.True(play.Until(() => Knight.transform.forward.x > 0.99f, 200));
+			Assert.True(play.Until(() => Knight.transform.forward.z > 0.99f, 400));
 			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
 			Assert.Equal(0, Debug.s_ErrorCount);
 		}
