@@ -78,8 +78,8 @@ namespace Example {
 			BuildTrinkets(trinkets);
 			BuildPotions(potions);
 			BuildAchievements(achieve, objectives);
-			BuildCameras(gameCam, menuCam);
 			BuildStartingArea(area);
+			BuildCameras(gameCam, menuCam);
 			BuildKnight(hero);
 			BuildPath(rules);
 			BuildTutorial(tutorial);
@@ -246,8 +246,6 @@ namespace Example {
 
 		// ---- cameras, starting area ----
 
-		static GameObject cameraStart, zoomedIn, zoomedOut;
-
 		static void BuildStartingArea(GameObject go) {
 			go.transform.position = new Vector3(0f, 0f, -10f);
 			StartingArea sa = startingArea;
@@ -257,9 +255,10 @@ namespace Example {
 			sa.MainMesh = Mesh(go, "starting_area");
 			sa.CroppedMesh = Mesh(go, "starting_area_cropped");
 			Box(Go("floor", go, new Vector3(0f, -0.5f, -10f), FloorLayer), Vector3.zero, new Vector3(20f, 1f, 20f));
-			cameraStart = Go("CameraStart", go, new Vector3(0f, 4f, 2f));
-			zoomedOut = Go("MenuZoomedOut", go, new Vector3(0f, 6f, -6f));
-			zoomedIn = Go("MenuZoomedIn", go, new Vector3(0f, 3f, -14f));
+			// Where the game camera starts and the menu camera's two poses.
+			gameCamera.CameraStartTransform = Go("CameraStart", go, new Vector3(0f, 4f, 2f)).transform;
+			menuCamera.ZoomedOutTransform = Go("MenuZoomedOut", go, new Vector3(0f, 6f, -6f)).transform;
+			menuCamera.ZoomedInTransform = Go("MenuZoomedIn", go, new Vector3(0f, 3f, -14f)).transform;
 		}
 
 		static void BuildCameras(GameObject gameCam, GameObject menuCam) {
@@ -271,8 +270,8 @@ namespace Example {
 			m.MainGameCamera = gameCamera;
 			m.GameMaster = master;
 			// The zoom tweens between the two poses report their ends to MenuGUICamera (ZoomedIn, ZoomedOut).
-			m.ZoomInEvent = Tween(menuCam, iTweenEvent.TweenType.MoveTo, "position", null, "time", 1f, "easetype", "easeInOutSine", "oncomplete", "ZoomedIn");
-			m.ZoomOutEvent = Tween(menuCam, iTweenEvent.TweenType.MoveTo, "position", null, "time", 1f, "easetype", "easeInOutSine", "oncomplete", "ZoomedOut");
+			m.ZoomInEvent = Tween(menuCam, iTweenEvent.TweenType.MoveTo, "position", m.ZoomedInTransform, "time", 1f, "easetype", "easeInOutSine", "oncomplete", "ZoomedIn");
+			m.ZoomOutEvent = Tween(menuCam, iTweenEvent.TweenType.MoveTo, "position", m.ZoomedOutTransform, "time", 1f, "easetype", "easeInOutSine", "oncomplete", "ZoomedOut");
 		}
 
 		// ---- the knight ----
@@ -367,11 +366,6 @@ namespace Example {
 			cc.CollideLayers = 1 << SolidLayer;
 			cc.WallCrackPrefab = Prefab("wall_crack");
 			Add<WallCrack>(cc.WallCrackPrefab, w => w.Feathers = Particles(cc.WallCrackPrefab, "feathers"));
-			gameCamera.CameraStartTransform = cameraStart.transform;
-			menuCamera.ZoomedInTransform = zoomedIn.transform;
-			menuCamera.ZoomedOutTransform = zoomedOut.transform;
-			menuCamera.ZoomInEvent.values["position"] = zoomedIn.transform;
-			menuCamera.ZoomOutEvent.values["position"] = zoomedOut.transform;
 		}
 
 		static GameObject Bone(string name, GameObject parent, float up) {
