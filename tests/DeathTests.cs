@@ -10,15 +10,6 @@ public class DeathTests {
 	static Progress Store { get { return ProgressManager.SharedInstance.GetProgressStore(); } }
 	static bool Dead() { return Knight.IsDead(); }
 
-	// A fresh start with the tutorial switched off in Options (which lays the path, on the given seed if any), back at the
-	// start screen; debugKeys is GameMaster's inspector flag.
-	static Play Staged(bool debugKeys = false, int seed = 0) {
-		Play p = new Play(debugKeys: debugKeys);
-		p.Do("click MenuButton", "step 120", "click OptionsButton", "step 30");
-		if (seed != 0) UnityEngine.Random.InitState(seed);
-		return p.Do("click TutorialCheck", "step 5", "click BackButton", "step 30", "click PlayButton", "step 120");
-	}
-
 	// Runs with no steering until the knight dies for good, then waits for the game-over screen's auto restart.
 	static void RunToGameOverScreen(Play p) {
 		p.Do("click StartButton");
@@ -44,7 +35,7 @@ public class DeathTests {
 	[Fact]
 	public void ADeathPastATurnWithTheNotDyingPotionRevivesTheKnightOnce() {
 		for (int seed = 1; ; seed++) {
-			using (Play play = Staged(true, seed)) {
+			using (Play play = new Play(debugKeys: true).WithoutTutorial(seed)) {
 				play.Do("key L", "click StartButton");	// Not Dying equipped
 				Assert.True(play.Until(Dead));
 				// The seeded paths differ: one where the knight gets past the first hazard and runs off a turn (no tile ahead) is wanted.
@@ -69,7 +60,7 @@ public class DeathTests {
 	public void BeatingTheStoredRecordsShowsBannersAndTheEndOfRunSavesTheNewRecords() {
 		string data;
 		int score;
-		using (Play play = Staged(true)) {
+		using (Play play = new Play(debugKeys: true).WithoutTutorial()) {
 			data = play.Data;
 			Store.HighScore = 1501; Store.HighestDistance = 201;	// an earlier run's records
 			// Insane Speed starts the run in Mana Madness; Not Dying brings the knight back once.
@@ -92,7 +83,7 @@ public class DeathTests {
 
 	[Fact]
 	public void ReturnAfterDeathShowsTheRunsResultsAndRunAgainStartsAnother() {
-		using (Play play = Staged()) {
+		using (Play play = new Play().WithoutTutorial()) {
 			play.Do("click StartButton");
 			Assert.True(play.Until(() => Mode == GameMaster.GameMode.GameOver));
 			play.Do("key Return", "step 5");	// too soon: a restart is allowed after 2 s
@@ -109,7 +100,7 @@ public class DeathTests {
 
 	[Fact]
 	public void AfterARunWithNoPromotionTheReviewPromptIsAsked() {
-		using (Play play = Staged()) {
+		using (Play play = new Play().WithoutTutorial()) {
 			Assert.DoesNotContain("review request", play.Log);
 			RunToGameOverScreen(play);
 			Assert.Contains("review request \"Tell Us What You Think!\"", play.Log);
@@ -118,7 +109,7 @@ public class DeathTests {
 
 	[Fact]
 	public void TheFirstRunOfTheDayGivesAFreePotionOnce() {
-		using (Play play = Staged()) {
+		using (Play play = new Play().WithoutTutorial()) {
 			Assert.DoesNotContain("First run of the day!", play.Screen);
 			RunToGameOverScreen(play);
 			play.Do("click RunAgainButton", "step 120");
@@ -139,7 +130,7 @@ public class DeathTests {
 	[Fact]
 	public void ARareCollectibleIsPickedUpSavedAndShownAfterTheRun() {
 		for (int attempt = 0; ; attempt++) {
-			using (Play play = Staged(true)) {
+			using (Play play = new Play(debugKeys: true).WithoutTutorial()) {
 				// The rule manager's own debug switch places a collectible wherever a pickup may go (one in 1,000 tiles otherwise).
 				ProgressManager.SharedInstance.PickUpRuleManager.CollectibleSpamDebugMode = true;
 				// Mana Madness (Insane Speed) and a revival (Not Dying) carry the knight further down the random path.
@@ -162,7 +153,7 @@ public class DeathTests {
 
 	[Fact]
 	public void EarnedAchievementsShowMidRunAndTheOfferedBountyPaysItsLoot() {
-		using (Play play = Staged(true)) {
+		using (Play play = new Play(debugKeys: true).WithoutTutorial()) {
 			// A seasoned profile: every bounty done but Mana Madness and Back from the Dead.
 			foreach (Achievement a in ObjectiveManager.SharedInstance.AchievementsToSuggest)
 				if (a.Identifier != "A-21" && a.Identifier != "A-35") ProgressManager.SharedInstance.AddProgressToAchievement(a.Identifier, a.NumberToComplete, false);
@@ -184,7 +175,7 @@ public class DeathTests {
 
 	[Fact]
 	public void EquippedPotionsAndThePotionPouchActDuringTheRun() {
-		using (Play play = Staged(true)) {
+		using (Play play = new Play(debugKeys: true).WithoutTutorial()) {
 			TrinketManager.SharedInstance.UnlockTrinket(TrinketManager.TrinketType.PouchOPotions);	// bought earlier
 			play.Do("key J", "click EquipInsaneSpeed", "click EquipPouchOPotions", "step 2", "click StartButton", "step 60");
 			Assert.True(Knight.ManaMad);

@@ -8,10 +8,6 @@ using Xunit;
 
 public class ExtrasTests {
 	static readonly string[] ToMenu = { "click MenuButton", "step 120" };
-	// Switches the tutorial off in the options and starts a run from the menu.
-	static readonly string[] RunWithoutTutorial = { "click MenuButton", "step 120", "click OptionsButton", "step 30", "click TutorialCheck",
-		"click BackButton", "step 10", "click PlayButton", "step 120", "click StartButton" };
-
 	static ProgressManager Profile { get { return ProgressManager.SharedInstance; } }
 	static string Xml(Progress p) {
 		StringWriter w = new StringWriter();
@@ -155,7 +151,7 @@ public class ExtrasTests {
 		float distance;
 		using (Play first = new Play()) {
 			data = first.Data;
-			first.Do(RunWithoutTutorial).Do("step 660", "pause");
+			first.WithoutTutorial().Do("click StartButton", "step 660", "pause");
 			Assert.Contains("We went 50 meters...save, save!", first.Log);
 			distance = Character.SharedInstance.distanceTraveled;
 			first.Do("quit");
@@ -193,7 +189,7 @@ public class ExtrasTests {
 	[Fact]
 	public void QuitRunAsksThenEndsTheRunOnTheGameOverScreen() {
 		using (Play play = new Play()) {
-			play.Do(RunWithoutTutorial).Do("step 300", "press PauseButton", "step 5", "click QuitRunButton", "step 5", "click No", "step 5");
+			play.WithoutTutorial().Do("click StartButton", "step 300", "press PauseButton", "step 5", "click QuitRunButton", "step 5", "click No", "step 5");
 			Assert.StartsWith("mode: Running (paused)", play.Screen);
 			play.Do("click QuitRunButton", "step 5", "click Yes", "step 5");
 			Assert.StartsWith("mode: Menu", play.Screen);
@@ -255,7 +251,7 @@ public class ExtrasTests {
 		FacebookAndroid.session = true;
 		try {
 			using (Play play = new Play()) {
-				play.Do(RunWithoutTutorial).Do("step 300", "press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 5");
+				play.WithoutTutorial().Do("click StartButton", "step 300", "press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 5");
 				Assert.Contains("Score write to Facebook success!", play.Log);
 				Assert.Equal(Character.SharedInstance.LastRunScore, Profile.GetProgressStore().HighFBScore);
 				Assert.Equal(Facebook.userId + "/scores", Assert.Single(Facebook.posts).Key);
@@ -272,7 +268,7 @@ public class ExtrasTests {
 	[Fact]
 	public void TheRunIsRecordedAndTheReplayButtonShowsEveryplay() {
 		using (Play play = new Play()) {
-			play.Do(RunWithoutTutorial).Do("step 60");
+			play.WithoutTutorial().Do("click StartButton", "step 60");
 			Assert.True(Everyplay.SharedInstance.IsRecording());
 			play.Do("step 240", "press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 300");
 			Assert.False(Everyplay.SharedInstance.IsRecording());
@@ -302,7 +298,7 @@ public class ExtrasTests {
 			Assert.Contains("PromotionManager stand-in: initialize (offer wall enabled)", play.Log);
 			play.Do("step 60", "click FreeLootButton");
 			Assert.Contains("show offer wall", play.Log);
-			play.Do(RunWithoutTutorial).Do("step 300", "press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 5");
+			play.WithoutTutorial().Do("click StartButton", "step 300", "press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 5");
 			Assert.Contains("fetch and cache offers", play.Log);
 			Assert.Contains("no promotion to show", play.Log);
 			Assert.Contains("review request", play.Log);

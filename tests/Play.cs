@@ -1,5 +1,6 @@
 // Starts the game as the example host does, on a fresh data folder, and drives it with the host's typed commands.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -26,6 +27,24 @@ sealed class Play : IDisposable {
 	// Runs the host's commands, one a line; the log and the command output are in Log.
 	internal Play Do(params string[] commands) {
 		foreach (string c in commands) Example.Game.Command(c, log);
+		return this;
+	}
+
+	// The player turns the tutorial off in the options, which lays a new path (after seeding the random numbers, when a seed
+	// is given), and goes back to the start screen. With a wish, the option is turned on and off again on seeds 1, 2, ...
+	// until the first tiles hold what the test needs.
+	internal Play WithoutTutorial(int seed = 0, Func<List<PathTile>, bool> wish = null) {
+		Do("click MenuButton", "step 120", "click OptionsButton", "step 30");
+		if (seed != 0) UnityEngine.Random.InitState(seed);
+		Do("click TutorialCheck", "step 5");
+		for (int s = 1; wish != null && !wish(PathMaster.SharedInstance.AllTiles); s++) {
+			Assert.True(s < 300, "no path fits");
+			Do("click TutorialCheck");
+			UnityEngine.Random.InitState(s);
+			Do("click TutorialCheck");
+		}
+		Do("click BackButton", "step 30", "click PlayButton", "step 120");
+		Assert.False(TutorialManager.SharedInstance.TutorialMode);
 		return this;
 	}
 

@@ -8,22 +8,6 @@ using Xunit;
 public class RunTests {
 	static Character Knight { get { return Character.SharedInstance; } }
 
-	// A player who turned the tutorial off in the options, back at the start. With a wish, the option is turned on and off
-	// again (each turn-off lays a new path) on seeds 1, 2, ... until the first tiles hold what the test needs.
-	static Play Veteran(Func<List<PathTile>, bool> wish = null) {
-		Play play = new Play();
-		play.Do("click MenuButton", "step 120", "click OptionsButton", "step 30", "click TutorialCheck", "step 5");
-		for (int seed = 1; wish != null && !wish(PathMaster.SharedInstance.AllTiles); seed++) {
-			Assert.True(seed < 300, "no path fits");
-			play.Do("click TutorialCheck");
-			UnityEngine.Random.InitState(seed);
-			play.Do("click TutorialCheck");
-		}
-		play.Do("click BackButton", "step 30", "click PlayButton", "step 120");
-		Assert.False(TutorialManager.SharedInstance.TutorialMode);
-		return play;
-	}
-
 	// Shifts lane by lane with the arrow keys.
 	static void Steer(Play play, Character.Lane lane) {
 		while (Knight.CurrentLane != lane) {
@@ -40,7 +24,7 @@ public class RunTests {
 	[Fact]
 	public void StartingARunOpensTheDoorsDrinksEquippedPotionsAndLocksInputTwoSeconds() {
 		string data;
-		using (Play play = Veteran()) {
+		using (Play play = new Play().WithoutTutorial()) {
 			data = play.Data;
 			PotionManager.SharedInstance.AddPotionToInventory(PotionManager.PotionTypes.Valor, 2);
 			play.Do("click EquipValor", "step 5");
@@ -66,7 +50,7 @@ public class RunTests {
 
 	[Fact]
 	public void KeysAndSwipesShiftLanesJumpAndSlide() {
-		using (Play play = Veteran()) {
+		using (Play play = new Play().WithoutTutorial()) {
 			play.Do("click StartButton", "step 125", "key LeftArrow", "step 1");
 			Assert.True(play.Until(() => !Knight.isChangingLanes, 120));
 			Assert.Equal(Character.Lane.Left, Knight.CurrentLane);
@@ -128,7 +112,7 @@ public class RunTests {
 	// J04, and issue 3: a pickup PickUpRuleManager spawned from the PickUps pool goes back to it with its tile.
 	[Fact]
 	public void ThePathGrowsAheadAndPassedTilesGoBackToThePools() {
-		using (Play play = Veteran(t => t.Count == 6 && t[3].pickup != null && t[5].TileClass == PathTile.TileClassification.Obstacle)) {
+		using (Play play = new Play().WithoutTutorial(wish: t => t.Count == 6 && t[3].pickup != null && t[5].TileClass == PathTile.TileClassification.Obstacle)) {
 			List<PathTile> tiles = PathMaster.SharedInstance.AllTiles;
 			List<PathTile> start = new List<PathTile>(tiles);
 			PathTile first = tiles[0], third = tiles[3];
@@ -158,7 +142,7 @@ public class RunTests {
 
 	[Fact]
 	public void LootAlongTheKnightsLaneIsGrabbedAndCounted() {
-		using (Play play = Veteran(t => t.Count == 6 && OneLaneTrail(t[1]) && OneLaneTrail(t[2]) && t[1].TreasureTrail.startLane == t[2].TreasureTrail.startLane)) {
+		using (Play play = new Play().WithoutTutorial(wish: t => t.Count == 6 && OneLaneTrail(t[1]) && OneLaneTrail(t[2]) && t[1].TreasureTrail.startLane == t[2].TreasureTrail.startLane)) {
 			List<PathTile> tiles = PathMaster.SharedInstance.AllTiles;
 			TreasureTrail[] trails = { tiles[1].TreasureTrail, tiles[2].TreasureTrail };
 			List<Loot> loot = new List<Loot>(trails[0].GetComponentsInChildren<Loot>());
@@ -191,7 +175,7 @@ public class RunTests {
 
 	[Fact]
 	public void RunningIntoASwordAndAManaCrystalArmsAndCharges() {
-		using (Play play = Veteran(t => t.Count == 6 && FloorPickup<Sword>(t[3]) && FloorPickup<ManaCrystal>(t[5])
+		using (Play play = new Play().WithoutTutorial(wish: t => t.Count == 6 && FloorPickup<Sword>(t[3]) && FloorPickup<ManaCrystal>(t[5])
 				&& LaneAt(t[5].pickup.transform.position) != Character.Lane.Middle)) {
 			List<PathTile> tiles = PathMaster.SharedInstance.AllTiles;
 			GameObject sword = tiles[3].pickup, crystal = tiles[5].pickup;
@@ -211,7 +195,7 @@ public class RunTests {
 
 	[Fact]
 	public void AShieldSmashesTheFirstObstacleOrTrapAndScores() {
-		using (Play play = Veteran(t => t.Count == 6 && FloorPickup<Shield>(t[3]) && (t[5].TileClass == PathTile.TileClassification.Obstacle
+		using (Play play = new Play().WithoutTutorial(wish: t => t.Count == 6 && FloorPickup<Shield>(t[3]) && (t[5].TileClass == PathTile.TileClassification.Obstacle
 				|| t[5].Visualization.VizTrapType == PathTile.GeneralTrapType.SpikeTrap))) {
 			PathTile hazard = PathMaster.SharedInstance.AllTiles[5];
 			AbstractDestroyable[] smashable = hazard.Visualization.GetComponentsInChildren<AbstractDestroyable>();
@@ -231,7 +215,7 @@ public class RunTests {
 
 	[Fact]
 	public void AJumpForTheTurkeyLegStartsARampageThatSmashesAndMultiplies() {
-		using (Play play = Veteran(t => t.Count == 6 && t[3].pickup != null && t[3].pickup.GetComponent<Rampage>() != null
+		using (Play play = new Play().WithoutTutorial(wish: t => t.Count == 6 && t[3].pickup != null && t[3].pickup.GetComponent<Rampage>() != null
 				&& t[5].TileClass == PathTile.TileClassification.Obstacle)) {
 			GameObject leg = PathMaster.SharedInstance.AllTiles[3].pickup;
 			Vector3 at = leg.transform.position;
