@@ -11,14 +11,14 @@ namespace UnityEngine {
 		internal bool loop;         // a looping clip plays until stopped
 		internal bool playing;
 		internal float startTime;
-		internal List<Transform> mixingTransforms = new List<Transform>();
 		float m_Speed = 1f;
 		int m_Layer;
 
 		public float speed { get { return m_Speed; } set { m_Speed = value; } }
 		public int layer { get { return m_Layer; } set { m_Layer = value; } }
 
-		public void AddMixingTransform(Transform mix) { mixingTransforms.Add(mix); }
+		// No blending here, so which bones a state moves does not matter.
+		public void AddMixingTransform(Transform mix) { }
 
 		internal float endTime { get { return loop || m_Speed == 0f ? float.PositiveInfinity : startTime + length / Math.Abs(m_Speed); } }
 	}

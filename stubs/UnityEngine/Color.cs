@@ -4,7 +4,6 @@ namespace UnityEngine {
 		public float r, g, b, a;
 
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		internal Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
@@ -12,8 +11,6 @@ namespace UnityEngine {
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		internal static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		internal static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		// Interpolates every channel, t clamped to [0,1].
 		public static Color Lerp(Color a, Color b, float t) {

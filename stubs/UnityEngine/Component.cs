@@ -17,15 +17,10 @@ namespace UnityEngine {
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
-		internal Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return m_GameObject.GetComponentsInChildren<T>(); }
 
-		internal void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-		internal void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-		internal void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		internal void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
@@ -64,11 +59,7 @@ namespace UnityEngine {
 			m_Coroutines.Clear();
 		}
 
-		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
-		internal void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-		internal void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
-		internal void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
-		internal bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
+		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time); }
 	}
 
 	// Reflection caches: the loop messages of each script type, message receivers by name, serializer defaults.
@@ -135,7 +126,7 @@ namespace UnityEngine {
 			Type type = c.GetType();
 			if (!s_Defaults.TryGetValue(type, out fields)) {
 				List<FieldInfo> list = new List<FieldInfo>();
-				foreach (FieldInfo f in Cloner.FieldsOf(type, typeof(Component))) {
+				foreach (FieldInfo f in Cloner.FieldsOf(type)) {
 					Type ft = f.FieldType;
 					bool coll = (ft.IsArray && ft.GetArrayRank() == 1) || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>));
 					if (coll && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) list.Add(f);

@@ -38,7 +38,7 @@ namespace UnityEngine {
 			m_Frame = Time.s_FrameCount;
 			bool more;
 			try { more = m_Routine.MoveNext(); }
-			catch (Exception e) { Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e); more = false; }
+			catch (Exception e) { Debug.LogException(e); more = false; }
 			if (!more || m_Stopped) {
 				m_Done = !m_Stopped;
 				m_Wait = null;

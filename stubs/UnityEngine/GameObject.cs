@@ -10,12 +10,10 @@ namespace UnityEngine {
 		internal bool m_ActiveSelf = true, m_Keep, m_Asset;
 		internal string m_Tag = "Untagged";
 
-		internal GameObject() : this("New Game Object") { }
-		internal GameObject(string name, params Type[] components) {
+		internal GameObject(string name) {
 			m_Name = name;
 			m_Transform = (Transform)Attach(new Transform());
 			PlayerLoop.s_Objects.Add(this);
-			foreach (Type t in components) AddComponent(t);
 		}
 		// A prefab asset: kept out of the scene (never awoken, found or updated), only instantiated.
 		internal GameObject(string name, bool asset) : this(name) { m_Asset = asset; }
@@ -29,22 +27,14 @@ namespace UnityEngine {
 
 		// Unity 4: `active` reads whether the object is active in the hierarchy; setting it sets this object only.
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		internal bool activeSelf { get { return m_ActiveSelf; } }
-		internal bool activeInHierarchy {
-			get {
-				for (GameObject g = this; ; g = g.m_Transform.m_Parent.m_GameObject) {
-					if (!g.m_ActiveSelf || g.m_Destroyed) return false;
-					if (g.m_Transform.m_Parent == null) return true;
-				}
-			}
-		}
+		internal bool activeInHierarchy { get { return ActiveRoot() != null; } }
 		// Active in the scene (not inside a prefab asset): what Awake, Update, coroutines and messages need.
-		internal bool Live {
-			get {
-				for (GameObject g = this; ; g = g.m_Transform.m_Parent.m_GameObject) {
-					if (!g.m_ActiveSelf || g.m_Destroyed) return false;
-					if (g.m_Transform.m_Parent == null) return !g.m_Asset;
-				}
+		internal bool Live { get { GameObject root = ActiveRoot(); return root != null && !root.m_Asset; } }
+		// The root when this object and all its parents are active (and not destroyed), else null.
+		GameObject ActiveRoot() {
+			for (GameObject g = this; ; g = g.m_Transform.m_Parent.m_GameObject) {
+				if (!g.m_ActiveSelf || g.m_Destroyed) return null;
+				if (g.m_Transform.m_Parent == null) return g;
 			}
 		}
 
@@ -122,10 +112,6 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-		internal static GameObject FindWithTag(string tag) {
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			List<GameObject> list = new List<GameObject>();
 			foreach (GameObject go in PlayerLoop.s_Objects) if (go.m_Tag == tag && go.Live) list.Add(go);
@@ -137,7 +123,6 @@ namespace UnityEngine {
 		internal void SendMessage(string methodName, object value, SendMessageOptions options) {
 			Report(Deliver(methodName, value), "SendMessage", methodName, options);
 		}
-		internal void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		internal void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		internal void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }

@@ -29,10 +29,8 @@ namespace UnityEngine {
 
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-		internal static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
-		internal static bool GetMouseButton(int button) { return button == 0 && s_Mouse; }
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static int touchCount { get { return s_Touches.Length; } }

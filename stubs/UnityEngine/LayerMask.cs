@@ -3,8 +3,6 @@ namespace UnityEngine {
 	public struct LayerMask {
 		int mask;
 
-		internal int value { get { return mask; } set { mask = value; } }
-
 		public static implicit operator int(LayerMask mask) { return mask.mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.mask = intVal; return m; }
 	}

@@ -6,7 +6,6 @@ namespace UnityEngine {
 		public const float PI = 3.14159274f;
 		public const float Infinity = float.PositiveInfinity;
 		public const float Rad2Deg = 57.29578f;
-		internal const float Deg2Rad = PI / 180f;
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
@@ -22,11 +21,7 @@ namespace UnityEngine {
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		// Halves round to the even integer, as in Unity.
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		internal static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		internal static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
-		internal static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
-		internal static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
-		internal static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+		static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) {
 			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);

@@ -79,7 +79,7 @@ namespace UnityEngine {
 				Object copy = original.ShallowCopy();
 				copy.m_Destroyed = false;
 				map[original] = copy;
-				foreach (FieldInfo f in FieldsOf(original.GetType(), typeof(object))) f.SetValue(copy, Copy(f.GetValue(original), map));
+				foreach (FieldInfo f in FieldsOf(original.GetType())) f.SetValue(copy, Copy(f.GetValue(original), map));
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -89,7 +89,7 @@ namespace UnityEngine {
 				Behaviour sb = p.Key as Behaviour;
 				if (sb != null) ((Behaviour)p.Value).m_Enabled = sb.m_Enabled;
 				if (p.Key is Transform) continue;
-				foreach (FieldInfo f in FieldsOf(p.Key.GetType(), typeof(Component))) f.SetValue(p.Value, Copy(f.GetValue(p.Key), map));
+				foreach (FieldInfo f in FieldsOf(p.Key.GetType())) f.SetValue(p.Value, Copy(f.GetValue(p.Key), map));
 			}
 			root.m_Name = src.m_Name + "(Clone)";
 			Transform st = src.m_Transform, rt = root.m_Transform;
@@ -118,12 +118,12 @@ namespace UnityEngine {
 			return dst;
 		}
 
-		// Instance fields declared from `type` up to (not including) `stop` (the engine's own base classes).
-		internal static FieldInfo[] FieldsOf(Type type, Type stop) {
+		// Instance fields declared from `type` up to (not including) the engine's own base classes.
+		internal static FieldInfo[] FieldsOf(Type type) {
 			FieldInfo[] fields;
 			if (s_Fields.TryGetValue(type, out fields)) return fields;
 			List<FieldInfo> list = new List<FieldInfo>();
-			for (Type t = type; t != null && t != stop && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
 				list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
 			return s_Fields[type] = list.ToArray();
 		}
@@ -157,7 +157,7 @@ namespace UnityEngine {
 			if (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsArray && !(t.Namespace ?? "").StartsWith("System")) {
 				object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				map[v] = c;
-				foreach (FieldInfo f in FieldsOf(t, typeof(object))) f.SetValue(c, Copy(f.GetValue(v), map));
+				foreach (FieldInfo f in FieldsOf(t)) f.SetValue(c, Copy(f.GetValue(v), map));
 				return c;
 			}
 			return v;

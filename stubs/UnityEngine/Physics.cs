@@ -197,8 +197,7 @@ namespace UnityEngine {
 			if (to == null) return;
 			to.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 			Rigidbody rb = AttachedRigidbody(to);
-			if (rb != null && rb.gameObject != to.gameObject && rb.gameObject.activeInHierarchy)
-				rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+			if (rb != null && rb.gameObject != to.gameObject) rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace UnityEngine {
 		internal static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>(), s_PendingStart = new List<MonoBehaviour>();
 		static readonly List<KeyValuePair<Object, double>> s_DestroyQueue = new List<KeyValuePair<Object, double>>();
-		sealed class Invocation { internal MonoBehaviour Owner; internal string Method; internal double Due; internal float Repeat; }
+		sealed class Invocation { internal MonoBehaviour Owner; internal string Method; internal double Due; }
 		static readonly List<Invocation> s_Invokes = new List<Invocation>();
 		static readonly List<GameObject> s_Deferred = new List<GameObject>();
 		static readonly List<KeyValuePair<string, AsyncOperation>> s_Loads = new List<KeyValuePair<string, AsyncOperation>>();
@@ -118,27 +118,20 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat) {
-			s_Invokes.Add(new Invocation { Owner = mb, Method = method, Due = Time.s_Time + Math.Max(0f, time), Repeat = repeat });
+		internal static void AddInvoke(MonoBehaviour mb, string method, float time) {
+			s_Invokes.Add(new Invocation { Owner = mb, Method = method, Due = Time.s_Time + Math.Max(0f, time) });
 		}
-		internal static void CancelInvoke(MonoBehaviour mb, string method) {
-			s_Invokes.RemoveAll(v => v.Owner == (object)mb && (method == null || v.Method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method) {
-			return s_Invokes.Exists(v => v.Owner == (object)mb && v.Method == method);
-		}
+		// The due calls (those added meanwhile wait for the next frame); a destroyed owner's calls are dropped.
 		static void RunInvokes() {
-			int n = s_Invokes.Count;
-			for (int i = 0; i < n && i < s_Invokes.Count; i++) {
-				Invocation v = s_Invokes[i];
-				if (v.Owner.m_Destroyed) { v.Repeat = -2f; continue; }
-				if (Time.s_Time + 1e-6 < v.Due) continue;
+			Predicate<Invocation> over = v => v.Owner.m_Destroyed || Time.s_Time + 1e-6 >= v.Due;
+			List<Invocation> due = s_Invokes.FindAll(over);
+			s_Invokes.RemoveAll(over);
+			foreach (Invocation v in due) {
+				if (v.Owner.m_Destroyed) continue;
 				MethodInfo m = Reflect.Receiver(v.Owner.GetType(), v.Method, null);
-				if (v.Repeat > 0f) v.Due += v.Repeat; else v.Repeat = -2f;
 				if (m != null && m.GetParameters().Length == 0) Call(v.Owner, m, null);
 				else Debug.LogError("Trying to Invoke method: " + v.Owner.GetType().Name + "." + v.Method + " couldn't be called.");
 			}
-			s_Invokes.RemoveAll(v => v.Repeat == -2f);
 		}
 
 		internal static void ScheduleDestroy(Object obj, float t) {
@@ -158,11 +151,11 @@ namespace UnityEngine {
 		// Destroys at once: OnDisable then OnDestroy for the scripts of the whole hierarchy, then all of it is null.
 		internal static void DestroyNow(Object obj) {
 			if (!Object.Alive(obj) || obj.m_Dying) return;
+			if (obj is Transform) { Debug.LogError("Destroying the Transform component is not permitted; destroy the GameObject."); return; }
 			obj.m_Dying = s_Dirty = true;
 			GameObject go = obj as GameObject;
 			Component comp = obj as Component;
 			if (go == null && comp == null) { obj.m_Destroyed = true; return; }
-			if (comp is Transform) { comp.m_Dying = false; Debug.LogError("Destroying the Transform component is not permitted; destroy the GameObject."); return; }
 			List<Component> comps = new List<Component>();
 			if (go != null) Gather(go, comps); else comps.Add(comp);
 			foreach (Component c in comps) {

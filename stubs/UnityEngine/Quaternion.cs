@@ -21,7 +21,6 @@ namespace UnityEngine {
 		public static Quaternion Euler(Vector3 euler) {
 			return AngleAxis(euler.y, Vector3.up) * AngleAxis(euler.x, Vector3.right) * AngleAxis(euler.z, Vector3.forward);
 		}
-		internal static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
 
 		// Euler angles (degrees, each in [0,360)) such that Euler(eulerAngles) == this.
 		internal Vector3 eulerAngles {
@@ -43,7 +42,6 @@ namespace UnityEngine {
 				}
 				return new Vector3(Deg(ex), Deg(ey), Deg(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Deg(double rad) {

@@ -9,7 +9,7 @@ namespace UnityEngine {
 		internal static void InitState(int seed) { rng = new System.Random(seed); }
 
 		// A float in [0,1], both ends included.
-		internal static float value { get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
+		static float value { get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
 
 		// A float in [min,max], both ends included.
 		public static float Range(float min, float max) { return min + (max - min) * value; }
@@ -19,16 +19,6 @@ namespace UnityEngine {
 			if (min == max) return min;
 			if (max > min) return rng.Next(min, max);
 			return max + 1 + rng.Next(0, min - max);
-		}
-
-		// A point inside (or on) the sphere of radius 1.
-		internal static Vector3 insideUnitSphere {
-			get {
-				while (true) {
-					Vector3 p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					if (p.sqrMagnitude <= 1f) return p;
-				}
-			}
 		}
 	}
 }

@@ -55,7 +55,6 @@ namespace UnityEngine {
 
 		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
-		internal Transform GetChild(int index) { return m_Children[index]; }
 
 		// Child by name or by path "a/b".
 		internal Transform Find(string name) {
@@ -79,7 +78,6 @@ namespace UnityEngine {
 			return new Vector3(Div(p.x, m_LocalScale.x), Div(p.y, m_LocalScale.y), Div(p.z, m_LocalScale.z));
 		}
 		internal Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		internal Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 worldPosition) {

@@ -39,7 +39,7 @@ namespace UnityEngine {
 
 		public void Dispose() { }
 
-		internal static Uri Resolve(string url) {
+		static Uri Resolve(string url) {
 			string page = Environment.GetEnvironmentVariable("GAME_PAGE_URL");
 			if (string.IsNullOrEmpty(page)) page = "http://127.0.0.1:8765/";
 			return url.Contains("://") ? new Uri(url) : new Uri(new Uri(page), url);
