@@ -11,7 +11,7 @@ namespace UnityEngine {
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
 	}
 
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
 	public struct Touch {
 		Vector2 m_Position;

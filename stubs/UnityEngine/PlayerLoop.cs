@@ -73,12 +73,12 @@ namespace UnityEngine {
 			}
 		}
 
-		static void Run(int kind) {
+		// FixedUpdate, Update or LateUpdate of the started, enabled scripts (those awoken during the pass wait for the next).
+		static void Run(Func<Reflect.Messages, MethodInfo> message) {
 			int n = s_Behaviours.Count;
 			for (int i = 0; i < n; i++) {
 				MonoBehaviour mb = s_Behaviours[i];
-				Reflect.Messages msgs = mb.Messages;
-				MethodInfo m = kind == 0 ? msgs.FixedUpdate : kind == 1 ? msgs.Update : msgs.LateUpdate;
+				MethodInfo m = message(mb.Messages);
 				if (m != null && mb.m_Started && !mb.m_Destroyed && mb.m_Enabled && mb.m_GameObject.Live) Call(mb, m, null);
 			}
 		}
@@ -92,13 +92,13 @@ namespace UnityEngine {
 				while (Time.s_FixedTime + Time.FrameStep <= Time.s_Time + 1e-6) {
 					Time.s_FixedTime += Time.FrameStep;
 					Time.s_InFixedStep = true;
-					try { Run(0); Physics.Step(); } finally { Time.s_InFixedStep = false; }
+					try { Run(m => m.FixedUpdate); Physics.Step(); } finally { Time.s_InFixedStep = false; }
 				}
 				RunStarts();
-				Run(1);
+				Run(m => m.Update);
 				Coroutine.Pass(false);
 				RunInvokes();
-				Run(2);
+				Run(m => m.LateUpdate);
 				Coroutine.Pass(true);
 				ProcessDestroyQueue();
 				while (s_Loads.Count > 0) {

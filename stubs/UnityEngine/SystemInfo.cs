@@ -5,9 +5,9 @@ using System.Security.Cryptography;
 using System.Text;
 
 namespace UnityEngine {
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum DeviceType { Unknown = 0, Desktop = 3 }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
 	public sealed class SystemInfo {
 		public static string deviceModel { get { return RuntimeInformation.OSDescription; } }
