@@ -27,24 +27,20 @@ namespace UnityEngine {
 			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
 		}
 
-		// Critically damped spring (exp approximated by a polynomial); the change is limited to maxSpeed * smoothTime
-		// and the result never overshoots target.
+		// A critically damped spring towards target, settling in about smoothTime: the exact motion over the step of
+		// x'' = -w*w*x - 2*w*x' with w = 2 / smoothTime and x the offset from target, which is first limited to
+		// maxSpeed * smoothTime; a step that would cross target stops on it.
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
 			if (deltaTime <= 0f) return current;
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime, k = omega * deltaTime;
-			float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-			float maxChange = maxSpeed * smoothTime, goal = target;
-			float change = Clamp(current - target, -maxChange, maxChange);
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if ((goal - current > 0f) == (output > goal)) {
-				output = goal;
+			float w = 2f / Max(0.0001f, smoothTime), decay = (float)Math.Exp(-w * deltaTime);
+			float x = Clamp(current - target, -maxSpeed * smoothTime, maxSpeed * smoothTime), c = currentVelocity + w * x;
+			float next = (x + c * deltaTime) * decay;
+			currentVelocity = (currentVelocity - w * c * deltaTime) * decay;
+			if (next * x < 0f) {
+				next = 0f;
 				currentVelocity = 0f;
 			}
-			return output;
+			return target + next;
 		}
 	}
 }

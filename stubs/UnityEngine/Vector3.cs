@@ -65,24 +65,20 @@ namespace UnityEngine {
 			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 		}
 
-		// Critically damped spring towards target (as Mathf.SmoothDamp), change clamped to maxSpeed * smoothTime.
+		// The spring of Mathf.SmoothDamp in three dimensions; the offset's length is limited to maxSpeed * smoothTime.
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
 			if (deltaTime <= 0f) return current;
-			smoothTime = Math.Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime, k = omega * deltaTime;
-			float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-			Vector3 change = current - target, goal = target;
-			float maxChange = maxSpeed * smoothTime, m = change.magnitude;
-			if (m > maxChange) change = change * (maxChange / m);
-			target = current - change;
-			Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			Vector3 output = target + (change + temp) * exp;
-			if (Dot(goal - current, output - goal) > 0f) {
-				output = goal;
+			float w = 2f / Math.Max(0.0001f, smoothTime), decay = (float)Math.Exp(-w * deltaTime);
+			Vector3 x = current - target;
+			float limit = maxSpeed * smoothTime, m = x.magnitude;
+			if (m > limit) x = x * (limit / m);
+			Vector3 c = currentVelocity + w * x, next = (x + c * deltaTime) * decay;
+			currentVelocity = (currentVelocity - w * deltaTime * c) * decay;
+			if (Dot(next, x) < 0f) {
+				next = zero;
 				currentVelocity = zero;
 			}
-			return output;
+			return target + next;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
