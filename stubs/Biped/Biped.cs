@@ -11,12 +11,9 @@ public class Biped : MonoBehaviour {
 	public BodyPart leftHand;
 	public BodyPart rightHand;
 	public BodyPart[] spine;
-	internal float resistance, maxForce;
-	internal bool isRagdoll;
 
+	// There is no physics solver here, so the joints' resistance and force limit have nothing to act on.
 	public void CreateRagdoll(float resistence, float maxForce) {
-		resistance = resistence;
-		this.maxForce = maxForce;
 		SetRagdoll(true);
 	}
 
@@ -26,7 +23,6 @@ public class Biped : MonoBehaviour {
 
 	// The named parts and any other BodyPart under the rig.
 	void SetRagdoll(bool on) {
-		isRagdoll = on;
 		List<BodyPart> parts = new List<BodyPart>(GetComponentsInChildren<BodyPart>());
 		List<BodyPart> named = new List<BodyPart> { head, pelvis, leftCollar, rightCollar, leftHand, rightHand };
 		if (spine != null) named.AddRange(spine);

@@ -5,9 +5,9 @@ using UnityEngine;
 public class HUDFPS : MonoBehaviour {
 	public static HUDFPS SharedInstance;
 	public bool Shown;
-	internal float updateInterval = 0.5f;
-	internal float fps;
+	const float UpdateInterval = 0.5f;
 	internal string text = "";
+	float fps;
 	float since;
 	int frames;
 
@@ -19,7 +19,7 @@ public class HUDFPS : MonoBehaviour {
 	void Update() {
 		frames++;
 		float now = Time.realtimeSinceStartup;
-		if (now - since >= updateInterval) {
+		if (now - since >= UpdateInterval) {
 			fps = frames / (now - since);
 			frames = 0;
 			since = now;

@@ -4,13 +4,9 @@ using UnityEngine;
 
 // The host says which object was touched (there is no raycast here); the touch reaches it as NGUI's events.
 public class UICamera : MonoBehaviour {
-	// The object the last touch went to.
-	internal static GameObject hoveredObject;
-
 	// A full tap: OnPress(true), OnPress(false), then OnClick.
 	internal static void Click(GameObject target) {
 		if (!Accepts(target)) return;
-		hoveredObject = target;
 		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -18,7 +14,6 @@ public class UICamera : MonoBehaviour {
 
 	internal static void Press(GameObject target, bool pressed) {
 		if (!Accepts(target)) return;
-		hoveredObject = target;
 		target.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
 	}
 
@@ -32,18 +27,12 @@ public class UICamera : MonoBehaviour {
 	}
 }
 
-// On its trigger sends functionName (with the button's object) to target, or to its own object when none is set.
+// On click sends functionName (with the button's object) to target, or to its own object when none is set.
 public class UIButtonMessage : MonoBehaviour {
-	internal enum Trigger { OnClick, OnPress, OnRelease }
-
 	internal GameObject target;
 	internal string functionName;
-	internal Trigger trigger = Trigger.OnClick;
 
-	void OnClick() { if (trigger == Trigger.OnClick) Send(); }
-	void OnPress(bool pressed) { if (trigger == (pressed ? Trigger.OnPress : Trigger.OnRelease)) Send(); }
-
-	void Send() {
+	void OnClick() {
 		if (!enabled || string.IsNullOrEmpty(functionName)) return;
 		(target != null ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}

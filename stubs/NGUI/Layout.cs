@@ -48,7 +48,6 @@ public class UIPanel : MonoBehaviour {
 // Lays out its active children top to bottom in name order, each as tall as its widgets.
 public class UITable : MonoBehaviour {
 	public bool repositionNow;
-	internal float padding;
 
 	void Start() { Reposition(); }
 
@@ -69,16 +68,14 @@ public class UITable : MonoBehaviour {
 			if (NGUIMath.WidgetBounds(row, row, out min, out max)) { top = max.y * s.y; height = (max.y - min.y) * Math.Abs(s.y); }
 			Vector3 p = row.localPosition;
 			row.localPosition = new Vector3(p.x, y - top, p.z);
-			y -= height + padding;
+			y -= height;
 		}
 	}
 }
 
-// A clipped panel whose content scrolls; only the axes with a non-zero scale move (vertical by default).
+// A clipped panel whose content scrolls vertically.
 public class UIDraggablePanel : MonoBehaviour {
-	internal Vector3 scale = new Vector3(0f, 1f, 0f);
-
-	// Scrolls back so the content's top (and left) edge meets the clip window's.
+	// Scrolls back so the content's top edge meets the clip window's.
 	public void ResetPosition() { Constrain(true); }
 
 	// Scrolls the least needed for the content to fill the window; content smaller than the window goes to its top.
@@ -94,22 +91,18 @@ public class UIDraggablePanel : MonoBehaviour {
 		if (panel == null || !NGUIMath.WidgetBounds(transform, transform, out min, out max)) return;
 		Vector4 c = panel.clipRange;
 		if (c.z <= 0f || c.w <= 0f) return;
-		float left = c.x - c.z * 0.5f, right = c.x + c.z * 0.5f, bottom = c.y - c.w * 0.5f, top = c.y + c.w * 0.5f;
-		float dx = reset ? left - min.x : Fit(min.x, max.x, left, right, false);
-		float dy = reset ? top - max.y : Fit(min.y, max.y, bottom, top, true);
-		if (scale.x == 0f) dx = 0f;
-		if (scale.y == 0f) dy = 0f;
-		if (dx == 0f && dy == 0f) return;
+		float bottom = c.y - c.w * 0.5f, top = c.y + c.w * 0.5f;
+		float dy = reset ? top - max.y : Fit(min.y, max.y, bottom, top);
+		if (dy == 0f) return;
 		// Moving the panel and its clip window oppositely keeps the window still on screen and slides the content.
-		Vector3 s = transform.localScale, p = transform.localPosition;
-		transform.localPosition = new Vector3(p.x + dx * s.x, p.y + dy * s.y, p.z);
-		panel.clipRange = new Vector4(c.x - dx, c.y - dy, c.z, c.w);
+		Vector3 p = transform.localPosition;
+		transform.localPosition = new Vector3(p.x, p.y + dy * transform.localScale.y, p.z);
+		panel.clipRange = new Vector4(c.x, c.y - dy, c.z, c.w);
 	}
 
-	// Shift that brings [min, max] inside [lo, hi].
-	static float Fit(float min, float max, float lo, float hi, bool toHigh) {
-		if (max - min <= hi - lo) return toHigh ? hi - max : lo - min;
-		if (max < hi) return hi - max;
+	// Shift that brings [min, max] inside [lo, hi]; a span shorter than the window goes to its top.
+	static float Fit(float min, float max, float lo, float hi) {
+		if (max - min <= hi - lo || max < hi) return hi - max;
 		if (min > lo) return lo - min;
 		return 0f;
 	}

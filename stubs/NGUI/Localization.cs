@@ -5,9 +5,8 @@ using UnityEngine;
 public class Localization : MonoBehaviour {
 	static Localization mInst;
 
-	// Language name -> key -> text, filled by the host (see Load).
+	// Language name -> key -> text, filled by the host; the first becomes current at Start.
 	internal Dictionary<string, Dictionary<string, string>> languages = new Dictionary<string, Dictionary<string, string>>();
-	internal string startingLanguage;
 	string mLanguage;
 	Dictionary<string, string> mDict;
 
@@ -39,23 +38,11 @@ public class Localization : MonoBehaviour {
 		return mDict != null && key != null && mDict.TryGetValue(key, out val) ? val : key;
 	}
 
-	// Reads "key = value" lines (a "\n" in a value is a line break) as the given language.
-	internal void Load(string language, string text) {
-		Dictionary<string, string> dict = new Dictionary<string, string>();
-		foreach (string line in text.Split('\n')) {
-			int eq = line.IndexOf('=');
-			if (eq > 0) dict[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
-		}
-		languages[language] = dict;
-		if (language == mLanguage) mDict = dict;
-	}
-
 	void Awake() { if (mInst == null) mInst = this; }
 
 	void Start() {
 		if (mLanguage != null) return;
-		if (startingLanguage != null) currentLanguage = startingLanguage;
-		else foreach (string name in languages.Keys) { currentLanguage = name; break; }
+		foreach (string name in languages.Keys) { currentLanguage = name; break; }
 	}
 
 	void OnDestroy() { if (mInst == this) mInst = null; }

@@ -1,14 +1,9 @@
-// Stand-in for NGUI's tweens (Tasharen's UI library): UITweener, the base that plays a factor from 0 to 1 over its
-// duration (src/TweenVolume.cs derives from it), and TweenScale.
+// Stand-in for NGUI's tweens (Tasharen's UI library): UITweener, the base that plays a factor between 0 and 1 once over
+// its duration in real time, so also while the game is paused (src/TweenVolume.cs derives from it), and TweenScale.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour {
-	internal enum Style { Once, Loop, PingPong }
-
-	internal Style style = Style.Once;
 	internal float duration = 1f;
-	// Real (unscaled) time by default, so tweens also run while the game is paused.
-	internal bool ignoreTimeScale = true;
 
 	float mFactor;
 	int mDir = 1;
@@ -21,29 +16,19 @@ public abstract class UITweener : MonoBehaviour {
 
 	void Update() {
 		float now = Time.realtimeSinceStartup;
-		float delta = ignoreTimeScale ? now - mLastReal : Time.deltaTime;
+		mFactor = System.Math.Clamp(mFactor + (duration > 0f ? (now - mLastReal) / duration : 1f) * mDir, 0f, 1f);
 		mLastReal = now;
-		mFactor += (duration > 0f ? delta / duration : 1f) * mDir;
-		bool finished = false;
-		if (style == Style.Loop) mFactor -= (float)System.Math.Floor(mFactor);
-		else if (style == Style.PingPong) {
-			if (mFactor > 1f) { mFactor = 2f - mFactor; mDir = -1; }
-			else if (mFactor < 0f) { mFactor = -mFactor; mDir = 1; }
-		} else if (mDir > 0 ? mFactor >= 1f : mFactor <= 0f) {
-			mFactor = System.Math.Clamp(mFactor, 0f, 1f);
-			finished = true;
-		}
 		OnUpdate(mFactor);
-		if (finished) enabled = false;
+		if (mFactor == (mDir > 0 ? 1f : 0f)) enabled = false;
 	}
 
-	// Plays on from the current point, forward towards 1 or back towards 0.
+	// Plays on from the current point, forward towards 1 or back towards 0 (TutorialManager sends "Play", true).
 	internal void Play(bool forward) {
 		mDir = forward ? 1 : -1;
 		enabled = true;
 	}
 
-	// Back to the start of the current direction.
+	// Back to the start of the current direction (TutorialManager sends "Reset").
 	internal void Reset() {
 		mFactor = mDir < 0 ? 1f : 0f;
 		OnUpdate(mFactor);
@@ -54,7 +39,6 @@ public abstract class UITweener : MonoBehaviour {
 		T comp = go.GetComponent<T>();
 		if (comp == null) comp = go.AddComponent<T>();
 		comp.duration = duration;
-		comp.style = Style.Once;
 		comp.mFactor = 0f;
 		comp.mDir = 1;
 		comp.mLastReal = Time.realtimeSinceStartup;

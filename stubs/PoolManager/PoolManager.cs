@@ -35,7 +35,7 @@ public class SpawnPoolsDict : Dictionary<string, SpawnPool> {
 
 // A pool is registered under poolName, or under its object's name when poolName is empty at Awake.
 public sealed class SpawnPool : MonoBehaviour {
-	public string poolName = "";
+	internal string poolName = "";
 	internal List<PrefabPool> prefabPools = new List<PrefabPool>();
 
 	void Awake() {

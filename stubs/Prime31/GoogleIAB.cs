@@ -34,7 +34,6 @@ public class GoogleIABManager {
 
 	// Each callback reaches the handlers subscribed when it is delivered (next frame).
 	internal static void BillingSupported() { ServiceCallbacks.Post(() => { if (billingSupportedEvent != null) billingSupportedEvent(); }); }
-	internal static void BillingNotSupported(string error) { ServiceCallbacks.Post(() => { if (billingNotSupportedEvent != null) billingNotSupportedEvent(error); }); }
 	internal static void QueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { ServiceCallbacks.Post(() => { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, skus); }); }
 	internal static void QueryInventoryFailed(string error) { ServiceCallbacks.Post(() => { if (queryInventoryFailedEvent != null) queryInventoryFailedEvent(error); }); }
 	internal static void PurchaseSucceeded(GooglePurchase purchase) { ServiceCallbacks.Post(() => { if (purchaseSucceededEvent != null) purchaseSucceededEvent(purchase); }); }

@@ -1,11 +1,10 @@
 // Stand-in for the Unify-wiki ScreenWipe effect, written from the game's callers: CrossFadePro is a coroutine that
-// fades from one camera's picture to the other's over time (nothing is drawn here; fade holds the mix).
+// fades from one camera's picture to the other's over time (nothing is drawn here).
 using UnityEngine;
 using System.Collections;
 
 public class ScreenWipe : MonoBehaviour {
 	public static ScreenWipe use;
-	internal float fade;
 
 	void Awake() {
 		use = this;
@@ -14,11 +13,7 @@ public class ScreenWipe : MonoBehaviour {
 	// Both cameras show during the fade; at its end only cam2.
 	public IEnumerator CrossFadePro(Camera cam1, Camera cam2, float time) {
 		cam2.enabled = true;
-		for (float t = 0f; t < time; t += Time.deltaTime) {
-			fade = t / time;
-			yield return null;
-		}
-		fade = 1f;
+		for (float t = 0f; t < time; t += Time.deltaTime) yield return null;
 		cam1.enabled = false;
 	}
 }

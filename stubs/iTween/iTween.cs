@@ -14,13 +14,13 @@ public class iTween : MonoBehaviour {
 	public float delayStarted;
 	public bool reverse;
 
-	internal iTweenEvent.TweenType type;
-	internal Dictionary<string, object> args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-	internal float time = 1f;
-	internal string easeType = "easeOutExpo", loopType = "none", onComplete;
-	internal bool isLocal, ignoreTimeScale;
-	internal GameObject onCompleteTarget;
-	internal object onCompleteParams;
+	iTweenEvent.TweenType type;
+	Dictionary<string, object> args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+	float time = 1f;
+	string easeType = "easeOutExpo", loopType = "none", onComplete;
+	bool isLocal, ignoreTimeScale;
+	GameObject onCompleteTarget;
+	object onCompleteParams;
 	bool begun, halted, turns;
 	Vector3 from, to, rotFrom, rotTo, shakeOffset, shakeSet;
 	float pausedAt, lastReal;
