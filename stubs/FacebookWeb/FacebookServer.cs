@@ -29,8 +29,7 @@ internal static class FacebookServer {
 
 	internal static bool Start() {
 		Uri page = new Uri(PageUrl);
-		IPAddress address;
-		if (!page.IsLoopback && !(IPAddress.TryParse(page.Host, out address) && IPAddress.IsLoopback(address))) {
+		if (!page.IsLoopback) {
 			Debug.LogError("Server stand-in: " + page + " is not a loopback address; not started");
 			return false;
 		}
@@ -96,7 +95,7 @@ internal static class FacebookServer {
 		lock (gate) {
 			switch (command) {
 			case "products/list":
-				return File.ReadAllText(ProductsFile());
+				return File.ReadAllText(ProductsFile);
 			case "item/balance": {
 				// Coins of the transactions booked after the player's last one, and the newest transaction id.
 				string last;
@@ -131,7 +130,7 @@ internal static class FacebookServer {
 	// Books a paid order of a listed product as a new transaction; false if the product is not listed.
 	internal static bool BookOrder(int productId) {
 		lock (gate) {
-			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(ProductsFile()))) {
+			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(ProductsFile))) {
 				foreach (JsonElement p in doc.RootElement.GetProperty("products").EnumerateArray()) {
 					if (p.GetProperty("id").GetString() != productId.ToString())
 						continue;
@@ -145,28 +144,18 @@ internal static class FacebookServer {
 		}
 	}
 
+	static string StateFile { get { return Path.Combine(Application.persistentDataPath, "fb_server.json"); } }
+
 	static State Load() {
-		string file = Path.Combine(Application.persistentDataPath, "fb_server.json");
-		if (!File.Exists(file))
+		if (!File.Exists(StateFile))
 			return new State();
-		return JsonSerializer.Deserialize<State>(File.ReadAllText(file), json) ?? new State();
+		return JsonSerializer.Deserialize<State>(File.ReadAllText(StateFile), json) ?? new State();
 	}
 
 	static void Save(State state) {
-		string file = Path.Combine(Application.persistentDataPath, "fb_server.json");
-		File.WriteAllText(file, JsonSerializer.Serialize(state, json));
+		File.WriteAllText(StateFile, JsonSerializer.Serialize(state, json));
 	}
 
-	// products.json: copied beside the assemblies (FacebookWeb/), else found in the source tree above them.
-	static string ProductsFile() {
-		string copied = Path.Combine(AppContext.BaseDirectory, "FacebookWeb", "products.json");
-		if (File.Exists(copied))
-			return copied;
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent) {
-			string candidate = Path.Combine(dir.FullName, "stubs", "FacebookWeb", "products.json");
-			if (File.Exists(candidate))
-				return candidate;
-		}
-		throw new FileNotFoundException("products.json of the server stand-in not found");
-	}
+	// products.json, which the build copies beside the assemblies (FacebookWeb/).
+	static string ProductsFile { get { return Path.Combine(AppContext.BaseDirectory, "FacebookWeb", "products.json"); } }
 }
