@@ -1,4 +1,4 @@
-// Stand-in plumbing for the service plug-ins (Prime31, Everyplay, the web page): their native side answers later, so
+// Stand-in plumbing for the service plug-ins (Prime31 and the web page): their native side answers later, so
 // the stand-ins post each callback here and it is delivered in the next frame's Update, as the plug-ins do.
 using System;
 using System.Collections.Generic;
