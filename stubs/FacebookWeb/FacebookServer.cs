@@ -1,5 +1,5 @@
 // Stand-in for the game's PHP server behind the Facebook web build (index.php?q=products/list, item/balance,
-// progress/save, progress/load), on loopback only at GAME_PAGE_URL (default http://127.0.0.1:8765/). Products come from
+// progress/save, progress/load), on loopback only at GAME_PAGE_URL (default http://localhost:8765/). Products come from
 // products.json beside this file; booked orders and the saved progress are kept in fb_server.json under
 // persistentDataPath.
 using System;
@@ -23,12 +23,8 @@ internal static class FacebookServer {
 	static readonly JsonSerializerOptions json = new JsonSerializerOptions { IncludeFields = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 	static HttpListener listener;
 
-	internal static string PageUrl {
-		get { return Environment.GetEnvironmentVariable("GAME_PAGE_URL") ?? "http://127.0.0.1:8765/"; }
-	}
-
 	internal static bool Start() {
-		Uri page = new Uri(PageUrl);
+		Uri page = new Uri(WWW.PageUrl);
 		if (!page.IsLoopback) {
 			Debug.LogError("Server stand-in: " + page + " is not a loopback address; not started");
 			return false;

@@ -39,10 +39,16 @@ namespace UnityEngine {
 
 		public void Dispose() { }
 
+		// The address of the page around the player (GAME_PAGE_URL, this machine by default).
+		internal static string PageUrl {
+			get {
+				string page = Environment.GetEnvironmentVariable("GAME_PAGE_URL");
+				return string.IsNullOrEmpty(page) ? "http://localhost:8765/" : page;
+			}
+		}
+
 		static Uri Resolve(string url) {
-			string page = Environment.GetEnvironmentVariable("GAME_PAGE_URL");
-			if (string.IsNullOrEmpty(page)) page = "http://127.0.0.1:8765/";
-			return url.Contains("://") ? new Uri(url) : new Uri(new Uri(page), url);
+			return url.Contains("://") ? new Uri(url) : new Uri(new Uri(PageUrl), url);
 		}
 
 		void Fetch(string url, byte[] postData, Hashtable headers) {
