@@ -72,14 +72,19 @@ public class RunTests {
 		}
 	}
 
+	// Starts the first (tutorial) run and jumps over its spikes.
+	static void OverTheFirstSpikes(Play play) {
+		play.Do("click StartButton");
+		Assert.True(play.Until(() => Knight.transform.position.z >= 329f, 2000));
+		play.Do("key UpArrow");
+	}
+
 	// Issue 5: on the first run's right turn the turn key, pressed on arrival, turns the knight only where its step passes
 	// the tile's first row of lane nodes; the row picks the lane it comes out in.
 	[Fact]
 	public void ATurnIsTakenOnlyWhereTheStepPassesATurnTilesNodes() {
 		using (Play play = new Play()) {
-			play.Do("click StartButton");
-			Assert.True(play.Until(() => Knight.transform.position.z >= 329f, 2000));
-			play.Do("key UpArrow");	// over the spikes
+			OverTheFirstSpikes(play);
 			Assert.True(play.Until(() => Knight.currentTile != null && Knight.currentTile.TileClass == PathTile.TileClassification.RTurn, 600));
 			PathTile turn = Knight.currentTile;
 			Vector3 centre = turn.transform.position;
@@ -243,9 +248,7 @@ public class RunTests {
 	[Fact]
 	public void ManaMadnessTakesTheTurnsByItself() {
 		using (Play play = new Play()) {
-			play.Do("click StartButton");
-			Assert.True(play.Until(() => Knight.transform.position.z >= 329f, 2000));
-			play.Do("key UpArrow");	// over the spikes
+			OverTheFirstSpikes(play);
 			Assert.True(play.Until(() => Knight.transform.position.z >= 440f, 600));
 			GameMaster.SharedInstance.DebugKeys = true;
 			play.Do("key M", "key M", "key M");
