@@ -11,12 +11,13 @@ namespace Example {
 			"step [N]            advance N frames of 1/60 s (default 1)\n" +
 			"key NAME            press a key for one frame (Escape, Return, LeftArrow, Space, A, ...)\n" +
 			"swipe DIR           swipe left, right, up or down (a touch moving over a few frames)\n" +
-			"click NAME          tap the active object NAME (a name, a path end like 'Row/BuyButton', or a button's text)\n" +
-			"press NAME          press and release the active object NAME\n" +
+			"click NAME          tap NAME (a name, a path end like 'Row/BuyButton', or a button's text) where a touch reaches it\n" +
+			"press NAME          press and release NAME\n" +
 			"slider NAME VALUE   move a slider to VALUE (0 to 1)\n" +
 			"pause | resume      the application goes to the background / comes back\n" +
 			"quit                quit the application\n" +
-			"show                the screen: the active panels, their texts and buttons\n" +
+			"show                the screen: the shown panels, their texts and the buttons a touch reaches (with their\n" +
+			"                    state); during a run the knight and the tiles ahead, lane by lane\n" +
 			"help                this list";
 
 		// Builds the scenes and loads the loader scene, as the player's start does.
@@ -58,7 +59,7 @@ namespace Example {
 				case "click":
 				case "press":
 					GameObject target = Find(arg);
-					if (target == null) { output.WriteLine("No active object named '" + arg + "'."); break; }
+					if (target == null) { output.WriteLine("Nothing to touch named '" + arg + "'."); break; }
 					if (verb == "click") UICamera.Click(target);
 					else { UICamera.Press(target, true); Steps(1); UICamera.Press(target, false); }
 					Steps(1);
@@ -67,7 +68,7 @@ namespace Example {
 					int space = arg.LastIndexOf(' ');
 					GameObject go = space > 0 ? Find(arg.Substring(0, space)) : null;
 					UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
-					if (slider == null) { output.WriteLine("No active slider named '" + arg + "'."); break; }
+					if (slider == null) { output.WriteLine("No slider to touch named '" + arg + "'."); break; }
 					slider.sliderValue = float.Parse(arg.Substring(space + 1), System.Globalization.CultureInfo.InvariantCulture);
 					Steps(1);
 					break;
@@ -101,18 +102,19 @@ namespace Example {
 			Steps(1);
 		}
 
-		// The active object with that name, or whose path ends with it ("Row/BuyButton"), or a button showing that text.
+		// The object a touch could reach (UICamera.Touchable) with that name, or whose path ends with it ("Row/BuyButton"), or a
+		// button showing that text.
 		internal static GameObject Find(string name) {
 			List<GameObject> all = new List<GameObject>();
-			foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) all.Add(t.gameObject);
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) if (UICamera.Touchable(t.gameObject)) all.Add(t.gameObject);
 			foreach (GameObject go in all) if (go.name == name) return go;
 			foreach (GameObject go in all) if (Path(go).EndsWith("/" + name, StringComparison.Ordinal)) return go;
 			foreach (GameObject go in all) if (string.Equals(go.name, name, StringComparison.OrdinalIgnoreCase)) return go;
 			foreach (GameObject go in all) {
-				UILabel label = go.GetComponent<UILabel>();
-				Transform parent = go.transform.parent;
-				if (label != null && parent != null && parent.GetComponent<BoxCollider>() != null && string.Equals(label.text, name, StringComparison.OrdinalIgnoreCase))
-					return parent.gameObject;
+				foreach (Transform c in go.transform) {
+					UILabel label = c.GetComponent<UILabel>();
+					if (label != null && c.gameObject.active && string.Equals(label.text, name, StringComparison.OrdinalIgnoreCase)) return go;
+				}
 			}
 			return null;
 		}
@@ -122,8 +124,9 @@ namespace Example {
 			return "/" + p;
 		}
 
-		// What the player would see: the mode, then each shown screen (outermost active panel, or a top object of the UI) with
-		// its texts and buttons; menu screens show through the menu camera, the rest through the game camera, dialogs always.
+		// What the player would see: the mode, the frame counter when shown, during a run what the game camera shows of it, then
+		// each screen an enabled camera shows (outermost active panel, or a top object of the UI) with its texts and the buttons
+		// a touch can reach, with their state.
 		internal static string Screen() {
 			StringBuilder sb = new StringBuilder();
 			GameMaster gm = GameMaster.SharedInstance;
@@ -133,6 +136,10 @@ namespace Example {
 				sb.AppendLine("mode: " + gm.CurrentGameMode + (gm.Paused ? " (paused)" : "") + ", knight: " + gm.TheCharacter.Mode +
 					", camera: " + (menuOn ? "menu" + (menu.IsZoomedIn ? " (zoomed in)" : "") : "game"));
 			else sb.AppendLine("scene: " + Application.s_LoadedLevelName);
+			if (HUDFPS.SharedInstance != null && HUDFPS.SharedInstance.text.Length > 0) sb.AppendLine("frame counter: " + HUDFPS.SharedInstance.text);
+			if (gm != null && gameOn && gm.TheCharacter.Mode != Character.CharacterMode.Hold) sb.Append(RunView.Show(gm.TheCharacter));
+			int seen = 0;
+			foreach (Camera cam in UnityEngine.Object.FindObjectsOfType(typeof(Camera))) if (cam.enabled) seen |= cam.cullingMask;
 			List<Transform> groups = new List<Transform>();
 			Dictionary<Transform, List<string>> texts = new Dictionary<Transform, List<string>>();
 			Dictionary<Transform, List<Transform>> buttons = new Dictionary<Transform, List<Transform>>();
@@ -141,10 +148,10 @@ namespace Example {
 				for (Transform p = t; p != null; p = p.parent) if (p.GetComponent<UIPanel>() != null) screen = p;
 				if (screen == null && t.root.name == "UI Root") for (Transform p = t; p.parent != null; p = p.parent) screen = p;
 				if (screen == null) continue;
-				bool shown = screen.GetComponent<DialogBox>() != null || (screen.gameObject.layer == Scenes.MenuLayer ? menuOn : gameOn);
+				bool shown = (seen & 1 << screen.gameObject.layer) != 0;
 				UILabel label = t.GetComponent<UILabel>();
-				BoxCollider box = t.GetComponent<BoxCollider>();
-				bool isButton = box != null && box.enabled && !box.isTrigger, caption = t.parent != null && t.parent.GetComponent<BoxCollider>() != null;
+				// A panel's own collider (the click shield behind a dialog) is no button.
+				bool isButton = UICamera.Touchable(t.gameObject) && t.GetComponent<UIPanel>() == null, caption = t.parent != null && t.parent.GetComponent<BoxCollider>() != null;
 				if (!shown || (label == null || !label.enabled || label.text.Trim().Length == 0 || caption) && !isButton) continue;
 				if (!texts.ContainsKey(screen)) { groups.Add(screen); texts[screen] = new List<string>(); buttons[screen] = new List<Transform>(); }
 				if (isButton) buttons[screen].Add(t);
@@ -156,9 +163,17 @@ namespace Example {
 				// A button is named as the click command finds it: by its name, or with its parent's when the name repeats.
 				List<Transform> bs = buttons[screen];
 				if (bs.Count > 0) sb.AppendLine("  buttons: " + string.Join(", ", bs.ConvertAll(b =>
-					(bs.FindAll(o => o.name == b.name).Count > 1 ? b.parent.name + "/" : "") + b.name + Caption(b))));
+					(bs.FindAll(o => o.name == b.name).Count > 1 ? b.parent.name + "/" : "") + b.name + Caption(b) + State(b))));
 			}
 			return sb.ToString();
+		}
+		// A checkbox's tick (the options' checkbox, or the equip bar's Checkbox mark) or a slider's value.
+		static string State(Transform button) {
+			UIPreMultAlphaCheckbox check = button.GetComponent<UIPreMultAlphaCheckbox>();
+			UISlider slider = button.GetComponent<UISlider>();
+			Transform mark = button.Find("Checkbox");
+			if (check != null || mark != null) return check != null && check.isChecked || mark != null && mark.gameObject.active ? " [x]" : " [ ]";
+			return slider != null ? " " + slider.sliderValue.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "";
 		}
 		static string Caption(Transform button) {
 			foreach (Transform c in button) {

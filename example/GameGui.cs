@@ -154,6 +154,7 @@ namespace Example {
 			dm.DialogAnchor = Child<UIAnchor>(ui, "DialogAnchor");
 			dm.EditAnchor = Child<UIAnchor>(ui, "EditAnchor");
 			dm.ClickShieldPanel = Panel("ClickShield", ui, false);
+			Box(dm.ClickShieldPanel.gameObject, Vector3.zero, new Vector3(100000f, 100000f, 1f));
 			DialogBoxButton button = DialogButton(Prefab("DialogButton"));
 			dm.DialogBoxPrefab = DialogPrefab<DialogBox>("DialogBox", button);
 			EditDialogBox edit = DialogPrefab<EditDialogBox>("EditDialogBox", button);
@@ -163,8 +164,12 @@ namespace Example {
 			edit.InputBG = Sprite(edit.InputBox, "InputBackground");
 			edit.TwitterLogo = Sprite(edit.gameObject, "TwitterLogo", "twitter_logo");
 			dm.EditDialogBoxPrefab = edit;
-			dm.TempleRunAdBoxPrefab = AdPrefab("TempleRunAd", "Temple Run", "Run for your life! Free on Google Play.", button);
-			dm.TinyHeroesAdBoxPrefab = AdPrefab("TinyHeroesAd", "Tiny Heroes", "Don't play the hero, SLAY the hero!", button);
+			dm.TempleRunAdBoxPrefab = AdPrefab("PromoAd1", "Our Other Game", "Another game of ours. Free to play!", button);
+			dm.TinyHeroesAdBoxPrefab = AdPrefab("PromoAd2", "Our Next Game", "Coming soon from us. Free to play!", button);
+			// The menu's screens are on the menu layer all through; the dialogs and the shield behind them on the dialog layer.
+			foreach (Transform t in ui.transform) if (t.gameObject.layer == MenuLayer) SetLayer(t.gameObject, MenuLayer);
+			foreach (Component d in new Component[] { button, dm.DialogBoxPrefab, edit, dm.TempleRunAdBoxPrefab, dm.TinyHeroesAdBoxPrefab, dm.ClickShieldPanel })
+				SetLayer(d.gameObject, DialogLayer);
 		}
 
 		// ---- pieces of the screens ----

@@ -262,9 +262,10 @@ namespace Example {
 		}
 
 		static void BuildCameras(GameObject gameCam, GameObject menuCam) {
-			Add<Camera>(gameCam);
+			// The game camera shows all but the menu's screens; the menu camera shows those and the dialogs.
+			Add<Camera>(gameCam, k => k.cullingMask = ~(1 << MenuLayer));
 			Add<UICamera>(gameCam);
-			Add<Camera>(menuCam);
+			Add<Camera>(menuCam, k => k.cullingMask = 1 << MenuLayer | 1 << DialogLayer);
 			Add<UICamera>(menuCam);
 			MenuGUICamera m = menuCamera;
 			m.MainGameCamera = gameCamera;

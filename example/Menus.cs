@@ -80,6 +80,7 @@ namespace Example {
 				i.BuyButton = Add<BuyTrinketButton>(tr.Buy); i.Collapsed = tr.Collapsed; i.Expanded = tr.Expanded;
 				i.CostSection = tr.Cost; i.OwnedSection = Owned(tr.Expanded);
 			});
+			foreach (Row row in new[] { u, po, sk, tr }) SetLayer(row.Root, MenuLayer);
 
 			// The two banners: slot 1 the offer wall, slot 2 a random bundle or pack (sized from the banner atlas).
 			UIAtlas atlas = Child<UIAtlas>(p, "BannerAtlas");
@@ -126,6 +127,7 @@ namespace Example {
 				i.BuyLootButton = Add<BuyLootButton>(r.Buy); i.DragPanel = r.Root.GetComponent<UIDragPanelContents>();
 				i.Collapsed = r.Collapsed; i.Expanded = r.Expanded;
 			});
+			SetLayer(r.Root, MenuLayer);
 			return r.Root;
 		}
 
@@ -138,6 +140,7 @@ namespace Example {
 				i.AmountLabel = Label(r, "Name"); i.icon = Sprite(r, "Icon", name.ToLower());
 				i.BuyLootButton = Add<BuyLootButton>(Button(r, "BuyButton", "Get")); i.DragPanel = r.GetComponent<UIDragPanelContents>();
 			});
+			SetLayer(r, MenuLayer);
 			return r;
 		}
 
@@ -226,6 +229,7 @@ namespace Example {
 				n.BackgroundSprite = Child<UISlicedSprite>(row, "Background");
 				n.HeaderLabel = Label(row, "Header"); n.DateLabel = Label(row, "Date"); n.BodyLabel = Label(row, "Body");
 			});
+			SetLayer(row, MenuLayer);
 			Back(panel, main);
 			// Shown at load so that it hears the news arrive, then hidden (the game's StartDisabled).
 			Add<StartDisabled>(p);

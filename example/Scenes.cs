@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Example {
 	internal static partial class Scenes {
 		internal const string LoaderScene = "Loader", GameScene = "Game", SurveyScene = "ABTestScene";
-		internal const int FloorLayer = 0, IgnoreRaycast = 2, SolidLayer = 8, MenuLayer = 9;
+		internal const int FloorLayer = 0, IgnoreRaycast = 2, SolidLayer = 8, MenuLayer = 9, DialogLayer = 10;
 
 		// Registers the three scenes with the engine stand-in (a test calls this, then loads the loader).
 		internal static void Register() {
@@ -54,6 +54,12 @@ namespace Example {
 			t.localPosition = Vector3.zero;
 			t.localRotation = Quaternion.identity;
 			t.localScale = Vector3.one;
+		}
+
+		// Puts go and all under it on layer, as the editor sets a hierarchy's layer.
+		internal static void SetLayer(GameObject go, int layer) {
+			go.layer = layer;
+			foreach (Transform t in go.transform) SetLayer(t.gameObject, layer);
 		}
 
 		internal static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }

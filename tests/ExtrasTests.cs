@@ -92,9 +92,7 @@ public class ExtrasTests {
 		}
 		using (Play second = new Play(data)) {
 			second.Do(ToMenu).Do("click OptionsButton", "step 30");
-			GameOptions options = GameOptions.SharedInstance;
-			Assert.Equal(0.2f, options.SoundSlider.sliderValue, 3);
-			Assert.Equal(0.9f, options.MusicSlider.sliderValue, 3);
+			Assert.Contains("TutorialCheck 'Show Tutorial' [ ], SoundSlider 'Sound' 0.20, MusicSlider 'Music' 0.90", second.Screen);
 			Assert.Equal(0.9f, AudioManager.Instance.MusicVolume, 3);
 			Assert.True(Profile.TutorialComplete());
 			// Checking it again brings the tutorial back.
@@ -116,10 +114,9 @@ public class ExtrasTests {
 			Assert.StartsWith("mailto:", Application.s_LastURL);
 			Assert.Contains("UserID:%20" + id, Application.s_LastURL);
 			play.Do("click FPSButton", "step 60");
-			Assert.True(HUDFPS.SharedInstance.Shown);
-			Assert.EndsWith(" FPS", HUDFPS.SharedInstance.text);
+			Assert.Matches("frame counter: [0-9.]+ FPS", play.Screen);
 			play.Do("click FPSButton", "step 2");
-			Assert.Equal("", HUDFPS.SharedInstance.text);
+			Assert.DoesNotContain("frame counter", play.Screen);
 		}
 	}
 
@@ -234,7 +231,7 @@ public class ExtrasTests {
 				play.Do("click Tweet!", "step 5");
 				Assert.Single(TwitterAndroid.updates);
 				Assert.Contains("Message posted!", play.Screen);
-				play.Do("click FacebookBug", "step 30");
+				play.Do("click OK", "click FacebookBug", "step 30");
 				Assert.Equal("stream.publish", Assert.Single(FacebookAndroid.dialogs).Key);
 				Assert.Equal(new[] { "publish_actions" }, FacebookAndroid.permissions);
 			}
@@ -296,8 +293,6 @@ public class ExtrasTests {
 	public void PromotionsAreAskedAtStartAndAroundARun() {
 		using (Play play = new Play()) {
 			Assert.Contains("PromotionManager stand-in: initialize (offer wall enabled)", play.Log);
-			play.Do("step 60", "click FreeLootButton");
-			Assert.Contains("show offer wall", play.Log);
 			play.WithoutTutorial().Do("click StartButton", "step 300", "press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 5");
 			Assert.Contains("fetch and cache offers", play.Log);
 			Assert.Contains("no promotion to show", play.Log);
@@ -306,6 +301,9 @@ public class ExtrasTests {
 			// Back in the starting area the first run of the day gives a potion, then the interstitial.
 			play.Do("click RunAgainButton", "step 200", "click Woohoo!");
 			Assert.Contains("show interstitial", play.Log);
+			// The offer wall's panel slides out in the starting area after a run.
+			play.Do("step 60", "click FreeLootButton");
+			Assert.Contains("show offer wall", play.Log);
 		}
 	}
 

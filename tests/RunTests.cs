@@ -29,6 +29,7 @@ public class RunTests {
 			PotionManager.SharedInstance.AddPotionToInventory(PotionManager.PotionTypes.Valor, 2);
 			play.Do("click EquipValor", "step 5");
 			Assert.True(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.Valor));
+			Assert.Contains("EquipValor '2' [x], EquipInsaneSpeed '+' [ ]", play.Screen);
 			play.Do("key UpArrow", "step 1");
 			Assert.Contains("Start Clicked", play.Log);
 			Assert.Equal(GameMaster.GameMode.Running, GameMaster.SharedInstance.CurrentGameMode);
@@ -53,7 +54,7 @@ public class RunTests {
 		using (Play play = new Play().WithoutTutorial()) {
 			play.Do("click StartButton", "step 125", "key LeftArrow", "step 1");
 			Assert.True(play.Until(() => !Knight.isChangingLanes, 120));
-			Assert.Equal(Character.Lane.Left, Knight.CurrentLane);
+			Assert.Contains("knight: left lane", play.Screen);
 			Assert.True(Knight.CharacterStage.transform.position.x < -3f);
 			play.Do("swipe right", "step 1");
 			Assert.True(play.Until(() => !Knight.isChangingLanes, 120));
@@ -61,11 +62,12 @@ public class RunTests {
 			Assert.Equal(0f, Knight.CharacterStage.transform.position.x, 2);
 			// A jump rises off the floor and lands; a slide lasts its second.
 			play.Do("key UpArrow", "step 20");
-			Assert.True(Knight.IsJumping());
+			Assert.Contains("knight: middle lane, ", play.Screen);
+			Assert.EndsWith(" m, jumping", play.Screen.Split('\n')[1]);
 			Assert.True(Knight.HeightAboveGround > 2f);
 			Assert.True(play.Until(() => !Knight.IsJumping(), 60));
 			play.Do("swipe down", "step 1");
-			Assert.True(Knight.isSliding());
+			Assert.Contains(" m, sliding", play.Screen);
 			Assert.True(play.Until(() => !Knight.isSliding(), 70));
 			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
 			Assert.Equal(0, Debug.s_ErrorCount);
@@ -124,8 +126,9 @@ public class RunTests {
 			Transform pickup = third.pickup.transform, viz = third.Visualization.transform;
 			Assert.True(InPool("PickUps", pickup, false));
 			Assert.True(InPool("TileVisualizations", viz, false));
-			// Run in a side lane clear of the pickup and of the barrels in the middle.
+			// Run in a side lane clear of the pickup and of the barrels in the middle, which the run's view shows.
 			play.Do("click StartButton", "step 125");
+			Assert.Matches("[0-9]+ m: obstacle\n    middle: obstacle barrels", play.Screen);
 			Steer(play, LaneAt(pickup.position) == Character.Lane.Left ? Character.Lane.Right : Character.Lane.Left);
 			Assert.True(play.Until(() => !tiles.Contains(third), 1000));
 			Assert.True(first == null && third == null);

@@ -37,6 +37,10 @@ public class StartTests {
 	public void MenuZoomsInOpensSubPanelsAndDialogButtonsSendTheirMessages() {
 		using (Play play = new Play()) {
 			MenuGUICamera menu = (MenuGUICamera)Object.FindObjectOfType(typeof(MenuGUICamera));
+			// The menu is not shown on the title screen: its buttons take no tap.
+			play.Do("click StoreButton", "step 30");
+			Assert.Contains("Nothing to touch named 'StoreButton'", play.Log);
+			Assert.False(ProgressManager.SharedInstance.GetProgressStore().StoreVisited);
 			play.Do("click MenuButton", "step 120");
 			Assert.True(menu.IsZoomedIn);
 			Assert.StartsWith("mode: Menu", play.Screen);
@@ -47,6 +51,10 @@ public class StartTests {
 			// Buying with no loot asks to get more; Yes opens the Get Loot screen.
 			play.Do("click aa01 Weapon/Collapsed", "step 10", "click BuyButton", "step 10");
 			Assert.Contains("Get More Coins!", play.Screen);
+			// The dialog's shield keeps the store under it from a tap.
+			play.Do("click BackButton", "step 30");
+			Assert.Contains("[StoreGUI]", play.Screen);
+			Assert.Contains("Nothing to touch named 'BackButton'", play.Log);
 			play.Do("click Yes", "step 30");
 			Assert.Contains("[GetLootGUI]", play.Screen);
 			Assert.DoesNotContain("Get More Coins!", play.Screen);

@@ -213,7 +213,7 @@ public class StoreTests {
 		using (Play play = new Play()) {
 			Menu(play, "VaultButton").Do("click VaultTempleIdol", "step 5");
 			Assert.Contains("You have found 0 of 12 treasures!", play.Screen);
-			Assert.DoesNotContain("Temple Run", play.Screen);
+			Assert.DoesNotContain("Our Other Game", play.Screen);
 			ProgressManager.SharedInstance.GetProgressStore().Collectibles.Add(Collectible.CollectibleType.TempleIdol);
 			play.Do("click BackButton", "step 30", "click VaultButton", "step 30");
 			Assert.Contains("You have found 1 of 12 treasures!", play.Screen);
@@ -221,10 +221,10 @@ public class StoreTests {
 			foreach (VaultIcon icon in vault.IconList)
 				Assert.Equal(icon.MyType == Collectible.CollectibleType.TempleIdol, icon.Icon.gameObject.active);
 			play.Do("click VaultTempleIdol", "step 5");
-			Assert.Contains("Temple Run", play.Screen);
+			Assert.Contains("Our Other Game", play.Screen);
 			play.Do("click GetIt", "step 5");
 			Assert.StartsWith("market://", Application.s_LastURL);
-			Assert.DoesNotContain("Temple Run", play.Screen);
+			Assert.DoesNotContain("Our Other Game", play.Screen);
 			for (Collectible.CollectibleType t = 0; t < Collectible.CollectibleType.Max; t++)
 				ProgressManager.SharedInstance.GetProgressStore().Collectibles.Add(t);
 			play.Do("click BackButton", "step 30", "click VaultButton", "step 30");

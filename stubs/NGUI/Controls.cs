@@ -2,27 +2,46 @@
 // UIPreMultAlphaCheckbox (a checkbox for pre-multiplied-alpha atlases).
 using UnityEngine;
 
-// The host says which object was touched (there is no raycast here); the touch reaches it as NGUI's events.
+// The host says which object was touched (there is no raycast here); the touch reaches it as NGUI's events when a UI
+// camera could hit it (see Touchable). Click and Press say whether it did.
 public class UICamera : MonoBehaviour {
 	// A full tap: OnPress(true), OnPress(false), then OnClick.
-	internal static void Click(GameObject target) {
-		if (!Accepts(target)) return;
+	internal static bool Click(GameObject target) {
+		if (!Touchable(target)) return false;
 		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
 	}
 
-	internal static void Press(GameObject target, bool pressed) {
-		if (!Accepts(target)) return;
+	// The release goes to the object pressed, as NGUI sends it, while that object is active.
+	internal static bool Press(GameObject target, bool pressed) {
+		if (pressed ? !Touchable(target) : target == null || !target.active) return false;
 		target.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
+		return true;
 	}
 
-	// A touch reaches only an active object, and only while some UI camera listens (when the scene has any).
-	static bool Accepts(GameObject target) {
+	// A touch reaches an active object with an enabled collider on a layer that an enabled UI camera's camera shows,
+	// unless a collider under the same UI root lies wholly nearer the camera (NGUI's cameras look along +z) over it, as
+	// the click shield behind a dialog does.
+	internal static bool Touchable(GameObject target) {
 		if (target == null || !target.active) return false;
-		Object[] cams = Object.FindObjectsOfType(typeof(UICamera));
-		if (cams.Length == 0) return true;
-		foreach (UICamera cam in cams) if (cam.enabled) return true;
+		Collider own = target.GetComponent<Collider>();
+		if (own == null || !own.enabled || !Sees(target.layer)) return false;
+		Vector3 at = target.transform.position, lo, hi;
+		foreach (Collider c in Object.FindObjectsOfType(typeof(Collider))) {
+			if (c == own || !c.enabled || c.isTrigger || c.transform.root != target.transform.root || !Sees(c.gameObject.layer)) continue;
+			c.GetWorldBox(out lo, out hi);
+			if (hi.z < at.z && lo.x <= at.x && at.x <= hi.x && lo.y <= at.y && at.y <= hi.y) return false;
+		}
+		return true;
+	}
+
+	static bool Sees(int layer) {
+		foreach (UICamera cam in Object.FindObjectsOfType(typeof(UICamera))) {
+			Camera c = cam.GetComponent<Camera>();
+			if (cam.enabled && c != null && c.enabled && (c.cullingMask & (1 << layer)) != 0) return true;
+		}
 		return false;
 	}
 }
