@@ -17,6 +17,7 @@ namespace Example {
 			"pause | resume      the application goes to the background / comes back\n" +
 			"quit                quit the application\n" +
 			"show                the screen: the active panels, their texts and buttons\n" +
+			"credits [ID]        (--facebook) list the Credits products, or buy one as the page does (BuyItem ID)\n" +
 			"help                this list";
 
 		// Builds the scenes and loads the loader scene, as the player's start does.
@@ -75,6 +76,12 @@ namespace Example {
 				case "resume": Host.Pause(false); break;
 				case "quit": Host.Quit(); return false;
 				case "show": output.Write(Screen()); break;
+				case "credits":
+					// The page's part: it lists the products the game read from the server and sends BuyItem into the player.
+					if (!Scenes.FacebookBuild) { output.WriteLine("Credits are sold only on the Facebook page (start with --facebook)."); break; }
+					if (arg.Length > 0) { FacebookProducts.instance.gameObject.SendMessage("BuyItem", int.Parse(arg)); break; }
+					foreach (Prime31.FBProduct p in FacebookProducts.instance.products) output.WriteLine(p.id + " " + p.name + " " + p.gamecoins + " coins");
+					break;
 				case "help": output.WriteLine(Help); break;
 				default: output.WriteLine("Unknown command '" + verb + "'; type help."); break;
 				}
@@ -84,8 +91,10 @@ namespace Example {
 			return !Host.QuitRequested;
 		}
 
+		// In the Facebook build a frame also takes its 1/60 s of real time, as in the player, since the page's and the
+		// server's answers arrive in real time.
 		static void Steps(int n) {
-			for (int i = 0; i < n && !Host.QuitRequested; i++) Host.Step();
+			for (int i = 0; i < n && !Host.QuitRequested; i++) { Host.Step(); if (Scenes.FacebookBuild) System.Threading.Thread.Sleep(16); }
 		}
 
 		// A touch that starts mid-screen and moves 180 pixels over three frames, then lifts.

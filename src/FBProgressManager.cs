@@ -14,6 +14,13 @@ public class FBProgressManager : MonoBehaviour
         SharedInstance = this;
     }
 
+    // The Facebook build asks the server for its progress at start.
+    void Start()
+    {
+        if (ProgressManager.SharedInstance.isFacebook)
+            Load();
+    }
+
     public void Save(string encrypted)
     {   
        string url = "index.php?q=progress/save";

@@ -120,6 +120,8 @@ public class ProgressManager : MonoBehaviour
 				{
 					Debug.Log("Copy Exception: " + e);
 				}
+				
+				if (isFacebook) FBProgressManager.SharedInstance.Save(System.Convert.ToBase64String(encrypted));
             }
         }
         Debug.Log("Saving Progress Store - : " + ProgressStore.ToString());
@@ -166,8 +168,10 @@ public class ProgressManager : MonoBehaviour
         Initialize();
         
 		string readFilename = GetFileName();
+		// The Facebook build reads the progress the server sent (FBProgressManager.LoadRequest) when there is one.
+		bool fromServer = isFacebook && FBProgressManager.encodedProgress != null;
         Debug.Log("checking file: " + readFilename);
-        if (!File.Exists(readFilename))
+        if (!fromServer && !File.Exists(readFilename))
         {
             Initialize();
             Debug.Log("No progress found!");
@@ -176,7 +180,7 @@ public class ProgressManager : MonoBehaviour
         Debug.Log("Reading: " + readFilename);
         try
         {
-			using (FileStream saveData = new FileStream(readFilename, FileMode.Open, FileAccess.Read))
+			using (Stream saveData = fromServer ? (Stream)new MemoryStream(System.Convert.FromBase64String(FBProgressManager.encodedProgress)) : new FileStream(readFilename, FileMode.Open, FileAccess.Read))
             {
                byte[] encrypted = new byte[saveData.Length];
                int toRead = (int)saveData.Length;

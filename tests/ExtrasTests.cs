@@ -246,11 +246,17 @@ public class ExtrasTests {
 
 	[Fact]
 	public void ARunsNewHighScoreIsPostedToFacebookOnlyWhenHigher() {
-		// The player signed in to Facebook before this start.
 		FacebookAndroid.ResetState();
-		FacebookAndroid.session = true;
 		try {
-			using (Play play = new Play()) {
+			// The player signs in to Facebook in one start (the Facebook bug); the session is kept for the next.
+			string data;
+			using (Play first = new Play()) {
+				data = first.Data;
+				first.Do(ToMenu).Do("click OptionsButton", "step 5", "click BackButton", "step 200", "click FacebookBug", "step 30");
+				Assert.True(FacebookAndroid.isSessionValid());
+			}
+			FacebookAndroid.ResetState();
+			using (Play play = new Play(data)) {
 				play.WithoutTutorial().Do("click StartButton", "step 300", "press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 5");
 				Assert.Contains("Score write to Facebook success!", play.Log);
 				Assert.Equal(Character.SharedInstance.LastRunScore, Profile.GetProgressStore().HighFBScore);
@@ -340,29 +346,31 @@ public class ExtrasTests {
 		probe.Stop();
 		Environment.SetEnvironmentVariable("GAME_PAGE_URL", "http://127.0.0.1:" + port + "/");
 		try {
+			string data, saved;
 			using (Play game = new Play(facebook: true)) {
-				FacebookProducts shop = FacebookProducts.instance;
-				Until(game, () => shop.initialised);
-				Assert.Equal(3, shop.products.Count);
-				Assert.Equal(5000, shop.GetProduct(1).gamecoins);
-				// The page answers an unpaid order with the failure callback.
-				shop.BuyItem(1);
-				game.Do("step 30");
+				data = game.Data;
+				// The start asks the server for the progress (none yet), then for new Credits orders.
+				Until(game, () => FacebookProducts.instance.initialised && game.Log.Contains("new transactionID null"));
+				Assert.Contains("2 Sack of Loot 12000 coins", game.Do("credits").Log);
+				// The page's order is unpaid: it answers with the failure callback and nothing is credited.
+				game.Do("credits 1", "step 30");
 				Assert.Contains("PlaceOrder(1", game.Log);
+				Assert.Contains("answers CreditsPurchaseFail(", game.Log);
 				Assert.Equal(0, Profile.GetCurrentLoot());
 				FacebookWebPage.TestPaid = true;
-				shop.BuyItem(2);
-				Until(game, () => Profile.GetCurrentLoot() > 0);
+				game.Do("credits 2");
+				Until(game, () => game.Log.Contains("\"result\":\"saved\""));
 				Assert.Equal(12000, Profile.GetCurrentLoot());
 				Assert.Equal(1, Profile.GetProgressStore().lastFBTransactionID);
-				FBProgressManager.SharedInstance.Save("cloud-profile");
-				Until(game, () => game.Log.Contains("WWW Ok!"));
-				FBProgressManager.encodedProgress = null;
-				FBProgressManager.SharedInstance.Load();
+				saved = Xml(Profile.GetProgressStore());
+			}
+			FacebookWebPage.TestPaid = false;
+			File.Delete(Path.Combine(data, "newprogress.txt"));
+			File.Delete(Path.Combine(data, "ALT_newprogress.txt"));
+			using (Play game = new Play(data, facebook: true)) {
+				// The progress comes back from the server; the order it holds is not credited twice.
 				Until(game, () => game.Log.Contains("new transactionID null"));
-				Assert.Equal("cloud-profile", FBProgressManager.encodedProgress);
-				// The balance after a load finds no new order, so nothing is credited twice.
-				Assert.Equal(12000, Profile.GetCurrentLoot());
+				Assert.Equal(saved, Xml(Profile.GetProgressStore()));
 			}
 		} finally {
 			FacebookWebPage.TestPaid = false;

@@ -39,6 +39,7 @@ internal static class FacebookWebPage {
 
 	// As the page's SendMessage into the player, delivered on the next frame to the object holding the named script.
 	static void Answer(Type script, string method, string value) {
+		Debug.Log("Web page stand-in: answers " + method + "(" + value + ")");
 		ServiceCallbacks.Post(() => {
 			Component target = UnityEngine.Object.FindObjectOfType(script) as Component;
 			if (target == null)

@@ -1,5 +1,6 @@
 // Stand-in for Prime31's Facebook Android plug-in (Facebook graph client, FacebookAndroid, FacebookManager): login opens
-// a session at once, dialogs and graph posts complete and are kept for inspection; nothing leaves the machine.
+// a session at once and keeps it across starts (in PlayerPrefs, read at init) until logout, as the plug-in does; dialogs
+// and graph posts complete and are kept for inspection; nothing leaves the machine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,6 +28,7 @@ namespace Prime31 {
 
 	public class FacebookAndroid {
 		internal static bool session;
+		const string SessionKey = "FacebookAndroid stand-in session";
 		internal static string[] permissions = new string[0];
 		// Dialogs shown, in order: type and parameters.
 		internal static readonly List<KeyValuePair<string, Dictionary<string, string>>> dialogs = new List<KeyValuePair<string, Dictionary<string, string>>>();
@@ -41,6 +43,7 @@ namespace Prime31 {
 
 		public static void init() {
 			Debug.Log("FacebookAndroid stand-in: init");
+			session = PlayerPrefs.HasKey(SessionKey);
 		}
 
 		public static bool isSessionValid() {
@@ -49,6 +52,7 @@ namespace Prime31 {
 
 		public static void login() {
 			session = true;
+			PlayerPrefs.SetString(SessionKey, Facebook.userId);
 			Debug.Log("FacebookAndroid stand-in: logged in as " + Facebook.userId);
 			FacebookManager.SessionOpened();
 		}
@@ -56,6 +60,7 @@ namespace Prime31 {
 		public static void logout() {
 			session = false;
 			permissions = new string[0];
+			PlayerPrefs.DeleteKey(SessionKey);
 		}
 
 		public static void reauthorizeWithPublishPermissions(string[] permissions, FacebookSessionDefaultAudience defaultAudience) {
