@@ -22,8 +22,9 @@ namespace Example {
 			"help                this list";
 
 		// Builds the scenes and loads the loader scene, as the player's start does.
-		internal static void Start(bool debugKeys = false, float abTestSeconds = 0f, bool facebook = false) {
+		internal static void Start(bool debugKeys = false, float abTestSeconds = 0f, bool facebook = false, bool collectibleSpam = false) {
 			Scenes.DebugKeys = debugKeys;
+			Scenes.CollectibleSpam = collectibleSpam;
 			Scenes.FacebookBuild = facebook;
 			if (facebook) { FacebookServer.Start(); FacebookWebPage.Install(); }
 			Scenes.ABTestSeconds = abTestSeconds;

@@ -5,9 +5,10 @@ using UnityEngine;
 
 namespace Example {
 	internal static partial class Scenes {
-		// Set by the program's options before the game scene loads: the debug keys' inspector flag, the Facebook web build
-		// (its store and cloud save talk to the server stand-in), an A/B test's length.
-		internal static bool DebugKeys, FacebookBuild;
+		// Set by the program's options before the game scene loads: the debug keys' inspector flag, the pickup rules' flag that
+		// places a collectible wherever a pickup may go, the Facebook web build (its store and cloud save talk to the server
+		// stand-in), an A/B test's length.
+		internal static bool DebugKeys, CollectibleSpam, FacebookBuild;
 		internal static float ABTestSeconds;
 
 		// The scene objects that other parts of the scene refer to.

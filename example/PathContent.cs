@@ -103,6 +103,7 @@ namespace Example {
 				pickups.Collectibles.Add(c);
 			}
 			pickups.MinTilesBetweenPickUp = 3; pickups.MaxTilesBetweenPickUp = 8;
+			pickups.CollectibleSpamDebugMode = CollectibleSpam;
 			pickups.MinTilesBetweenMana = 5; pickups.MaxTilesBetweenMana = 12;
 
 			PathMaster pm = pathMaster;
