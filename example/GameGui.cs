@@ -95,7 +95,8 @@ namespace Example {
 			GameObject go = gameOver.gameObject;
 			foreach (SetRunValues.ValueSource v in new[] { SetRunValues.ValueSource.Score, SetRunValues.ValueSource.Distance, SetRunValues.ValueSource.Loot, SetRunValues.ValueSource.Booster })
 				Add<SetRunValues>(Label(go, "Run" + v).gameObject, s => { s.Char = c; s.Source = v; });
-			Add<UIEscapeAsClick>(MessageButton(go, "RunAgainButton", "Run Again", menuCam, "OnRunAgainClicked"));
+			// Run Again also leaves the game-over panel for the main menu, as the Menu button does (the next run's end shows it anew).
+			Add<EnableSubGUI>(Add<UIEscapeAsClick>(MessageButton(go, "RunAgainButton", "Run Again", menuCam, "OnRunAgainClicked")).gameObject, e => { e.MyPanel = gameOver; e.SubPanel = main; });
 			BuyBadge(SubButton(go, "StoreButton", "Store", gameOver, store).gameObject);
 			SubButton(go, "MainMenuButton", "Menu", gameOver, main);
 			Add<LootBoosterQuestionButton>(Button(go, "LootBoosterButton", "?"));

@@ -185,7 +185,7 @@ namespace Example {
 			return v;
 		}
 
-		// A gate that drops when the knight passes the trigger.
+		// A gate that drops when the knight passes the trigger; its bars hang 6 below it, to the knight's height by the time it arrives.
 		static TileVisualization PortcullisTrap() {
 			TileVisualization v = Viz("CONST_dungeon_straight_portcullis_01_prefab", PathTile.TileClassification.Trap);
 			v.VizTrapType = PathTile.GeneralTrapType.Portcullis;
@@ -194,12 +194,13 @@ namespace Example {
 			v.TrapList.Add(Add<AbstractTrap>(gate));
 			Add<PortcullisMove>(gate);
 			Add<PlayTriggerSound>(gate);
-			Box(gate, new Vector3(0f, 3f, 0f), new Vector3(10f, 6f, 0.5f));
+			Box(gate, new Vector3(0f, -3f, 0f), new Vector3(10f, 6f, 0.5f));
 			Trigger<PortcullisTrigger>(v.gameObject, "portcullis_trigger", new Vector3(0f, 1f, -9f), new Vector3(20f, 4f, 2f));
 			return v;
 		}
 
-		// A lava pit in the middle lane (jump it); below, the lava and a floor that kills.
+		// A lava pit in the middle lane (jump it); below, the fall shout, the lava over a bottom the floor cast finds (both running on
+		// under the back floor, where a knight falling at run speed sinks into it) and a floor that kills.
 		static TileVisualization LavaTrap() {
 			TileVisualization v = Viz("CONST_dungeon_straight_lava_01_prefab", PathTile.TileClassification.Trap);
 			GameObject p = v.gameObject;
@@ -209,7 +210,8 @@ namespace Example {
 			Floor(p, "floor_front", new Vector3(0f, 0f, -6.5f), new Vector3(Lane, 1f, 7f));
 			Floor(p, "floor_back", new Vector3(0f, 0f, 6.5f), new Vector3(Lane, 1f, 7f));
 			Trigger<FallTrigger>(p, "fall_trigger", new Vector3(0f, -3f, 0f), new Vector3(Lane, 2f, 6f));
-			Trigger<LavaTrigger>(p, "lava", new Vector3(0f, -15f, 0f), new Vector3(Lane, 10f, 6f));
+			Trigger<LavaTrigger>(p, "lava", new Vector3(0f, -15f, 7f), new Vector3(Lane, 10f, 20f));
+			Box(Go("lava_bottom", p, new Vector3(0f, -20.5f, 7f), FloorLayer), Vector3.zero, new Vector3(Lane, 1f, 20f));
 			Trigger<FloorDeath>(p, "floor_death", new Vector3(0f, -40f, 0f), new Vector3(20f, 20f, 20f));
 			return v;
 		}

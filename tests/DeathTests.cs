@@ -1,6 +1,7 @@
 // J08 traps and death, J09 revive, J10 score and records, J11 end of run, J12 rare collectibles, J14 achievements and bounties,
 // J19 potion and trinket effects, J29 tutorial, J20 daily free potion, J39 review request, through the example host.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -32,14 +33,62 @@ public class DeathTests {
 		}
 	}
 
+	// The sixth tile of a seeded path is the lava pit (middle lane), or the portcullis across all lanes.
+	static bool Lava(List<PathTile> t) { return t.Count == 6 && t[5].Visualization.name.Contains("lava"); }
+	static bool Portcullis(List<PathTile> t) { return t.Count == 6 && t[5].Visualization.VizTrapType == PathTile.GeneralTrapType.Portcullis; }
+
+	[Fact]
+	public void AKnightRunningIntoTheLavaPitFallsIntoTheLavaAndDiesWhileAJumpClearsIt() {
+		foreach (bool jump in new[] { true, false }) {
+			using (Play play = new Play().WithoutTutorial(wish: Lava)) {
+				TileVisualization pit = PathMaster.SharedInstance.AllTiles[5].Visualization;
+				float z = pit.transform.position.z;
+				play.Do("click StartButton");
+				Assert.True(play.Until(() => Knight.transform.position.z > z - 7f, 1200));
+				if (jump) {
+					play.Do("key UpArrow");
+					Assert.True(play.Until(() => Knight.transform.position.z > z + 20f, 120));
+					Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
+					Assert.Equal(0f, Knight.transform.position.y, 1);
+					continue;
+				}
+				Assert.True(play.Until(Dead, 120));
+				Assert.True(Knight.transform.position.y < -11f);
+				Assert.True(pit.GetComponentInChildren<LavaTrigger>().Exploded);
+				Assert.Contains("DIE!", play.Log);
+				Assert.Equal(GameMaster.GameMode.GameOver, Mode);
+			}
+		}
+	}
+
+	[Fact]
+	public void TheDroppedPortcullisKillsTheKnightWhoRunsUnderItUnlessAShieldSmashesIt() {
+		foreach (bool shield in new[] { true, false }) {
+			using (Play play = new Play(debugKeys: true).WithoutTutorial(wish: Portcullis)) {
+				PortcullisMove gate = PathMaster.SharedInstance.AllTiles[5].Visualization.GetComponentInChildren<PortcullisMove>();
+				float z = gate.transform.position.z;
+				play.Do("click StartButton", shield ? "key T" : "step 1");	// T: the debug key's shield
+				Assert.True(play.Until(() => Dead() || Knight.transform.position.z > z + 5f, 1200));
+				Assert.True(gate.transform.localPosition.y < 8f);
+				Assert.Equal(!shield, Dead());
+				Assert.Equal(shield, !gate.gameObject.active);
+				if (shield) continue;
+				Assert.True(Knight.transform.position.z > z - 3f);
+				Assert.Contains("DIE!", play.Log);
+				Assert.Equal(GameMaster.GameMode.GameOver, Mode);
+			}
+		}
+	}
+
 	[Fact]
 	public void ADeathPastATurnWithTheNotDyingPotionRevivesTheKnightOnce() {
-		for (int seed = 1; ; seed++) {
+		for (int seed = 30; ; seed++) {
 			using (Play play = new Play(debugKeys: true).WithoutTutorial(seed)) {
 				play.Do("key L", "click StartButton");	// Not Dying equipped
 				Assert.True(play.Until(Dead));
-				// The seeded paths differ: one where the knight gets past the first hazard and runs off a turn (no tile ahead) is wanted.
-				if (Knight.nextTile != null && seed < 30) continue;
+				// The seeded paths differ: one where the knight gets past the first hazard and runs off a turn (no tile ahead) is wanted
+				// (on the seeds below 30 it dies before any turn).
+				if (Knight.nextTile != null && seed < 40) continue;
 				Assert.Null(Knight.nextTile);
 				play.Do("step 200");
 				Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
@@ -95,6 +144,14 @@ public class DeathTests {
 			play.Do("click RunAgainButton", "step 120");
 			Assert.Equal(GameMaster.GameMode.Staging, Mode);
 			Assert.Equal(Character.CharacterMode.Hold, Knight.Mode);
+			// The second run's end shows its own results, not the first's.
+			play.Do("click Woohoo!", "click StartButton");	// the first run of the day's free potion
+			Assert.True(play.Until(() => Mode == GameMaster.GameMode.GameOver));
+			int score = Knight.Score, distance = (int)Knight.distanceTraveled, loot = Knight.lootCollected;
+			play.Do("step 130", "key Return", "step 150");
+			Assert.Contains("RunScore: " + score.ToString("#,0"), play.Screen);
+			Assert.Contains("RunDistance: " + distance.ToString("#,0") + "m", play.Screen);
+			Assert.Contains("RunLoot: " + loot.ToString("#,0"), play.Screen);
 		}
 	}
 
