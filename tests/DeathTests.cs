@@ -187,11 +187,11 @@ public class DeathTests {
 	[Fact]
 	public void ARareCollectibleIsPickedUpSavedAndShownAfterTheRun() {
 		for (int attempt = 0; ; attempt++) {
-			using (Play play = new Play(debugKeys: true).WithoutTutorial()) {
-				// The rule manager's own debug switch places a collectible wherever a pickup may go (one in 1,000 tiles otherwise).
-				ProgressManager.SharedInstance.PickUpRuleManager.CollectibleSpamDebugMode = true;
+			// The host's option sets the rule manager's own debug switch: a collectible wherever a pickup may go (one in 1,000 tiles otherwise).
+			using (Play play = new Play(debugKeys: true, collectibleSpam: true).WithoutTutorial()) {
 				// Mana Madness (Insane Speed) and a revival (Not Dying) carry the knight further down the random path.
-				play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton");
+				play.Do("key J", "click EquipInsaneSpeed", "key L", "click StartButton", "step 60");
+				Assert.Matches("(left|middle|right): .*collectible [A-Za-z]+ [0-9]+ m", play.Screen);
 				// The knight keeps to the middle lane: try again when no collectible lay in it before the run ended.
 				play.Until(() => Knight.CollectablesThisRun.Count > 0 || Mode == GameMaster.GameMode.GameOver, 4000);
 				if (Knight.CollectablesThisRun.Count == 0 && attempt < 7) continue;
@@ -203,6 +203,8 @@ public class DeathTests {
 				play.Do("step 130", "key Return", "step 150");
 				Assert.Contains("[PostRunFeatsGUI]", play.Screen);
 				Assert.DoesNotContain("[GameOverGUI]", play.Screen);
+				play.Do("click ContinueButton", "step 30", "click MainMenuButton", "step 30", "click VaultButton", "step 30");
+				Assert.Contains("You have found " + Store.Collectibles.Count + " of 12 treasures!", play.Screen);
 				return;
 			}
 		}

@@ -13,14 +13,14 @@ sealed class Play : IDisposable {
 	readonly TextWriter stdout = Console.Out;
 
 	// A start of the game with the host's options; a second start on the same data folder finds what the first saved.
-	internal Play(string data = null, bool debugKeys = false, float abTest = 0f, bool facebook = false) {
+	internal Play(string data = null, bool debugKeys = false, float abTest = 0f, bool facebook = false, bool collectibleSpam = false) {
 		Data = data ?? Directory.CreateTempSubdirectory("game").FullName;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
 		Console.SetOut(log);
 		Host.Reset();
 		GoogleIAB.ResetState();
 		UnityEngine.Random.InitState(1);	// the same path each time
-		Example.Game.Start(debugKeys, abTest, facebook);
+		Example.Game.Start(debugKeys, abTest, facebook, collectibleSpam);
 		Do("step 150");
 	}
 
