@@ -26,12 +26,6 @@ public class GoogleIABManager {
 	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static event Action<string> consumePurchaseFailedEvent;
 
-	// A fresh process has no subscribers (a Host.Reset drops scripts without OnDisable).
-	internal static void ResetState() {
-		billingSupportedEvent = null; billingNotSupportedEvent = null; queryInventorySucceededEvent = null; queryInventoryFailedEvent = null;
-		purchaseSucceededEvent = null; purchaseFailedEvent = null; consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
-	}
-
 	// Each callback reaches the handlers subscribed when it is delivered (next frame).
 	internal static void BillingSupported() { ServiceCallbacks.Post(() => { if (billingSupportedEvent != null) billingSupportedEvent(); }); }
 	internal static void QueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { ServiceCallbacks.Post(() => { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, skus); }); }
@@ -52,7 +46,6 @@ public class GoogleIAB {
 		TestPaid = false;
 		owned.Clear();
 		bound = false;
-		GoogleIABManager.ResetState();
 	}
 
 	public static void init(string publicKey) {

@@ -14,11 +14,6 @@ namespace Prime31 {
 		public static event Action<string> requestFailedEvent;
 		public static event Action twitterInitializedEvent;
 
-		// As in a fresh process: no handlers (the engine stand-in's Host.Reset sends no OnDisable that would remove them).
-		internal static void ResetState() {
-			loginDidSucceedEvent = null; loginDidFailEvent = null; requestSucceededEvent = null; requestFailedEvent = null; twitterInitializedEvent = null;
-		}
-
 		internal static void LoginDidSucceed(string user) { ServiceCallbacks.Post(() => { if (loginDidSucceedEvent != null) loginDidSucceedEvent(user); }); }
 		internal static void LoginDidFail(string error) { ServiceCallbacks.Post(() => { if (loginDidFailEvent != null) loginDidFailEvent(error); }); }
 		internal static void RequestSucceeded(object response) { ServiceCallbacks.Post(() => { if (requestSucceededEvent != null) requestSucceededEvent(response); }); }
@@ -35,7 +30,6 @@ public class TwitterAndroid {
 	internal static void ResetState() {
 		initialized = loggedIn = false;
 		updates.Clear();
-		TwitterAndroidManager.ResetState();
 	}
 
 	public static void init(string consumerKey, string consumerSecret) {

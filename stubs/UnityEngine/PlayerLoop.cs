@@ -222,8 +222,9 @@ namespace UnityEngine {
 			}
 		}
 
-		// Everything goes, without messages; registered scenes stay.
+		// Everything goes, its scripts hearing OnDisable and OnDestroy as when the player closes; registered scenes stay.
 		internal static void ResetState() {
+			foreach (GameObject go in s_Objects.ToArray()) if (go.m_Transform.m_Parent == null) DestroyNow(go);
 			foreach (GameObject go in s_Objects) { go.m_Destroyed = true; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
 			s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStart.Clear(); s_DestroyQueue.Clear(); s_Invokes.Clear();
 			s_Deferred.Clear(); s_Loads.Clear(); s_InFrame = s_Dirty = false; s_Loading = 0;
