@@ -47,19 +47,18 @@ namespace Example {
 		// What stands on the tile, lane by lane, from the nearest: loot counted in runs, the rest by name (high ones need a jump).
 		static void Lanes(StringBuilder sb, Character k, PathTile tile, float d, Vector3 dir) {
 			Vector3 right = new Vector3(dir.z, 0f, -dir.x);
-			SortedDictionary<float, string>[] lanes = { new SortedDictionary<float, string>(), new SortedDictionary<float, string>(), new SortedDictionary<float, string>() };
+			List<KeyValuePair<float, string>>[] lanes = { new List<KeyValuePair<float, string>>(), new List<KeyValuePair<float, string>>(), new List<KeyValuePair<float, string>>() };
 			foreach (Component c in tile.GetComponentsInChildren<Component>()) {
 				string what = What(c);
 				Vector3 p = c.transform.position - tile.transform.position;
 				float at = d + Vector3.Dot(p, dir), side = Vector3.Dot(p, right);
 				if (what == null || at < 0f) continue;
 				if (p.y > 2f) what += " (high)";
-				SortedDictionary<float, string> lane = lanes[side < -k.LaneWidth / 2f ? 0 : side > k.LaneWidth / 2f ? 2 : 1];
-				while (lane.ContainsKey(at)) at += 0.001f;
-				lane[at] = what;
+				lanes[side < -k.LaneWidth / 2f ? 0 : side > k.LaneWidth / 2f ? 2 : 1].Add(new KeyValuePair<float, string>(at, what));
 			}
 			string[] names = { "left", "middle", "right" };
 			for (int i = 0; i < 3; i++) {
+				lanes[i].Sort((a, b) => a.Key.CompareTo(b.Key));
 				List<string> items = new List<string>();
 				int loot = 0;
 				float from = 0f, to = 0f;

@@ -3,22 +3,20 @@
 using UnityEngine;
 
 // The host says which object was touched (there is no raycast here); the touch reaches it as NGUI's events when a UI
-// camera could hit it (see Touchable). Click and Press say whether it did.
+// camera could hit it (see Touchable).
 public class UICamera : MonoBehaviour {
 	// A full tap: OnPress(true), OnPress(false), then OnClick.
-	internal static bool Click(GameObject target) {
-		if (!Touchable(target)) return false;
+	internal static void Click(GameObject target) {
+		if (!Touchable(target)) return;
 		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		return true;
 	}
 
 	// The release goes to the object pressed, as NGUI sends it, while that object is active.
-	internal static bool Press(GameObject target, bool pressed) {
-		if (pressed ? !Touchable(target) : target == null || !target.active) return false;
+	internal static void Press(GameObject target, bool pressed) {
+		if (pressed ? !Touchable(target) : target == null || !target.active) return;
 		target.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
-		return true;
 	}
 
 	// A touch reaches an active object with an enabled collider on a layer that an enabled UI camera's camera shows,
@@ -27,22 +25,20 @@ public class UICamera : MonoBehaviour {
 	internal static bool Touchable(GameObject target) {
 		if (target == null || !target.active) return false;
 		Collider own = target.GetComponent<Collider>();
-		if (own == null || !own.enabled || !Sees(target.layer)) return false;
+		if (own == null || !own.enabled) return false;
+		int seen = 0;
+		foreach (UICamera cam in Object.FindObjectsOfType(typeof(UICamera))) {
+			Camera c = cam.GetComponent<Camera>();
+			if (cam.enabled && c != null && c.enabled) seen |= c.cullingMask;
+		}
+		if ((seen & 1 << target.layer) == 0) return false;
 		Vector3 at = target.transform.position, lo, hi;
 		foreach (Collider c in Object.FindObjectsOfType(typeof(Collider))) {
-			if (c == own || !c.enabled || c.isTrigger || c.transform.root != target.transform.root || !Sees(c.gameObject.layer)) continue;
+			if (c == own || !c.enabled || c.isTrigger || c.transform.root != target.transform.root || (seen & 1 << c.gameObject.layer) == 0) continue;
 			c.GetWorldBox(out lo, out hi);
 			if (hi.z < at.z && lo.x <= at.x && at.x <= hi.x && lo.y <= at.y && at.y <= hi.y) return false;
 		}
 		return true;
-	}
-
-	static bool Sees(int layer) {
-		foreach (UICamera cam in Object.FindObjectsOfType(typeof(UICamera))) {
-			Camera c = cam.GetComponent<Camera>();
-			if (cam.enabled && c != null && c.enabled && (c.cullingMask & (1 << layer)) != 0) return true;
-		}
-		return false;
 	}
 }
 
