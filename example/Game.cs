@@ -81,6 +81,7 @@ namespace Example {
 				case "credits":
 					// The page's part: it lists the products the game read from the server and sends BuyItem into the player.
 					if (!Scenes.FacebookBuild) { output.WriteLine("Credits are sold only on the Facebook page (start with --facebook)."); break; }
+					if (FacebookProducts.instance == null) { output.WriteLine("No Credits products yet: the game has not loaded (step first)."); break; }
 					if (arg.Length > 0) { FacebookProducts.instance.gameObject.SendMessage("BuyItem", int.Parse(arg)); break; }
 					foreach (Prime31.FBProduct p in FacebookProducts.instance.products) output.WriteLine(p.id + " " + p.name + " " + p.gamecoins + " coins");
 					break;

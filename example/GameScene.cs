@@ -358,7 +358,7 @@ namespace Example {
 			GameObject shot = Prefab("fireball_projectile", IgnoreRaycast);
 			c.FireballPotion.Projectile = Add<FireballProjectile>(shot, p => p.Explosion = Prefab("fireball_explosion"));
 			Add<Rigidbody>(shot, r => r.useGravity = false);
-			Box(shot, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f), true);
+			Box(shot, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f));
 			// The cameras follow the knight; the HUD's multiplier (c.UIMult) is set with the GUI.
 			gameCamera.ObjectToFollow = c.CameraFollow;
 			gameCamera.PointToFocus = c.CameraFocus;

@@ -98,6 +98,8 @@ namespace Example {
 			for (Collectible.CollectibleType t = 0; t < Collectible.CollectibleType.Max; t++) {
 				Collectible c = Pickup<Collectible>("collectible_" + t.ToString().ToLower(), "collectible_pickup");
 				c.MyType = t;
+				// It floats 1.3 over its slot and bobs up to 0.375 higher: the box reaches down to where a running knight meets it.
+				c.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
 				c.GodBeams = Glow("god_beams");
 				c.LightDonut = Glow("light_donut");
 				pickups.Collectibles.Add(c);
@@ -140,6 +142,7 @@ namespace Example {
 				loot.MimicPrefab = Prefab("mimic");
 				GameObject mimic = Go("Mimic", loot.MimicPrefab, default(Vector3), SolidLayer);
 				mimic.tag = "CritterChild";
+				mimic.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));	// it faces the oncoming knight, whom its bite looks for
 				Anim(mimic, "idle*", "attack:0.8", "Characters_attack:0.8", "fast_attack:0.4");
 				Add<Mimic>(mimic, m => { m.parentprefab = loot.MimicPrefab; m.DestructionEffect = Prefab("mimic_debris"); });
 				Box(mimic, new Vector3(0f, 0.75f, 0f), new Vector3(2f, 1.5f, 2f));
@@ -186,7 +189,8 @@ namespace Example {
 			return v;
 		}
 
-		// A gate that drops when the knight passes the trigger; its bars hang 6 below it, to the knight's height by the time it arrives.
+		// A gate that drops when the knight passes the trigger; its bars hang 5.1 below it, so that when a knight at full run speed (as
+		// PortcullisTrigger's fall assumes) arrives, they end 1.4 over the floor: above a slide, across a runner.
 		static TileVisualization PortcullisTrap() {
 			TileVisualization v = Viz("CONST_dungeon_straight_portcullis_01_prefab", PathTile.TileClassification.Trap);
 			v.VizTrapType = PathTile.GeneralTrapType.Portcullis;
@@ -195,7 +199,7 @@ namespace Example {
 			v.TrapList.Add(Add<AbstractTrap>(gate));
 			Add<PortcullisMove>(gate);
 			Add<PlayTriggerSound>(gate);
-			Box(gate, new Vector3(0f, -3f, 0f), new Vector3(10f, 6f, 0.5f));
+			Box(gate, new Vector3(0f, -2.55f, 0f), new Vector3(10f, 5.1f, 0.5f));
 			Trigger<PortcullisTrigger>(v.gameObject, "portcullis_trigger", new Vector3(0f, 1f, -9f), new Vector3(20f, 4f, 2f));
 			return v;
 		}

@@ -62,17 +62,23 @@ public class DeathTests {
 	}
 
 	[Fact]
-	public void TheDroppedPortcullisKillsTheKnightWhoRunsUnderItUnlessAShieldSmashesIt() {
-		foreach (bool shield in new[] { true, false }) {
+	public void TheDroppedPortcullisKillsTheKnightWhoRunsUnderItUnlessHeSlidesOrAShieldSmashesIt() {
+		foreach (string way in new[] { "shield", "slide", "run" }) {
 			using (Play play = new Play(debugKeys: true).WithoutTutorial(wish: Portcullis)) {
 				PortcullisMove gate = PathMaster.SharedInstance.AllTiles[5].Visualization.GetComponentInChildren<PortcullisMove>();
 				float z = gate.transform.position.z;
-				play.Do("click StartButton", shield ? "key T" : "step 1");	// T: the debug key's shield
+				play.Do("click StartButton", way == "shield" ? "key T" : "step 1");	// T: the debug key's shield
+				// The gate's fall is timed for a knight at full speed; from the start he reaches it only after some 200 m.
+				Knight.CurrentRunSpeed = Knight.RunSpeed;
+				if (way == "slide") {
+					Assert.True(play.Until(() => Knight.transform.position.z > z - 9f, 1200));
+					play.Do("key DownArrow");
+				}
 				Assert.True(play.Until(() => Dead() || Knight.transform.position.z > z + 5f, 1200));
 				Assert.True(gate.transform.localPosition.y < 8f);
-				Assert.Equal(!shield, Dead());
-				Assert.Equal(shield, !gate.gameObject.active);
-				if (shield) continue;
+				Assert.Equal(way == "run", Dead());
+				Assert.Equal(way == "shield", !gate.gameObject.active);
+				if (way != "run") continue;
 				Assert.True(Knight.transform.position.z > z - 3f);
 				Assert.Contains("DIE!", play.Log);
 				Assert.Equal(GameMaster.GameMode.GameOver, Mode);
@@ -181,6 +187,24 @@ public class DeathTests {
 			RunToGameOverScreen(play);
 			play.Do("click RunAgainButton", "step 120");
 			Assert.DoesNotContain("First run of the day!", play.Screen);
+		}
+	}
+
+	// A collectible floats over its slot and bobs; the knight running in its lane takes it even at the top of the bob, above his head.
+	[Fact]
+	public void ACollectibleInTheKnightsLaneIsTakenAtTheTopOfItsBob() {
+		Func<List<PathTile>, GameObject> middle = t => t.GetRange(1, 4).Find(p => p.collectible != null && Math.Abs(p.collectible.transform.position.x) < 1f)?.collectible;
+		using (Play play = new Play(collectibleSpam: true).WithoutTutorial(wish: t => t.Count == 6 && middle(t) != null)) {
+			GameObject collectible = middle(PathMaster.SharedInstance.AllTiles);
+			float z = collectible.transform.position.z, height = 0f;
+			play.Do("click StartButton");
+			Assert.True(play.Until(() => {
+				if (collectible.active) height = collectible.transform.position.y;
+				return Knight.transform.position.z > z + 1f;
+			}, 1500));
+			Assert.False(collectible.active);
+			Assert.Single(Knight.CollectablesThisRun);
+			Assert.True(height > 1.75f, "taken at " + height);	// near the top, where a floor pickup's box would pass over the knight
 		}
 	}
 

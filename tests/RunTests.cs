@@ -247,6 +247,22 @@ public class RunTests {
 		}
 	}
 
+	// The fireball potion shoots the critter ahead (here a mimic ending a treasure trail) before the knight gets to it.
+	[Fact]
+	public void AFireballDestroysTheCritterAhead() {
+		using (Play play = new Play(debugKeys: true).WithoutTutorial(wish: t => t.Count == 6 && t[2].TreasureTrail != null && t[2].TreasureTrail.GetComponentInChildren<Mimic>() != null)) {
+			Mimic mimic = PathMaster.SharedInstance.AllTiles[2].TreasureTrail.GetComponentInChildren<Mimic>();
+			float z = mimic.transform.position.z;
+			play.Do("key F", "click EquipFireball", "click StartButton");	// F: the debug key's potion
+			Assert.True(play.Until(() => !mimic.gameObject.active || Knight.transform.position.z > z, 1500));
+			Assert.False(mimic.gameObject.active);
+			Assert.True(Knight.transform.position.z < z - 2f);
+			Assert.Equal(1, Knight.CrittersKilled);
+			Assert.Contains("Fireball charges: 2", play.Log);
+			Assert.Equal(0, Debug.s_ErrorCount);
+		}
+	}
+
 	// Four crystals (the debug key's, to be quick) bring Mana Madness, which takes the first run's turns by itself.
 	[Fact]
 	public void ManaMadnessTakesTheTurnsByItself() {
