@@ -136,7 +136,7 @@ namespace Example {
 		}
 
 		// What the player would see: the mode, the frame counter when shown, during a run what the game camera shows of it, then
-		// each screen an enabled camera shows (outermost active panel, or a top object of the UI) with its texts and the buttons
+		// each screen an enabled camera shows (outermost active panel, or a top object of the UI or of the starting area) with its texts and the buttons
 		// a touch can reach, with their state.
 		internal static string Screen() {
 			StringBuilder sb = new StringBuilder();
@@ -157,16 +157,20 @@ namespace Example {
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
 				Transform screen = null;
 				for (Transform p = t; p != null; p = p.parent) if (p.GetComponent<UIPanel>() != null) screen = p;
-				if (screen == null && t.root.name == "UI Root") for (Transform p = t; p.parent != null; p = p.parent) screen = p;
+				if (screen == null && (t.root.name == "UI Root" || t.root.name == "StartingArea")) for (Transform p = t; p.parent != null; p = p.parent) screen = p;
 				if (screen == null) continue;
 				bool shown = (seen & 1 << screen.gameObject.layer) != 0;
 				UILabel label = t.GetComponent<UILabel>();
+				CrystalIndiators crystals = t.GetComponent<CrystalIndiators>();
+				// The HUD's mana crystals tell how many are lit.
+				string text = crystals != null ? crystals.Crystals.FindAll(c => c.spriteName == "mana_collected").Count + " of " + crystals.Crystals.Count + " lit"
+					: label != null && label.enabled ? label.text : "";
 				// A panel's own collider (the click shield behind a dialog) is no button.
 				bool isButton = UICamera.Touchable(t.gameObject) && t.GetComponent<UIPanel>() == null, caption = t.parent != null && t.parent.GetComponent<BoxCollider>() != null;
-				if (!shown || (label == null || !label.enabled || label.text.Trim().Length == 0 || caption) && !isButton) continue;
+				if (!shown || (text.Trim().Length == 0 || caption) && !isButton) continue;
 				if (!texts.ContainsKey(screen)) { groups.Add(screen); texts[screen] = new List<string>(); buttons[screen] = new List<Transform>(); }
 				if (isButton) buttons[screen].Add(t);
-				else texts[screen].Add((t.name == "Label" ? "" : t.name + ": ") + label.text.Replace("\n", " / "));
+				else texts[screen].Add((t.name == "Label" ? "" : t.name + ": ") + text.Replace("\n", " / "));
 			}
 			foreach (Transform screen in groups) {
 				sb.AppendLine("[" + screen.name + "]");
@@ -178,10 +182,13 @@ namespace Example {
 			}
 			return sb.ToString();
 		}
-		// A checkbox's tick (the options' checkbox, or the equip bar's Checkbox mark) or a slider's value.
+		// A checkbox's tick (the options' checkbox, or the equip bar's Checkbox mark), a slider's value, or what a vault icon shows:
+		// its treasure, or an empty slot.
 		static string State(Transform button) {
 			UIPreMultAlphaCheckbox check = button.GetComponent<UIPreMultAlphaCheckbox>();
 			UISlider slider = button.GetComponent<UISlider>();
+			VaultIcon icon = button.GetComponent<VaultIcon>();
+			if (icon != null) return icon.Icon.gameObject.active ? " (" + icon.Icon.spriteName + ")" : " (empty)";
 			Transform mark = button.Find("Checkbox");
 			if (check != null || mark != null) return check != null && check.isChecked || mark != null && mark.gameObject.active ? " [x]" : " [ ]";
 			return slider != null ? " " + slider.sliderValue.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "";

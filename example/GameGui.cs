@@ -12,10 +12,13 @@ namespace Example {
 			GameObject menuCam = menuCamera.gameObject;
 			gm.PathMaster = pathMaster; gm.MainCamera = gameCamera; gm.TheCharacter = c; gm.MainMenuCamera = menuCamera;
 
-			// The 3D touch targets of the starting area: start the run, zoom to the menu.
-			GameObject touch = Go("Touch3D", ui);
+			// The 3D touch targets of the starting area, 4 m before the game camera's start: start the run, zoom to the menu. They
+			// take a tap while the game camera looks at them.
+			GameObject touch = Go("Touch3D", startingArea.gameObject, new Vector3(0f, 3f, 6f));
+			touch.transform.localScale = new Vector3(0.02f, 0.02f, 0.02f);
 			dialogManager.StartRunTouch = Add<UIButtonMessage>(MessageButton(touch, "StartButton", "Tap to start", c.gameObject, "StartClicked"));
 			dialogManager.MenuTouch = Add<UIButtonMessage>(MessageButton(touch, "MenuButton", "Menu", menuCam, "ZoomIn"));
+			dialogManager.MenuTouch.transform.localPosition = new Vector3(-100f, 50f, 0f);
 			GameObject swipe = Go("SwipeDetector", ui);
 			Sprite(swipe, "Touch");
 			Add<UISwipeDetector>(swipe, s => { s.TouchDetector = gameCamera.GetComponent<UICamera>(); s.IManager = inputManager; });

@@ -84,6 +84,8 @@ namespace Example {
 			BuildKnight(hero);
 			BuildPath(rules);
 			BuildTutorial(tutorial);
+			Add<UIRoot>(ui);
+			Add<UIRoot>(dialogs);
 			BuildGui(ui, dialogs);
 		}
 

@@ -42,6 +42,10 @@ public class RunTests {
 			Assert.True(StartingArea.SharedInstance.RightDoor.transform.eulerAngles.y > 45f);
 			play.Do("step 40", "key LeftArrow", "step 60");
 			Assert.Equal(Character.Lane.Left, Knight.CurrentLane);
+			// The starting area's touch targets stay behind as the camera runs on.
+			play.Do("click MenuButton");
+			Assert.Contains("Nothing to touch named 'MenuButton'.", play.Log);
+			Assert.Equal(GameMaster.GameMode.Running, GameMaster.SharedInstance.CurrentGameMode);
 			Assert.Equal(0, Debug.s_ErrorCount);
 		}
 		// The drunk potion stays drunk on the next start.
@@ -272,6 +276,7 @@ public class RunTests {
 			GameMaster.SharedInstance.DebugKeys = true;
 			play.Do("key M", "key M", "key M");
 			Assert.False(Knight.ManaMad);
+			Assert.Contains("ManaCrystals: 3 of 4 lit", play.Screen);
 			play.Do("key M", "step 1");
 			Assert.True(Knight.ManaMad);
 			Assert.True(play.Until(() => Knight.transform.forward.x > 0.99f, 200));

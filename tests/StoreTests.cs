@@ -220,6 +220,7 @@ public class StoreTests {
 			VaultManager vault = (VaultManager)Object.FindObjectOfType(typeof(VaultManager));
 			foreach (VaultIcon icon in vault.IconList)
 				Assert.Equal(icon.MyType == Collectible.CollectibleType.TempleIdol, icon.Icon.gameObject.active);
+			Assert.Contains("VaultSilverAnkh (empty), VaultTempleIdol (templeidol)", play.Screen);
 			play.Do("click VaultTempleIdol", "step 5");
 			Assert.Contains("Our Other Game", play.Screen);
 			play.Do("click GetIt", "step 5");

@@ -21,17 +21,21 @@ public class UICamera : MonoBehaviour {
 
 	// A touch reaches an active object with an enabled collider on a layer that an enabled UI camera's camera shows,
 	// unless a collider under the same UI root lies wholly nearer the camera (NGUI's cameras look along +z) over it, as
-	// the click shield behind a dialog does.
+	// the click shield behind a dialog does. A 3D object of the scene (outside any UIRoot) is reached only where such a
+	// camera sees it: in front of it, within its field of view.
 	internal static bool Touchable(GameObject target) {
 		if (target == null || !target.active) return false;
 		Collider own = target.GetComponent<Collider>();
 		if (own == null || !own.enabled) return false;
 		int seen = 0;
+		bool inScene = target.transform.root.GetComponent<UIRoot>() == null, inView = false;
 		foreach (UICamera cam in Object.FindObjectsOfType(typeof(UICamera))) {
 			Camera c = cam.GetComponent<Camera>();
-			if (cam.enabled && c != null && c.enabled) seen |= c.cullingMask;
+			if (!cam.enabled || c == null || !c.enabled) continue;
+			seen |= c.cullingMask;
+			if ((c.cullingMask & 1 << target.layer) != 0 && InView(c, target.transform.position)) inView = true;
 		}
-		if ((seen & 1 << target.layer) == 0) return false;
+		if ((seen & 1 << target.layer) == 0 || inScene && !inView) return false;
 		Vector3 at = target.transform.position, lo, hi;
 		foreach (Collider c in Object.FindObjectsOfType(typeof(Collider))) {
 			if (c == own || !c.enabled || c.isTrigger || c.transform.root != target.transform.root || (seen & 1 << c.gameObject.layer) == 0) continue;
@@ -39,6 +43,12 @@ public class UICamera : MonoBehaviour {
 			if (hi.z < at.z && lo.x <= at.x && at.x <= hi.x && lo.y <= at.y && at.y <= hi.y) return false;
 		}
 		return true;
+	}
+
+	static bool InView(Camera c, Vector3 at) {
+		Vector3 v = c.transform.InverseTransformPoint(at);
+		float h = v.z * (float)System.Math.Tan(c.fov * System.Math.PI / 360.0);
+		return v.z > 0f && System.Math.Abs(v.y) <= h && System.Math.Abs(v.x) <= h * Screen.width / Screen.height;
 	}
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's layout pieces (Tasharen's UI library): NGUIMath (widget bounds), UIPanel, UITable, UIDraggablePanel,
+// Stand-in for NGUI's layout pieces (Tasharen's UI library): NGUIMath (widget bounds), UIRoot, UIPanel, UITable, UIDraggablePanel,
 // UIDragPanelContents and UIAnchor.
 using System;
 using System.Collections.Generic;
@@ -38,6 +38,9 @@ public static class NGUIMath {
 		return t == null ? root.InverseTransformPoint(p) : p;
 	}
 }
+
+// The top of a hierarchy of widgets; what lies outside one is a 3D object of the scene (see UICamera.Touchable).
+public class UIRoot : MonoBehaviour { }
 
 public class UIPanel : MonoBehaviour {
 	Vector4 mClipRange;
