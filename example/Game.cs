@@ -136,8 +136,8 @@ namespace Example {
 		}
 
 		// What the player would see: the mode, the frame counter when shown, during a run what the game camera shows of it, then
-		// each screen an enabled camera shows (outermost active panel, or a top object of the UI or of the starting area) with its texts and the buttons
-		// a touch can reach, with their state.
+		// each screen an enabled camera shows (outermost active panel, or a top object of the UI or of the starting area) with its
+		// texts and the buttons a touch can reach, with their state.
 		internal static string Screen() {
 			StringBuilder sb = new StringBuilder();
 			GameMaster gm = GameMaster.SharedInstance;
