@@ -33,7 +33,7 @@ public class UICamera : MonoBehaviour {
 			Camera c = cam.GetComponent<Camera>();
 			if (!cam.enabled || c == null || !c.enabled) continue;
 			seen |= c.cullingMask;
-			if ((c.cullingMask & 1 << target.layer) != 0 && InView(c, target.transform.position)) inView = true;
+			if (inScene && (c.cullingMask & 1 << target.layer) != 0 && InView(c, target.transform.position)) inView = true;
 		}
 		if ((seen & 1 << target.layer) == 0 || inScene && !inView) return false;
 		Vector3 at = target.transform.position, lo, hi;
