@@ -193,12 +193,14 @@ namespace Example {
 			if (check != null || mark != null) return check != null && check.isChecked || mark != null && mark.gameObject.active ? " [x]" : " [ ]";
 			return slider != null ? " " + slider.sliderValue.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "";
 		}
+		// The texts of a button's labels, as a player reads them (a news row: its headline, date and body).
 		static string Caption(Transform button) {
+			List<string> lines = new List<string>();
 			foreach (Transform c in button) {
 				UILabel l = c.GetComponent<UILabel>();
-				if (l != null && c.gameObject.active && l.text.Length > 0) return " '" + l.text + "'";
+				if (l != null && c.gameObject.active && l.text.Length > 0) lines.Add(l.text.Replace("\n", " / "));
 			}
-			return "";
+			return lines.Count > 0 ? " '" + string.Join(" / ", lines) + "'" : "";
 		}
 	}
 }

@@ -205,8 +205,8 @@ public class ExtrasTests {
 			using (Play play = new Play()) {
 				Assert.True(GarralioNewsManager.SharedInstance.IsUnreadNews());
 				play.Do(ToMenu).Do("click NewsButton", "step 30");
-				Assert.Contains("'New outfits!'", play.Screen);
-				Assert.Contains("'Update 1.1'", play.Screen);
+				Assert.Contains("'New outfits! / 2013-05-01 / The Dread Knight is here.'", play.Screen);
+				Assert.Contains("'Update 1.1 / 2013-04-01 / Fixes.'", play.Screen);
 				Assert.False(GarralioNewsManager.SharedInstance.IsUnreadNews());
 				play.Do("click Update 1.1");
 				Assert.Equal("http://news.example/1.1", Application.s_LastURL);
