@@ -121,12 +121,7 @@ namespace Example {
 			foreach (GameObject go in all) if (go.name == name) return go;
 			foreach (GameObject go in all) if (Path(go).EndsWith("/" + name, StringComparison.Ordinal)) return go;
 			foreach (GameObject go in all) if (string.Equals(go.name, name, StringComparison.OrdinalIgnoreCase)) return go;
-			foreach (GameObject go in all) {
-				foreach (Transform c in go.transform) {
-					UILabel label = c.GetComponent<UILabel>();
-					if (label != null && c.gameObject.active && string.Equals(label.text, name, StringComparison.OrdinalIgnoreCase)) return go;
-				}
-			}
+			foreach (GameObject go in all) if (Labels(go.transform).Exists(l => string.Equals(l, name, StringComparison.OrdinalIgnoreCase))) return go;
 			return null;
 		}
 		static string Path(GameObject go) {
@@ -195,12 +190,17 @@ namespace Example {
 		}
 		// The texts of a button's labels, as a player reads them (a news row: its headline, date and body).
 		static string Caption(Transform button) {
-			List<string> lines = new List<string>();
+			List<string> lines = Labels(button).FindAll(l => l.Length > 0).ConvertAll(l => l.Replace("\n", " / "));
+			return lines.Count > 0 ? " '" + string.Join(" / ", lines) + "'" : "";
+		}
+		// The texts of the labels shown on a button, which a click finds it by and its caption shows.
+		static List<string> Labels(Transform button) {
+			List<string> texts = new List<string>();
 			foreach (Transform c in button) {
 				UILabel l = c.GetComponent<UILabel>();
-				if (l != null && c.gameObject.active && l.text.Length > 0) lines.Add(l.text.Replace("\n", " / "));
+				if (l != null && c.gameObject.active) texts.Add(l.text);
 			}
-			return lines.Count > 0 ? " '" + string.Join(" / ", lines) + "'" : "";
+			return texts;
 		}
 	}
 }
