@@ -79,7 +79,7 @@ public class AbstractCritter : AbstractDestroyable
 		
 		c.PlayCoinBurst();
 		
-		DestructionPhrase(KnightPhrasesShield);
+		DestructionPhrase(KnightPhrasesSword);
 		
 		c.CrittersKilled++;
 		

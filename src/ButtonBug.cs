@@ -195,7 +195,7 @@ public class ButtonBug : MonoBehaviour
 		{
 
 			// check for walking before idle
-			if (Random.Range(0.0f, 1.0f) <= WalkChance && walkCount <= TimesToWalk)
+			if (Random.Range(0.0f, 1.0f) <= WalkChance && walkCount < TimesToWalk)
 			{
 				state = BugState.Walk;
 				walking = false;
@@ -203,7 +203,7 @@ public class ButtonBug : MonoBehaviour
 			}
 			else
 			{
-				BugVis.animation.Play(Idles[Random.Range(0, 3)]);
+				BugVis.animation.Play(Idles[Random.Range(0, Idles.Count)]);
 			}
 		}
 	}

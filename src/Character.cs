@@ -2354,8 +2354,7 @@ public class Character : MonoBehaviour
 		ManaTimer = StoreManager.SharedInstance.GetManaDuration();
 		ManaMad = true;
 		autoAvoid = true;
-		// Madness doubles shift speed, and StopManaMadness sets it to .5 rather than restoring the
-		// previous value.
+		// Madness doubles shift speed, and StopManaMadness sets it back to the 1.5 default.
 		ShiftSpeedFactor = 2;
 		if(!ManaLoopSound.isPlaying)
 		{
@@ -2429,7 +2428,7 @@ public class Character : MonoBehaviour
 			ManaCount = 0;
 		}
 		ManaLoopSound.Stop();
-		ShiftSpeedFactor = .5f;
+		ShiftSpeedFactor = 1.5f;
 		TriggerIntent = InputManager.InputIntention.None;
 		SetTempJumpSpeed(JumpSpeed);
 		

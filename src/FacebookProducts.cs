@@ -254,6 +254,8 @@ public class FacebookProducts : MonoBehaviour
 		
 		IDictionary<string, object> data = JSON.Decode(call.text);
 		call.Dispose();
+		// A failed request credits nothing now; the stored transaction ID lets the next balance call credit it.
+		if (data == null) yield break;
 		
 		foreach(var entry in data)
 		{
@@ -311,7 +313,7 @@ public class FacebookProducts : MonoBehaviour
 	void ProcessProductList (IDictionary<string, object> data)
 	{
 		
-		if (data.ContainsKey("products"))
+		if (data != null && data.ContainsKey("products"))
 		{
 			// load a backup of products
 			List<FBProduct> tis = products;

@@ -31,7 +31,7 @@ public UITable AchievementsTable;
 			StatsGUI statspanel = statsgo.GetComponent<StatsGUI>();
 			statsgo.transform.parent = AchievementsTable.transform;
 			statsgo.transform.localPosition = new Vector3(260f,-300,0);
-			statsgo.transform.localRotation = new Quaternion(0,0,0,0);
+			statsgo.transform.localRotation = Quaternion.identity;
 			// The name "a_stats" likely keeps it ahead of the achievement panels, which are named
 			// by id.
 			statsgo.name = "a_stats";

@@ -86,15 +86,18 @@ public class FireballPotion : MonoBehaviour
                     var comparedPos = chara.CharacterVisualization.transform.position;
                     Vector2 critPos = new Vector2(crit.transform.position.x, crit.transform.position.z);
                     Vector2 charPos = new Vector2(comparedPos.x, comparedPos.z);
-                    Vector2 charDir = new Vector2(chara.transform.forward.x, chara.CharacterVisualization.transform.forward.z);
+                    Vector2 charDir = new Vector2(chara.CharacterVisualization.transform.forward.x, chara.CharacterVisualization.transform.forward.z);
 
                     Vector2 destination = charPos + (FireballSearchRadius * charDir);
                     // A critter counts if it lies within half the search radius of the aim line
                     // from 2 to 20 units ahead.
                     comesClose = MathUtils.DoesPointGoNearLine(charPos + (2 * charDir), destination, critPos, FireballSearchRadius / 2);
 
-                    bool isInFront = crit.transform.InverseTransformPoint(chara.CharacterVisualization.transform.position + (2 * chara.CharacterVisualization.transform.forward)).z > 0;
-                    bool hasLineOfSight = Physics.Raycast(comparedPos + (2 * Vector3.up), (comparedPos - (crit.transform.position + (2 * Vector3.up))).normalized);
+                    bool isInFront = chara.CharacterVisualization.transform.InverseTransformPoint(crit.transform.position).z > 0;
+                    // Seen when nothing lies between the knight and the critter, or the first thing the ray meets is the critter.
+                    RaycastHit sight;
+                    Vector3 toCrit = crit.transform.position - comparedPos;
+                    bool hasLineOfSight = !Physics.Raycast(comparedPos + (2 * Vector3.up), toCrit.normalized, out sight, toCrit.magnitude) || sight.collider.transform.IsChildOf(crit.transform);
 
                     if (comesClose && hasLineOfSight && isInFront)
                     {

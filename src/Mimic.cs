@@ -108,8 +108,8 @@ public class Mimic : AbstractCritter
 		Vector2 direction = new Vector2(transform.forward.x, transform.forward.z);
 		Vector2 hit = pos + maxDist*direction;
 		Vector3 charsouldersViz = Character.SharedInstance.CharacterVisualization.transform.position;
-		// The runner's height is flattened to the mimic's before the test.
-		Vector3 charsouldersViz2 = new Vector3(charsouldersViz.x, transform.position.y, charsouldersViz.z);
+		// The runner is taken on the ground plane (x, z), as the bite line is.
+		Vector2 charsouldersViz2 = new Vector2(charsouldersViz.x, charsouldersViz.z);
 		bool chompstheCharpercussion = MathUtils.DoesPointGoNearLine(pos, hit, charsouldersViz2, 0.2f);
 		if (chompstheCharpercussion && !Character.SharedInstance.isSliding())
 		{

@@ -15,6 +15,11 @@ public class NewsPanel : MonoBehaviour
         GarralioNewsManager.newsReadyEvent += NewsReady;
     }
 
+    void OnDestroy()
+    {
+        GarralioNewsManager.newsReadyEvent -= NewsReady;
+    }
+
     void NewsReady()
     {
         newsItems = GarralioNewsManager.SharedInstance.GetNewsItems();

@@ -66,8 +66,8 @@ public class ObjectiveManager : MonoBehaviour
             }
         }
 
-        // Fewer than two candidates gives null, so a lone remaining objective is never offered.
-        if (possibleobjs == null || possibleobjs.Count <= 1)
+        // With no candidate left there is nothing to offer.
+        if (possibleobjs == null || possibleobjs.Count == 0)
         {
             return null;
         }

@@ -497,6 +497,7 @@ public class PathMaster : MonoBehaviour
 		// clear out current
 		foreach(PathTile p in AllTiles)
 		{
+			CleanTile(p);
 			Destroy(p.gameObject);
 		}
 		

@@ -213,13 +213,13 @@ public class PathRuleManager : MonoBehaviour {
         }
       }
     }
-    if (!AllowObstacleTiles) { 
+    if (!AllowObstacleTiles || attachTo == null) { 
       return PathTile.TileClassification.Straight;
     }
     ValidClassifications = new HashSet<PathTile.TileClassification>();
     List<PathTile.GeneralTileClassification> vc = new List<PathTile.GeneralTileClassification>();
     bool fastTurnsPossible = false;
-    int fastObsCurve = (attachTo.Spec.TotalTiles - TilesUntilFastObstacle) / FastObstacleCurveLength;
+    float fastObsCurve = (float)(attachTo.Spec.TotalTiles - TilesUntilFastObstacle) / FastObstacleCurveLength;
     float fastObsChance = FastObstacleCurve.Evaluate(fastObsCurve);
     if (FastObstacleModeEnabled && attachTo.Spec.TotalTiles > TilesUntilFastObstacle) {
       TilesBetweenClasses[PathTile.GeneralTileClassification.Turn][PathTile.GeneralTileClassification.Turn] = 5 + (int)Mathf.Ceil((attachTo.Spec.TotalTiles - TilesUntilFastObstacle) / 25);
@@ -364,7 +364,7 @@ public class PathRuleManager : MonoBehaviour {
     for(int i = 0; i < ValidTypes.Count; i++) {
 			TileVisualization viz = ValidTypes[i];
 			randomScale -= viz.CurrentWeight;
-			if (randomScale < 0) {
+			if (randomScale <= 0) {
 				pickedType = viz;
 				break;
 			}
@@ -441,7 +441,7 @@ public class PathRuleManager : MonoBehaviour {
     foreach(GameObject vizPrefab in pm.RuleManager.VizPrefabs) {
       if (vizPrefab == null) { continue; }
       TileVisualization viz = vizPrefab.GetComponent<TileVisualization>();
-      if (viz.TutorialVizOnly) { return; }
+      if (viz.TutorialVizOnly) { continue; }
       if (viz.VizClass != classification) { continue; }
       if (viz.DisallowedAltitudes.Contains(attachTo.TileAltitude)) { continue; }
       if (attachToTile.VisualizationsMustNotFollow.Contains(viz.gameObject)) { continue; }

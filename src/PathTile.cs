@@ -226,6 +226,12 @@ public class PathTile : MonoBehaviour
             return false;
         }
 
+        GeneralTileClassification general = GeneralClassificationForClassification(TileClass);
+        if (general != GeneralTileClassification.Turn && general != GeneralTileClassification.SpecialTurn)
+        {
+            return false;
+        }
+
         if (turnIntention == InputManager.InputIntention.TurnLeft)
         {
             if (TileClass == TileClassification.RTurn || TileClass == TileClassification.RightT)

@@ -443,10 +443,6 @@ public class PickUpRuleManager : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Only TilesUntilPickupType is written back; TilesBetweenPickupType's lists are left as they
-    /// were.
-    /// </summary>
     public void serialize()
     {
         TilesUntilPickupTypeKeys_s.Clear();
@@ -455,6 +451,13 @@ public class PickUpRuleManager : MonoBehaviour
         {
             TilesUntilPickupTypeKeys_s.Add(pair.Key);
             TilesUntilPickupTypeValues_s.Add(pair.Value);
+        }
+        TilesBetweenPickupTypeKeys_s.Clear();
+        TilesBetweenPickupTypeValues_s.Clear();
+        foreach (KeyValuePair<PickUp.PickUpType,int> pair in TilesBetweenPickupType)
+        {
+            TilesBetweenPickupTypeKeys_s.Add(pair.Key);
+            TilesBetweenPickupTypeValues_s.Add(pair.Value);
         }
     }
 

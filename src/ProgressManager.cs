@@ -97,6 +97,7 @@ public class ProgressManager : MonoBehaviour
 
                 Debug.Log("RECORD File: " + fileName);
 
+				bool written = false;
 				try
 				{ 
                		using (FileStream file = File.Create(altFileName))
@@ -104,6 +105,7 @@ public class ProgressManager : MonoBehaviour
 						file.Write(encrypted, 0, encrypted.Length);
                    		 file.Close();
                		}
+					written = true;
 				}
 				catch (System.Exception e)
 				{
@@ -112,9 +114,10 @@ public class ProgressManager : MonoBehaviour
 				
 				Debug.Log("Records Saved");
 				
+				// A failed write leaves the main file as it was rather than copying a broken one over it.
 				try
 				{
-					File.Copy(altFileName, fileName, true);
+					if (written) File.Copy(altFileName, fileName, true);
 				}
 				catch(System.Exception e)
 				{

@@ -133,11 +133,17 @@ public class SaveGameState : MonoBehaviour
         Debug.Log("File does exist: " + saveFilePath);
 
         FileStream file = File.OpenRead(saveFilePath);
-        DeserializeFromStream(file);
-        file.Close();
+        try
+        {
+            DeserializeFromStream(file);
+        }
+        finally
+        {
+            file.Close();
 
-        //Clear the Save Game File
-        ClearSaveGame();
+            //Clear the Save Game File, a broken one too, so it is not tried again
+            ClearSaveGame();
+        }
         
         // The restored run starts paused so the player can resume deliberately.
         GameMaster.SharedInstance.Pause();

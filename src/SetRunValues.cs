@@ -38,7 +38,7 @@ public class SetRunValues : MonoBehaviour
                 break;
 
             case ValueSource.Score:
-                label.text = Char.LastRunScore.ToString("#,##");
+                label.text = Char.LastRunScore.ToString("#,##0");
                 break;
             case ValueSource.Booster:
                 label.text = "+" + Char.LastRunBoost.ToString();

@@ -30,6 +30,8 @@ public class SkinManager : MonoBehaviour
 	
 	internal GameObject MyHat;
 	internal GameObject MyMonocle;
+	// The material instance the last swap made, freed on the next.
+	Material swapMaterial;
 	
 	void Awake ()
 	{
@@ -103,8 +105,9 @@ public class SkinManager : MonoBehaviour
         myRenderer.bones = newTransforms.ToArray();
 
         // A new material instance is created on every swap, so the shared source material is never
-        // modified.
-        myRenderer.material = new Material( newMeshRenderer.sharedMaterial );
+        // modified; the previous swap's instance is destroyed.
+        if (swapMaterial != null) Destroy(swapMaterial);
+        myRenderer.material = swapMaterial = new Material( newMeshRenderer.sharedMaterial );
 	}
 
 	public void EquipAccessories()

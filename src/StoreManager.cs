@@ -322,11 +322,9 @@ public class StoreManager : MonoBehaviour
 		case 3:
 			return 1;
 		case 4:
-			// Level 4 shows visual 3 and level 5 shows visual 2, so the visual does not rise with
-			// the level here.
-			return 3;
-		case 5:
 			return 2;
+		case 5:
+			return 3;
 		case 6:
 			return 4;
 		default:

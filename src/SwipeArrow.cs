@@ -16,7 +16,7 @@ public class SwipeArrow : MonoBehaviour
 	{
         // Works on a copy so fading one arrow does not change the shared material; OnDestroy frees
         // it.
-        mymat = (Material)Instantiate(ArrowRenderer.material);
+        mymat = (Material)Instantiate(ArrowRenderer.sharedMaterial);
 		ArrowRenderer.material = mymat;
         FadeDist = FadeInStartDistance - MinDist;
     }

@@ -268,12 +268,13 @@ public class TreasureTrail : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Resets LastLoot so a reused trail starts with normal final loot, then returns children to
+	/// Resets LastLoot and forgets the last loot placed, so a reused trail starts with normal final loot, then returns children to
 	/// their pools before the trail itself.
 	/// </summary>
 	public void DespawnRecursively()
 	{
 		LastLoot = LastLootType.Normal;
+		LastLootTransform = null;
 
 		Loot[] loots = this.GetComponentsInChildren<Loot>();
 		foreach (Loot l in loots)

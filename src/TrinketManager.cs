@@ -309,7 +309,7 @@ public class TrinketManager : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		// every X amount of time, find a random potion from your equipped set that hasn't been used(Chugged) and add it
+		// every X amount of time, find a random potion that this run hasn't used (the equipped ones are drunk at the start) and add it
 		if (TrinketFeatureEnabled && PotionPouchActive == true && Character.SharedInstance.Mode == Character.CharacterMode.Run && Character.SharedInstance.distanceTraveled >= (1 + PotionsChugged) * PotionPouchInterval)
 		{
 			if (ChugRandomPotion())

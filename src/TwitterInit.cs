@@ -59,7 +59,7 @@ public class TwitterInit : MonoBehaviour {
             Debug.Log("Facebook init complete.");
         }
 
-        // Handlers are subscribed after init and only when Facebook is enabled; OnDisable removes
+        // Handlers are subscribed after init and only when Facebook is enabled; OnDestroy removes
         // them under the same flag.
         if (FacebookEnabled == true)
         {
@@ -99,13 +99,14 @@ public class TwitterInit : MonoBehaviour {
         }
 	}
 
-	void OnDisable()
+	void OnDestroy()
 	{
-		// remove all the event handlers
+		// remove all the event handlers Start added
 		TwitterAndroidManager.loginDidSucceedEvent -= TwitterLoggedIn;
 		TwitterAndroidManager.loginDidFailEvent -= TwitterLoginFailed;
 		TwitterAndroidManager.requestSucceededEvent -= TwitterPosted;
 		TwitterAndroidManager.requestFailedEvent -= TwitterPostFailed;
+		TwitterAndroidManager.twitterInitializedEvent -= TwitterInitialized;
 
 
         if (FacebookEnabled == true)
@@ -191,9 +192,14 @@ public class TwitterInit : MonoBehaviour {
 	private static void FacebookReauthorizationSucceeded()
 	{
 		Debug.Log("Getting FB App Access Token");
-		// The token is fetched for later graph posts; the callback has nothing to do.
+		// The token is fetched for later graph posts; after a login in this run the user id, which Start
+		// only fetches for a session already open, is fetched here too.
 		Facebook.instance.getAppAccessToken(FBMobileAppID, FBMobileAppSecretID, (blurg) =>
 		{
+			Facebook.instance.graphRequest("me", (error, user) =>
+			{
+				if (error == null) FBUserID = (string)((Hashtable)user)["id"];
+			});
 		});
 		
 		if (tappedBug) {
@@ -257,7 +263,7 @@ public class TwitterInit : MonoBehaviour {
 		if (FacebookAndroid.isSessionValid())
 		{
 			
-			// Relies on FBUserID from the startup graph request or SetFBUserID; the path is built
+			// Relies on FBUserID from the startup or after-login graph request or SetFBUserID; the path is built
 			// even when it is still null.
 			string gameRequestQuery = FBUserID + "/scores";
 			

@@ -12,6 +12,8 @@ public class UISwipeDetector : MonoBehaviour {
 		// Only touch 0 is read below, so multi-touch is turned off to keep a second finger from
 		// mixing into the swipe.
 		Input.multiTouchEnabled = false;
+		// Touches are read below; mouse events made from them would report each swipe twice.
+		Input.simulateMouseWithTouches = false;
 	}
 	
 	void Update () {

@@ -4,7 +4,7 @@ public class WallHacker : MonoBehaviour {
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.GetComponentsInChildren<CharTrigger>() != null)
+        if (other.GetComponentsInChildren<CharTrigger>().Length > 0)
         {
             // Every entry credits A-22, whatever is equipped.
             ProgressManager.SharedInstance.AddProgressToAchievement("A-22", 1, true);

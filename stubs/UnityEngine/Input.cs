@@ -33,6 +33,7 @@ namespace UnityEngine {
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 		public static bool multiTouchEnabled { get; set; } = true;
+		public static bool simulateMouseWithTouches { get; set; } = true;	// the host feeds touches and mouse apart
 		public static int touchCount { get { return s_Touches.Length; } }
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
 
@@ -54,7 +55,7 @@ namespace UnityEngine {
 			if (s_Touches.Length > 0) s_Touches = new Touch[0];
 		}
 		internal static void ResetState() {
-			EndFrame(); s_Held.Clear(); s_Mouse = false; s_MousePosition = Vector3.zero; multiTouchEnabled = true;
+			EndFrame(); s_Held.Clear(); s_Mouse = false; s_MousePosition = Vector3.zero; multiTouchEnabled = true; simulateMouseWithTouches = true;
 		}
 	}
 }

@@ -32,6 +32,10 @@ namespace UnityEngine {
 			return Cast(origin, Vector3.zero, 0f, direction, out hit, float.PositiveInfinity, DefaultRaycastLayers);
 		}
 
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) {
+			return Cast(origin, Vector3.zero, 0f, direction, out hitInfo, distance, DefaultRaycastLayers);
+		}
+
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) {
 			return Cast(origin, Vector3.zero, 0f, direction, out hitInfo, distance, layerMask);
 		}

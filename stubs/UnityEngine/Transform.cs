@@ -55,6 +55,7 @@ namespace UnityEngine {
 
 		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
+		public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.m_Parent) if (t == parent) return true; return false; }
 
 		// Child by name or by path "a/b".
 		internal Transform Find(string name) {
