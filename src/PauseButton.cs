@@ -26,7 +26,7 @@ public class PauseButton : MonoBehaviour {
 				parentGO.SetActiveRecursively(false);
 			}
 		} 
-		else if(!parentGO.active && parentGO) {
+		else if(parentGO && !parentGO.active) {
 			parentGO.SetActiveRecursively(true);
 		}
 	}

@@ -101,6 +101,10 @@ public class DeathTests {
 				Assert.Equal(GameMaster.GameMode.Running, Mode);
 				Assert.False(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
 				Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-35"));
+				// The pause button, hidden while the knight lay dead, is back with the run.
+				play.Do("press PauseButton", "step 5");
+				Assert.True(GameMaster.SharedInstance.Paused);
+				play.Do("click ResumeButton", "step 200");
 				// The potion was the one source: the next death ends the run.
 				float revivedAt = Knight.distanceTraveled;
 				Assert.True(play.Until(() => Mode == GameMaster.GameMode.GameOver, 4000));
@@ -236,6 +240,13 @@ public class DeathTests {
 
 	[Fact]
 	public void EarnedAchievementsShowMidRunAndTheOfferedBountyPaysItsLoot() {
+		// The last bounty left is offered too.
+		using (Play play = new Play().WithoutTutorial()) {
+			foreach (Achievement a in ObjectiveManager.SharedInstance.AchievementsToSuggest)
+				if (a.Identifier != "A-35") ProgressManager.SharedInstance.AddProgressToAchievement(a.Identifier, a.NumberToComplete, false);
+			play.Do("click StartButton", "step 1");
+			Assert.Equal("A-35", ObjectivePanel.SharedInstance.Objective.Identifier);
+		}
 		using (Play play = new Play(debugKeys: true).WithoutTutorial()) {
 			// A seasoned profile: every bounty done but Mana Madness and Back from the Dead.
 			foreach (Achievement a in ObjectiveManager.SharedInstance.AchievementsToSuggest)

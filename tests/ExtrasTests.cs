@@ -251,10 +251,15 @@ public class ExtrasTests {
 				data = first.Data;
 				first.Do(ToMenu).Do("click OptionsButton", "step 5", "click BackButton", "step 200", "click FacebookBug", "step 30");
 				Assert.True(FacebookAndroid.isSessionValid());
+				// A run in the same start posts its score under the user id the login fetched.
+				first.WithoutTutorial().Do("click StartButton");
+				Assert.True(first.Until(() => Character.SharedInstance.distanceTraveled > 5f, 600));
+				first.Do("press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 5");
+				Assert.Equal(Facebook.userId + "/scores", Assert.Single(Facebook.posts).Key);
 			}
 			FacebookAndroid.ResetState();
 			using (Play play = new Play(data)) {
-				play.WithoutTutorial().Do("click StartButton", "step 300", "press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 5");
+				play.Do("click StartButton", "step 300", "press PauseButton", "click QuitRunButton", "step 5", "click Yes", "step 5");
 				Assert.Contains("Score write to Facebook success!", play.Log);
 				Assert.Equal(Character.SharedInstance.LastRunScore, Profile.GetProgressStore().HighFBScore);
 				Assert.Equal(Facebook.userId + "/scores", Assert.Single(Facebook.posts).Key);

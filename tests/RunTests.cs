@@ -16,6 +16,13 @@ public class RunTests {
 		}
 	}
 
+	// The frames a lane shift by key takes.
+	static int ShiftFrames(Play play, string key) {
+		int n = 1;
+		for (play.Do(key, "step 1"); Knight.isChangingLanes && n < 300; n++) play.Do("step 1");
+		return n;
+	}
+
 	// The lane of a point on the straight start (the path runs along +z there).
 	static Character.Lane LaneAt(Vector3 p) {
 		return p.x < -1.6f ? Character.Lane.Left : p.x > 1.6f ? Character.Lane.Right : Character.Lane.Middle;
@@ -272,6 +279,9 @@ public class RunTests {
 	public void ManaMadnessTakesTheTurnsByItself() {
 		using (Play play = new Play()) {
 			OverTheFirstSpikes(play);
+			Assert.True(play.Until(() => !Knight.IsJumping(), 200));
+			int shift = ShiftFrames(play, "key RightArrow");
+			ShiftFrames(play, "key LeftArrow");
 			Assert.True(play.Until(() => Knight.transform.position.z >= 440f, 600));
 			GameMaster.SharedInstance.DebugKeys = true;
 			play.Do("key M", "key M", "key M");
@@ -282,6 +292,9 @@ public class RunTests {
 			Assert.True(play.Until(() => Knight.transform.forward.x > 0.99f, 200));
 			Assert.True(play.Until(() => Knight.transform.forward.z > 0.99f, 400));
 			Assert.Equal(Character.CharacterMode.Run, Knight.Mode);
+			// When the madness is over, a lane shift is as quick as before it.
+			Assert.True(play.Until(() => !Knight.ManaMad, 3000));
+			Assert.True(ShiftFrames(play, Knight.CurrentLane == Character.Lane.Left ? "key RightArrow" : "key LeftArrow") <= shift);
 			Assert.Equal(0, Debug.s_ErrorCount);
 		}
 	}

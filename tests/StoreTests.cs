@@ -75,6 +75,19 @@ public class StoreTests {
 			Assert.True(TrinketManager.SharedInstance.IsTrinketUnlocked(TrinketManager.TrinketType.MonkeyPaw));
 			Assert.True(ProgressManager.SharedInstance.IsSkinUnlocked(SkinManager.SkinTypes.MayorKnight));
 		}
+		// Each weapon upgrade brings a sword pickup that looks as good as the last one's or better.
+		using (Play play = new Play()) {
+			ProgressManager.SharedInstance.AddLoot(10000000);
+			ProgressManager.SharedInstance.GetProgressStore().StoreVisited = true;
+			Menu(play, "StoreButton").Do("click aa01 Weapon/Collapsed", "step 10");
+			int look = 0;
+			for (int level = 1; level <= 6; level++) {
+				play.Do("click BuyButton", "step 10");
+				Assert.True(PickUpRuleManager.SharedInstance.SwordPrefabIndex >= look);
+				look = PickUpRuleManager.SharedInstance.SwordPrefabIndex;
+			}
+			Assert.Equal(4, look);
+		}
 	}
 
 	[Fact]
