@@ -264,11 +264,6 @@ public class GameMaster : MonoBehaviour {
 			}
 		}
 		
-		// The pause button's own Update stops once it hides its plate, so a run that goes on (a revival) shows it from here.
-		if( CurrentGameMode == GameMode.Running ) {
-			PauseButton.UpdateVisibility();
-		}
-		
 		// The video panel appears only on the zoomed-in game-over screen after recording has fully
 		// stopped. Otherwise it is hidden every frame.
 		if( EveryplayEnabled && CurrentGameMode == GameMode.Menu && MainMenuCamera.IsZoomedIn && GameOverGUI.gameObject.active ) {

@@ -10,6 +10,11 @@ public class MainMenuGUI : MonoBehaviour {
 		GarralioNewsManager.newsReadyEvent += NewsReady;
 	}
 
+	void OnDestroy()
+	{
+		GarralioNewsManager.newsReadyEvent -= NewsReady;
+	}
+
 	void NewsReady() {
 		InitializeNews();
 	}

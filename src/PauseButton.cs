@@ -26,7 +26,7 @@ public class PauseButton : MonoBehaviour {
 				parentGO.SetActiveRecursively(false);
 			}
 		} 
-		else if(parentGO && !parentGO.active) {
+		else if(!parentGO.active && parentGO) {
 			parentGO.SetActiveRecursively(true);
 		}
 	}

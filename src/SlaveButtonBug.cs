@@ -13,7 +13,7 @@ public class SlaveButtonBug : ButtonBug
 		{
 
 			// check for walking before idle
-			if (Random.Range(0.0f, 1.0f) <= WalkChance && walkCount <= TimesToWalk && walkCount < MasterBug.walkCount)
+			if (Random.Range(0.0f, 1.0f) <= WalkChance && walkCount < TimesToWalk && walkCount < MasterBug.walkCount)
 			{
 				state = BugState.Walk;
 				walking = false;
@@ -21,7 +21,7 @@ public class SlaveButtonBug : ButtonBug
 			}
 			else
 			{
-				BugVis.animation.Play(Idles[Random.Range(0, 3)]);
+				BugVis.animation.Play(Idles[Random.Range(0, Idles.Count)]);
 			}
 		}
 	}

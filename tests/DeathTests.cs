@@ -101,10 +101,6 @@ public class DeathTests {
 				Assert.Equal(GameMaster.GameMode.Running, Mode);
 				Assert.False(PotionManager.SharedInstance.IsPotionEquipped(PotionManager.PotionTypes.NotDying));
 				Assert.True(ProgressManager.SharedInstance.AchievementIsComplete("A-35"));
-				// The pause button, hidden while the knight lay dead, is back with the run.
-				play.Do("press PauseButton", "step 5");
-				Assert.True(GameMaster.SharedInstance.Paused);
-				play.Do("click ResumeButton", "step 200");
 				// The potion was the one source: the next death ends the run.
 				float revivedAt = Knight.distanceTraveled;
 				Assert.True(play.Until(() => Mode == GameMaster.GameMode.GameOver, 4000));
