@@ -52,6 +52,7 @@ public class Loader : MonoBehaviour {
             Debug.Log (www.error);
 
         AssetBundle bundle = www.assetBundle;
+        www.Dispose();	// the bundle outlives the download
         if (bundle == null) {
             Debug.Log("Bundle is null!");
             yield break; // If the bundle couldn't be acquired

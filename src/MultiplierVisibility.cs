@@ -28,9 +28,8 @@ public class MultiplierVisibility : MonoBehaviour {
 			vis = false;
 		}
 		
-		// Nothing below runs unless visibility changes this frame, so the flash shrink advances
-		// only on the frame the label toggles.
-		if(vis == IndicatorLabel.enabled) {
+		// Nothing below runs unless visibility changes this frame or a flash is shrinking.
+		if(vis == IndicatorLabel.enabled && !Flash) {
 			return;
 		}
 		

@@ -254,6 +254,8 @@ public class RunTests {
 			Assert.Equal(1, Knight.ObstaclesSmashed);
 			// The smash's multiplier gain is scaled by the rampage's too.
 			Assert.Equal(2 * StoreManager.GetRampageMultiplier(), Knight.ScoreMultiplier);
+			// Its label flashes with the gain and is back to its size within half a second.
+			Assert.True(play.Until(() => Knight.UIMult.IndicatorLabel.transform.localScale == Knight.UIMult.BaseScale, 30));
 			Assert.Equal(0, Debug.s_ErrorCount);
 		}
 	}
