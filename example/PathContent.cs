@@ -61,8 +61,7 @@ namespace Example {
 			gork = Viz("dungeon_straight_gork_01_prefab", PathTile.TileClassification.Critter, left, right);
 			Gork(gork.gameObject);
 			TileVisualization jelly = Viz("dungeon_straight_jellycube_01_prefab", PathTile.TileClassification.Critter);
-			// The cube faces the oncoming knight, as the fireball's aim needs, and rolls in its own frame: its left lane, at positive x,
-			// is the knight's left.
+			// The cube faces the oncoming knight and rolls in its own frame: its left lane, at positive x, is the knight's left.
 			GameObject facing = Go("JellyCubeLanes", jelly.gameObject);
 			facing.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 			GameObject cube = Go("JellyCube", facing, default(Vector3), SolidLayer);
