@@ -1634,17 +1634,17 @@ public class Character : MonoBehaviour
 			}
 			// A nonzero value starts the revive delay counted in FixedUpdate.
 			RezTimer = .01f;
-			GameObject er = (GameObject) Instantiate(RezEffect);
-			er.transform.position = CharacterVisualization.transform.position;
-			er.transform.parent = CharacterVisualization.transform;
+			GameObject effect = (GameObject) Instantiate(RezEffect);
+			effect.transform.position = CharacterVisualization.transform.position;
+			effect.transform.parent = CharacterVisualization.transform;
 			AudioManager.Play("mana_crystal");
-			Destroy(er,4.0f);
-			GameObject er2 = (GameObject) Instantiate(RezCameraEffect);
-			er2.transform.position = GameCamera.transform.position+2*GameCamera.transform.forward;
-			er2.transform.localEulerAngles = GameCamera.transform.localEulerAngles;
-			er2.transform.parent = GameCamera.transform;
-			er2.transform.Rotate(new Vector3(-90,0,0));
-			Destroy(er2,5.0f);
+			Destroy(effect,4.0f);
+			GameObject cameraEffect = (GameObject) Instantiate(RezCameraEffect);
+			cameraEffect.transform.position = GameCamera.transform.position+2*GameCamera.transform.forward;
+			cameraEffect.transform.localEulerAngles = GameCamera.transform.localEulerAngles;
+			cameraEffect.transform.parent = GameCamera.transform;
+			cameraEffect.transform.Rotate(new Vector3(-90,0,0));
+			Destroy(cameraEffect,5.0f);
 			
 			GameMaster.SharedInstance.CountPlate.Resume();
 			InputManager.SharedInstance.InitialInputTimer = 0f;
