@@ -1727,11 +1727,11 @@ public class Character : MonoBehaviour
 		// Determine Death Type
 		if(hitObject)
 		{
-			AbstractCritter obst = hitObject.GetComponent<AbstractCritter>();
-			TileVisualization obj = hitObject.transform.root.GetComponentInChildren<TileVisualization>();
+			AbstractCritter critter = hitObject.GetComponent<AbstractCritter>();
+			TileVisualization tileVisualization = hitObject.transform.root.GetComponentInChildren<TileVisualization>();
 			// A wall death is only counted against turn geometry that is not a critter, and not
 			// while sliding.
-			if(obst == null && obj != null && PathTile.GeneralClassificationForClassification(obj.VizClass) == PathTile.GeneralTileClassification.Turn)
+			if(critter == null && tileVisualization != null && PathTile.GeneralClassificationForClassification(tileVisualization.VizClass) == PathTile.GeneralTileClassification.Turn)
 			{
 				if(!Sliding)
 				{
@@ -2047,13 +2047,13 @@ public class Character : MonoBehaviour
 			AudioManager.Play("Bone_0" + UnityEngine.Random.Range(1,3).ToString());
 			AudioManager.Play ("weapon_swing1");
 		}
-		GameObject Prefab = (GameObject) Instantiate( TurkeyDebris );
-		Prefab.transform.position = turkey.transform.position + 0.6f*CharacterVisualization.transform.forward + 1.2f*Vector3.up;
-		Prefab.transform.localEulerAngles = turkey.transform.localEulerAngles;
-		Prefab.transform.rotation = turkey.transform.rotation;
-		Destroy (Prefab, 5.0f);
+		GameObject debris = (GameObject) Instantiate( TurkeyDebris );
+		debris.transform.position = turkey.transform.position + 0.6f*CharacterVisualization.transform.forward + 1.2f*Vector3.up;
+		debris.transform.localEulerAngles = turkey.transform.localEulerAngles;
+		debris.transform.rotation = turkey.transform.rotation;
+		Destroy (debris, 5.0f);
 		
-		foreach( Rigidbody rb in Prefab.GetComponentsInChildren<Rigidbody>() )
+		foreach( Rigidbody rb in debris.GetComponentsInChildren<Rigidbody>() )
 		{
 			rb.velocity = SharedInstance.RunSpeed * SharedInstance.transform.forward;
 			Vector3 ExplodePos = SharedInstance.CharacterVisualization.transform.position + SharedInstance.transform.up - SharedInstance.CharacterVisualization.transform.forward;
