@@ -331,9 +331,9 @@ public class CharacterCollision : MonoBehaviour
 
         // Looks up the bone root by name across the whole scene, so this needs exactly one "Bip01"
         // to be present.
-        GameObject barrel = GameObject.Find("Bip01");
+        GameObject boneRoot = GameObject.Find("Bip01");
         Vector3 myforce = transform.forward * 4000.0f;
-        RecursivelyApplyVelocity(barrel.transform, myforce);
+        RecursivelyApplyVelocity(boneRoot.transform, myforce);
 
         GameCamera.PointToFocus = RagdollFocusPoint.gameObject;
         GameCamera.SeekFollowObject = false;
@@ -351,8 +351,8 @@ public class CharacterCollision : MonoBehaviour
 
     void SetKinematic(bool newKinematic)
     {
-        GameObject barrel = GameObject.Find("Bip01");
-        AdjustKinematicRecursively(barrel.transform, newKinematic);
+        GameObject boneRoot = GameObject.Find("Bip01");
+        AdjustKinematicRecursively(boneRoot.transform, newKinematic);
     }
 
     /// <summary>
