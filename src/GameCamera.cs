@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Smoothed follow camera. Does nothing while Char.Mode is 0; Reset must run before the first
+/// Smoothed follow camera. Does nothing while Char.Mode is Hold; Reset must run before the first
 /// FixedUpdate.
 /// </summary>
 public class GameCamera : MonoBehaviour {
@@ -45,7 +45,7 @@ public class GameCamera : MonoBehaviour {
 
 	void FixedUpdate () 
 	{
-		if (Char.Mode == 0)
+		if (Char.Mode == Character.CharacterMode.Hold)
 			return;
 
 		// The focus point moves 20% of the way to its target each step, even during the start
@@ -93,13 +93,13 @@ public class GameCamera : MonoBehaviour {
 			var d = dir.magnitude;
 			dir = dir.normalized;
 
-			var vec = FollowSpeed * Time.deltaTime;
+			var step = FollowSpeed * Time.deltaTime;
 
 			// Caps the step so the camera never passes the target.
-			if (vec > d) vec = d;
+			if (step > d) step = d;
 			
 			var prevY = transform.position.y;
-			var pos = transform.position + dir * vec;
+			var pos = transform.position + dir * step;
 			// Height is smoothed separately and replaces the straight-line y.
 			pos.y =  Mathf.SmoothDamp ( prevY, ObjectToFollow.transform.position.y, ref yvel, SmoothTimeY);
 			
@@ -114,16 +114,14 @@ public class GameCamera : MonoBehaviour {
 
 		case 3:
 
-			var stP = SmoothTimeP;
-			var stY = SmoothTimeY;
 			float v = FollowSpeed;
 
 			// Infinity removes the speed cap.
 			if (Char.ManaMad) v = Mathf.Infinity;
 
 			var pre = transform.position.y;
-			var pos2 = Vector3.SmoothDamp(transform.position, ObjectToFollow.transform.position, ref vel, stP, v, Time.deltaTime);
-			pos2.y = Mathf.SmoothDamp (pre, ObjectToFollow.transform.position.y, ref yvel, stY, Mathf.Infinity, Time.deltaTime);
+			var pos2 = Vector3.SmoothDamp(transform.position, ObjectToFollow.transform.position, ref vel, SmoothTimeP, v, Time.deltaTime);
+			pos2.y = Mathf.SmoothDamp (pre, ObjectToFollow.transform.position.y, ref yvel, SmoothTimeY, Mathf.Infinity, Time.deltaTime);
 			
 			transform.position = pos2;
 
