@@ -122,7 +122,7 @@ public class SwipeSprite : MonoBehaviour
 			float distanceMod = ( 1.0f - currentScale ) / 10.0f;
 			SetAlpha( 1 - ( currentScale + distanceMod ) );
 
-			transform.localScale = new Vector3( 0.75f, 0.75f, 0.75f ) + ( scaleAmount * currentScale );
+			transform.localScale = targetScale + ( scaleAmount * currentScale );
 
 			if ( Vector3.Distance( transform.localPosition, StartPos ) > DistanceToMove )
 			{
