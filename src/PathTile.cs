@@ -268,7 +268,7 @@ public class PathTile : MonoBehaviour
             Vector2 nodePosition2D = new Vector2(currentTilePosition.x, currentTilePosition.z);
             if (MathUtils.DoesPointGoNearLine(prevPoint2D, currentPoint2D, nodePosition2D, .5f))
             {
-                nodeLocationNum = (int)i;
+                nodeLocationNum = i;
                 break;
             }
         }
