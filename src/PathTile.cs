@@ -749,12 +749,12 @@ public class PathTileStorage
     public List<PathTile.GeneralTileClassification> TilesSinceClassKeys = new List<PathTile.GeneralTileClassification>();
     public List<int> TilesSinceClassValues = new List<int>();
     public List<PickUp.PickUpType> TilesSincePickUpTypeKeys = new List<PickUp.PickUpType>();
+    public List<int> TilesSincePickUpTypeValues = new List<int>();
+
     /// <summary>
     /// PathConnections uses the same index order as PathTile.PathConnections, and -1 marks an empty
     /// side.
     /// </summary>
-    public List<int> TilesSincePickUpTypeValues = new List<int>();
-
     public int[] PathConnections = new int[4];
 
     public PickUp.PickUpType pickupType;
