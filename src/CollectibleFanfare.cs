@@ -22,11 +22,11 @@ public class CollectibleFanfare : MonoBehaviour
 	public GameObject UIGlow;
 
 	/// <summary>
-	/// timer drives the spin and the teardown at Duration. timer2 hides the object one second
+	/// timer drives the spin and the teardown at Duration. hideTimer hides the object one second
 	/// later. Zero means idle, so starting sets 0.01.
 	/// </summary>
 	private float timer;
-	private float timer2;
+	private float hideTimer;
 	public float Duration;
 
 	public string Phrase;
@@ -35,7 +35,7 @@ public class CollectibleFanfare : MonoBehaviour
 	void Awake ()
 	{	
 		timer = 0.0f;
-		timer2 = 0.0f;
+		hideTimer = 0.0f;
 		SharedInstance = this;
 		CollectibleOffsetStart = CollectibleOffset.transform.localPosition;
 		// Starts hidden. Update only runs once something activates the object again.
@@ -53,9 +53,9 @@ public class CollectibleFanfare : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		if (timer2 > 0.0f)
+		if (hideTimer > 0.0f)
 		{
-			timer2 += Time.deltaTime;
+			hideTimer += Time.deltaTime;
 
 			if (timer > 0.0f && mycollectible != null)
 			{
@@ -86,9 +86,9 @@ public class CollectibleFanfare : MonoBehaviour
 				}
 			}
 			// When Duration is 3, the effect objects go at 3 s and the whole fanfare hides at 4 s.
-			if (timer2 > Duration + 1.0f)
+			if (hideTimer > Duration + 1.0f)
 			{
-				timer2 = 0.0f;
+				hideTimer = 0.0f;
 				CollectibleOffset.transform.localPosition = CollectibleOffsetStart;
 				gameObject.SetActiveRecursively(false);
 			}
@@ -118,7 +118,7 @@ public class CollectibleFanfare : MonoBehaviour
 		
 		CollectibleOffset.transform.localPosition = CollectibleOffsetStart;
 		
-		timer2 = 0.01f;
+		hideTimer = 0.01f;
 		timer = 0.01f;
 		// type indexes CollectiblePrefabs, so the list must follow the CollectibleType order.
 		mycollectible = (GameObject)Instantiate(CollectiblePrefabs[(int)type]);
