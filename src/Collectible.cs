@@ -167,9 +167,9 @@ public class Collectible : AbstractPickupable
         // Alpha is distance/40 clamped to 0.1..0.4, so the glow fades as the player closes in. For
         // example, 40 units away gives 0.4 and 8 units away gives 0.2.
         float inverse = Mathf.Min(0.4f, Mathf.Max(0.1f, distance / 40));
-        Color tiny = mygodglow.GetComponentInChildren<MeshRenderer >().material.GetColor("_TintColor");
-        mygodglow.GetComponentInChildren<MeshRenderer >().material.SetColor("_TintColor", new Color(tiny.r, tiny.g, tiny.b,inverse));
-        mydonut.GetComponentInChildren<MeshRenderer >().material.SetColor("_TintColor", new Color(tiny.r, tiny.g, tiny.b,inverse));
+        Color tint = mygodglow.GetComponentInChildren<MeshRenderer >().material.GetColor("_TintColor");
+        mygodglow.GetComponentInChildren<MeshRenderer >().material.SetColor("_TintColor", new Color(tint.r, tint.g, tint.b,inverse));
+        mydonut.GetComponentInChildren<MeshRenderer >().material.SetColor("_TintColor", new Color(tint.r, tint.g, tint.b,inverse));
 
 
 
