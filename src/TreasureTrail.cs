@@ -168,9 +168,9 @@ public class TreasureTrail : MonoBehaviour
 		}
 		
 		Vector3 floorPoint = this.FindFloorPointFromPosition(v);
-		float halfLaneWidth = 0.5f;
+		float maxOffset = 0.5f;
 		// Adds up to half a unit of random offset on X and Z so loot does not line up exactly.
-		Vector3 lootOffset = new Vector3(UnityEngine.Random.Range(-halfLaneWidth, halfLaneWidth), 0f, UnityEngine.Random.Range(-halfLaneWidth, halfLaneWidth));
+		Vector3 lootOffset = new Vector3(UnityEngine.Random.Range(-maxOffset, maxOffset), 0f, UnityEngine.Random.Range(-maxOffset, maxOffset));
 		floorPoint += lootOffset;
 		Transform loott = PoolManager.Pools["Loot"].Spawn(LootManager.LootPrefabs[lootIndex].transform, floorPoint, Quaternion.identity);
 		loott.parent = this.transform;
