@@ -244,8 +244,8 @@ public class PathRuleManager : MonoBehaviour {
         }
         bool mustHaveDistance = true;
         for(int j = 2; j < 10; j++) {
-          PathTile.GeneralTileClassification pc2 = (PathTile.GeneralTileClassification)j;
-          if (attachTo.Spec.TilesSinceClass[pc2] < TilesBetweenClasses[pc2][pc]) {
+          PathTile.GeneralTileClassification earlierClass = (PathTile.GeneralTileClassification)j;
+          if (attachTo.Spec.TilesSinceClass[earlierClass] < TilesBetweenClasses[earlierClass][pc]) {
             mustHaveDistance = false;
           }
         }
