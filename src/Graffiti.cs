@@ -10,7 +10,7 @@ public class Graffiti : MonoBehaviour {
 		// The first call gives this renderer its own material copy, and later calls reuse it.
 		if(mymaterial == null)
 		{
-			currentmat = ((MeshRenderer) GetComponentInChildren<MeshRenderer>()).sharedMaterial;
+			currentmat = GetComponentInChildren<MeshRenderer>().sharedMaterial;
 			mymaterial = (Material) Instantiate(currentmat);
 			GetComponentInChildren<MeshRenderer>().material = mymaterial;
 		}
