@@ -89,9 +89,9 @@ public class ProgressManager : MonoBehaviour
                 XmlSerializer xmlSv = new XmlSerializer(typeof(Progress));
                 xmlSv.Serialize(memory, ProgressStore);
                 Debug.Log("Stream Length: " + memory.Length);
-                Warble pro = new Warble(82572);
-              	byte[] buffy = memory.ToArray();
-                byte[] encrypted = pro.BlabidyJibber(ref buffy);
+                Warble cipher = new Warble(82572);
+              	byte[] serialized = memory.ToArray();
+                byte[] encrypted = cipher.Encrypt(ref serialized);
                 string fileName = GetFileName();              
 				string altFileName = GetAltFileName();
 
@@ -196,9 +196,9 @@ public class ProgressManager : MonoBehaviour
                // Closed before a wipe in DeserializeProgress saves over this file.
                saveData.Close();
 			   
-			   Warble pro = new Warble(82572);
+			   Warble cipher = new Warble(82572);
 			
-				byte[] decrypted = pro.BlopJabber(ref encrypted);
+				byte[] decrypted = cipher.Decrypt(ref encrypted);
 				
                 if (decrypted == null)
                 {

@@ -31,7 +31,7 @@ public class Warble
 	/// <summary>
 	/// Encrypts data into a new block; data itself is left as it is.
 	/// </summary>
-	public byte[] BlabidyJibber(ref byte[] data)
+	public byte[] Encrypt(ref byte[] data)
 	{
 		int length = data == null ? 0 : data.Length;
 		byte[] block = new byte[HeaderSize + length + TagSize];
@@ -48,9 +48,9 @@ public class Warble
 	}
 
 	/// <summary>
-	/// Decrypts a block made by BlabidyJibber with the same key; null if data is no such block.
+	/// Decrypts a block made by Encrypt with the same key; null if data is no such block.
 	/// </summary>
-	public byte[] BlopJabber(ref byte[] data)
+	public byte[] Decrypt(ref byte[] data)
 	{
 		if (data == null || data.Length < HeaderSize + TagSize)
 		{

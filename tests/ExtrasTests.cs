@@ -58,7 +58,7 @@ public class ExtrasTests {
 		}
 		// A block of the right key that holds no profile is wiped and saved fresh.
 		byte[] junk = System.Text.Encoding.UTF8.GetBytes("<Progress><CurrentLoot>12");
-		File.WriteAllBytes(file, new Warble(82572).BlabidyJibber(ref junk));
+		File.WriteAllBytes(file, new Warble(82572).Encrypt(ref junk));
 		using (Play unreadable = new Play(data)) {
 			Assert.DoesNotContain("DECRYPT FAIL", unreadable.Log);
 			Assert.Equal(0, Profile.GetCurrentLoot());
