@@ -590,8 +590,7 @@ public class ProgressManager : MonoBehaviour
 
     public int GetUpgradeLevelForChainType(UpgradeChain.UpgradeType type)
     {
-        UpgradeProgress pisser = GetUpgradeProgressForChainType(type);
-        return pisser.UpgradeLevel;
+        return GetUpgradeProgressForChainType(type).UpgradeLevel;
     }
 
     public bool PurchaseUpgradeForChainType(UpgradeChain.UpgradeType type, int cost, bool doSave = true)
