@@ -231,8 +231,7 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	public TileVisualization GetNextTutorialViz()
 	{
-		TileVisualization ttViz = CurrentTutorialSequence.TileSequence[currentSequencePosition];
-		return ttViz;
+		return CurrentTutorialSequence.TileSequence[currentSequencePosition];
 	}
 	
 	/// <summary>
