@@ -99,12 +99,12 @@ public class AchievementManager : MonoBehaviour {
 	/// </summary>
     public bool AchievementIsSingleRun(string identifier)
     {
-        Achievement doesitexit = GetAchievementWithIdentifier(identifier);
+        Achievement achievement = GetAchievementWithIdentifier(identifier);
 		// Achievement is a MonoBehaviour, so this cast uses Unity's object check: it is false for
 		// null and for destroyed components, so unknown ids give false.
-		if ((bool)doesitexit)
+		if ((bool)achievement)
 		{
-			return doesitexit.SingleRun;
+			return achievement.SingleRun;
 		}
 		return false;
     }
