@@ -256,23 +256,23 @@ public class PostRunFeatsGUI : MonoBehaviour {
 		// Incomplete achievements get half alpha and are flagged. Complete ones are set back to
 		// full only when flagged, so untouched panels keep their prefab colours. The description
 		// keeps its own RGB; only its alpha changes.
-		AchievementPanel[] panels = (AchievementPanel[]) AchievementsTable.GetComponentsInChildren<AchievementPanel>();
-		Color up;
+		AchievementPanel[] panels = AchievementsTable.GetComponentsInChildren<AchievementPanel>();
+		Color descriptionColor;
 		foreach(AchievementPanel aPanel in panels)
 		{
-			up = aPanel.DescriptionLabel.color;
+			descriptionColor = aPanel.DescriptionLabel.color;
 			if(!ProgressManager.SharedInstance.AchievementIsComplete(aPanel.achievementID))
 			{
 				aPanel.AchievementIcon.color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
 				aPanel.NameLabel.color = new Color(1.0f, 1.0f, 1.0f, .5f);
-				aPanel.DescriptionLabel.color = new Color(up.r, up.g, up.b, 0.5f);
+				aPanel.DescriptionLabel.color = new Color(descriptionColor.r, descriptionColor.g, descriptionColor.b, 0.5f);
 				aPanel.ColorChanged = true;
 			}
 			else if(aPanel.ColorChanged)
 			{
 				aPanel.AchievementIcon.color = Color.white;
 				aPanel.NameLabel.color = Color.white;
-				aPanel.DescriptionLabel.color = new Color(up.r, up.g, up.b, 1.0f);
+				aPanel.DescriptionLabel.color = new Color(descriptionColor.r, descriptionColor.g, descriptionColor.b, 1.0f);
 			}
 		}
 	}
