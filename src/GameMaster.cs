@@ -346,7 +346,7 @@ public class GameMaster : MonoBehaviour {
 			}
 		}
 		
-		if( TheCharacter.Mode != default(Character.CharacterMode) ) {
+		if( TheCharacter.Mode != Character.CharacterMode.Hold ) {
 			SetGameGUI (GameGUI, true);
 			SetGameGUI (EquipGUI, false);
 			SetGameGUI (TitleGUI, false);
@@ -370,7 +370,7 @@ public class GameMaster : MonoBehaviour {
 		
 		// Every 180 frames, which is 3 s at 60 fps, collection runs, but only while the character
 		// is in its default mode with the game HUD hidden.
-		if( Time.frameCount % 180 == 0 && Character.SharedInstance.Mode == default(Character.CharacterMode) ) {
+		if( Time.frameCount % 180 == 0 && Character.SharedInstance.Mode == Character.CharacterMode.Hold ) {
 			System.GC.Collect();
 		}
 	}
