@@ -42,9 +42,9 @@ public class Loader : MonoBehaviour {
 	}
 
     IEnumerator GetBundleAtPath (string path, BundleType type) {
-        string urlSuffix = "jar:file://" + Application.dataPath + "!/assets/" + path;
-        Debug.Log("Trying to get bundle at " + urlSuffix);
-        WWW www = WWW.LoadFromCacheOrDownload (urlSuffix, 0);
+        string bundleURL = "jar:file://" + Application.dataPath + "!/assets/" + path;
+        Debug.Log("Trying to get bundle at " + bundleURL);
+        WWW www = WWW.LoadFromCacheOrDownload (bundleURL, 0);
 
         yield return www;
 
