@@ -167,8 +167,8 @@ public class MidRunAchievement : MonoBehaviour {
 		if (extended) {
 			showtimer += Time.deltaTime;
 		}
-		// extended is never set in the code shown, so the timer does not move unless it is set
-		// from outside.
+		// extended is set by MidRunOffset.FinishExtend when the extend tween ends, so the timer
+		// runs only while fully extended.
 		if (showtimer >= DurationToShow) {
 			showtimer = 0;
 			Retract();
