@@ -148,7 +148,7 @@ public class GetLootGUI : MonoBehaviour {
 	/// </summary>
 	public void CollapseAll()
 	{
-		GetLootItem[] items = (GetLootItem[]) GetLootItemTable.GetComponentsInChildren<GetLootItem>();
+		GetLootItem[] items = GetLootItemTable.GetComponentsInChildren<GetLootItem>();
 		foreach(GetLootItem item in items)
 		{
 			item.Collapse();
