@@ -306,9 +306,9 @@ public class GetLootGUI : MonoBehaviour {
 	{
 		Debug.Log("Scroll to: " + pos);
 		Scroller.transform.localPosition = new Vector3(Scroller.transform.localPosition.x, pos, Scroller.transform.localPosition.z);
-		UIPanel pc = Scroller.GetComponent<UIPanel>();
+		UIPanel panel = Scroller.GetComponent<UIPanel>();
 		// The clip centre moves opposite to the panel: pos 30 gives clip y -530.
-		pc.clipRange = new Vector4(pc.clipRange.x, -1f*(pos + 500), pc.clipRange.z, pc.clipRange.w);
+		panel.clipRange = new Vector4(panel.clipRange.x, -1f*(pos + 500), panel.clipRange.z, panel.clipRange.w);
 		// This snaps back inside the content bounds at once, so the final position can differ from
 		// pos.
 		Scroller.RestrictWithinBounds(true);
