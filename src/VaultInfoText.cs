@@ -21,7 +21,7 @@ public class VaultInfoText : MonoBehaviour {
 				int current = ProgressManager.SharedInstance.NumberOfCollectablesObtained();
 				// With 5 of 12, "$X of $Y" becomes "5 of 12"; at 12 or more it becomes "all of
 				// the".
-				int max = 12;
+				int max = (int)Collectible.CollectibleType.Max;
 			
 				string newText = originalText;
 				if( current < max ) {
