@@ -95,7 +95,7 @@ public class StoreGUI : MonoBehaviour
 		}
 		
 		//setup skin store items as well (don't add the first entry, it's the default char)
-		for(int i = 1; i < 5; i++)
+		for(int i = 1; i < (int)SkinManager.SkinTypes.Max; i++)
 		{
 			GameObject itemObject = Instantiate(SkinStoreItemPrefab) as GameObject;
 			itemObject.transform.parent = ItemTable.transform;
