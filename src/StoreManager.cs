@@ -115,7 +115,7 @@ public class StoreManager : MonoBehaviour
 		int loot = ProgressManager.SharedInstance.GetCurrentLoot();
 		
 		// Upgrade types 1 to 5 are checked; the enum value 0 is skipped.
-		for (int i = 1; i < 6; i++)
+		for (int i = 1; i < (int)UpgradeChain.UpgradeType.Max; i++)
 		{
 			UpgradeStep nextStep = GetNextUpgradeStep((UpgradeChain.UpgradeType)i);
 			// A null step means that chain is fully upgraded, so it is not counted as buyable.
@@ -133,7 +133,7 @@ public class StoreManager : MonoBehaviour
 		}
 		
 		///trinkets
-		for (int i = 1; i < 7; i++)
+		for (int i = 1; i < (int)TrinketManager.TrinketType.Max; i++)
 		{
 			if (TrinketManager.SharedInstance.IsTrinketUnlocked((TrinketManager.TrinketType)i))
 				continue;
@@ -143,7 +143,7 @@ public class StoreManager : MonoBehaviour
 		}
 		
 		///skins
-		for (int i = 1; i < 5; i++)
+		for (int i = 1; i < (int)SkinManager.SkinTypes.Max; i++)
 		{
 			if (ProgressManager.SharedInstance.IsSkinUnlocked((SkinManager.SkinTypes)i))
 				continue;
@@ -233,7 +233,7 @@ public class StoreManager : MonoBehaviour
 
 	private void CheckFullyUpgradedAchievement()
 	{
-		for (int i = 1; i < 6; i++)
+		for (int i = 1; i < (int)UpgradeChain.UpgradeType.Max; i++)
 		{
 			//If there are any upgrades left to buy, just head on back.
 			UpgradeStep nextStep = GetNextUpgradeStep((UpgradeChain.UpgradeType)i);
