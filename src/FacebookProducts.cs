@@ -316,7 +316,7 @@ public class FacebookProducts : MonoBehaviour
 		if (data != null && data.ContainsKey("products"))
 		{
 			// load a backup of products
-			List<FBProduct> tis = products;
+			List<FBProduct> previousProducts = products;
 			
 			// Only replaced when the response has a "products" key, so a reply without it leaves
 			// the current list untouched.
@@ -333,7 +333,7 @@ public class FacebookProducts : MonoBehaviour
 				int id = int.Parse(product_data["id"] as string);
 				// An existing FBProduct with the same id is reused and updated, so references
 				// other code holds stay valid; products absent from the new list are dropped.
-				FBProduct product = tis.Find(i => i.id == id);
+				FBProduct product = previousProducts.Find(i => i.id == id);
 				
 				// load a new product
 				if (product == null)
