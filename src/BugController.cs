@@ -59,20 +59,20 @@ public class BugController : MonoBehaviour
 
 	public void RequestFlyOut(BugType type)
 	{
-		ButtonBug bugType = BugList[(int)type];
+		ButtonBug bug = BugList[(int)type];
 		if (BugIn[(int)type])
 		{
 			BugIn[(int)type] = false;
 			// A bug that is squished, still flying in or inactive falls instead of flying out.
-			if (bugType.state != ButtonBug.BugState.Squish &&
-			    bugType.state != ButtonBug.BugState.FlyIn &&
-			    bugType.gameObject.active)
+			if (bug.state != ButtonBug.BugState.Squish &&
+			    bug.state != ButtonBug.BugState.FlyIn &&
+			    bug.gameObject.active)
 			{
-				bugType.state = ButtonBug.BugState.FlyOut;
+				bug.state = ButtonBug.BugState.FlyOut;
 			}
 			else
 			{
-				bugType.state = ButtonBug.BugState.Fall;
+				bug.state = ButtonBug.BugState.Fall;
 			}
 		}
 	}
