@@ -16,7 +16,7 @@ public class Credits : MonoBehaviour
 	/// Zero-padded names such as 0001 and 0002 keep name order equal to insertion order up to 9999
 	/// elements.
 	/// </summary>
-	int Y = 1;
+	int ElementNumber = 1;
 	
 	// Use this for initialization
 	void
@@ -101,8 +101,8 @@ public class Credits : MonoBehaviour
 		element.transform.localPosition = new Vector3(0,0,0);
 		element.transform.localRotation = Quaternion.identity;
 		element.transform.localScale = v3;
-		element.name = Y.ToString("0000") + "_Credits" ;
-		Y++;
+		element.name = ElementNumber.ToString("0000") + "_Credits" ;
+		ElementNumber++;
 		
 		return element;
 	}
