@@ -62,11 +62,11 @@ public class NewsItem : MonoBehaviour
 
         // Label heights are relative size times local scale, so they follow the text just
         // assigned.
-        float topToHeaderLabelHeight = HeaderLabel.relativeSize.y * HeaderLabel.cachedTransform.localScale.y;
-        float topToBodyLabelHeight = BodyLabel.relativeSize.y * BodyLabel.cachedTransform.localScale.y;
-        float bodyToBottomLabelHeight = DateLabel.relativeSize.y * DateLabel.cachedTransform.localScale.y;
+        float headerLabelHeight = HeaderLabel.relativeSize.y * HeaderLabel.cachedTransform.localScale.y;
+        float bodyLabelHeight = BodyLabel.relativeSize.y * BodyLabel.cachedTransform.localScale.y;
+        float dateLabelHeight = DateLabel.relativeSize.y * DateLabel.cachedTransform.localScale.y;
         // The header-to-body gap counts twice because the date label sits between header and body.
-        float totalHeight = NewsItem.topToHeaderPadding + topToHeaderLabelHeight + NewsItem.headerToBodyPadding * 2.0f + topToBodyLabelHeight + NewsItem.bodyToBottomPadding + bodyToBottomLabelHeight;
+        float totalHeight = NewsItem.topToHeaderPadding + headerLabelHeight + NewsItem.headerToBodyPadding * 2.0f + bodyLabelHeight + NewsItem.bodyToBottomPadding + dateLabelHeight;
 
         Vector3 newScale = BackgroundSprite.transform.localScale;
         newScale.y = totalHeight;
@@ -78,12 +78,12 @@ public class NewsItem : MonoBehaviour
         HeaderLabel.transform.localPosition = headerLabelPos;
 
         Vector3 dateLabelPos = DateLabel.cachedTransform.localPosition;
-        dateLabelPos.y = totalHeight / 2.0f - (NewsItem.topToHeaderPadding + topToHeaderLabelHeight + NewsItem.headerToBodyPadding);
+        dateLabelPos.y = totalHeight / 2.0f - (NewsItem.topToHeaderPadding + headerLabelHeight + NewsItem.headerToBodyPadding);
         DateLabel.transform.localPosition = dateLabelPos;
 
         Vector3 bodyLabelPos = BodyLabel.transform.localPosition;
         // The body sits below the date, so its offset adds the date label height.
-        bodyLabelPos.y = totalHeight / 2.0f - (NewsItem.topToHeaderPadding + topToHeaderLabelHeight + NewsItem.headerToBodyPadding * 2.0f + bodyToBottomLabelHeight);
+        bodyLabelPos.y = totalHeight / 2.0f - (NewsItem.topToHeaderPadding + headerLabelHeight + NewsItem.headerToBodyPadding * 2.0f + dateLabelHeight);
         BodyLabel.transform.localPosition = bodyLabelPos;
 
         BoxCollider collider = GetComponent<BoxCollider>();
