@@ -194,7 +194,7 @@ public class TwitterInit : MonoBehaviour {
 		Debug.Log("Getting FB App Access Token");
 		// The token is fetched for later graph posts; after a login in this run the user id, which Start
 		// only fetches for a session already open, is fetched here too.
-		Facebook.instance.getAppAccessToken(FBMobileAppID, FBMobileAppSecretID, (blurg) =>
+		Facebook.instance.getAppAccessToken(FBMobileAppID, FBMobileAppSecretID, (accessToken) =>
 		{
 			Facebook.instance.graphRequest("me", (error, user) =>
 			{
