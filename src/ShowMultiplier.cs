@@ -29,10 +29,9 @@ public class ShowMultiplier : MonoBehaviour {
 		{
 			if(MainCharacter.ScoreMultiplier > 1)
 			{
-				// The multiplier is truncated to int for the change check, so a fractional one may
-				// rewrite the label each check.
+				// The label is rewritten only when the multiplier has changed since the last check.
 				if(currentMult != MainCharacter.ScoreMultiplier) {
-					currentMult = (int)MainCharacter.ScoreMultiplier;
+					currentMult = MainCharacter.ScoreMultiplier;
 					Label.text = "x" + MainCharacter.ScoreMultiplier.ToString("##,0");
 				}
 			} else if(!Label.text.Equals(string.Empty)) {
