@@ -54,8 +54,8 @@ public class ButtonBug : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		// Duplicates weight the pick. The int overload Random.Range(0, 3) returns 0 to 2, so two
-		// plain idles are drawn for every wing flap.
+		// Duplicates weight the pick. The int overload Random.Range(0, Idles.Count) returns 0 to 3,
+		// so plain idles and wing flaps are drawn equally often.
 		Idles.Add("idle");
 		Idles.Add("idle");
 		Idles.Add("idle wing flap");
