@@ -100,7 +100,7 @@ public class PathRuleManager : MonoBehaviour {
 		tile.gameObject.name = "PathTile " + tile.Spec.UniqueID;
     if (attachTo == null) { // No need to do anything, this is the first tile in the system we built.
       tile.Spec.TotalTiles = 1;
-      for(int j=1;j<10;j++) {
+      for(int j=1;j<(int)PathTile.GeneralTileClassification.GeneralTileClassCount;j++) {
         tile.Spec.TilesSinceClass[(PathTile.GeneralTileClassification)j] = 0;
       }
       return;
@@ -141,7 +141,7 @@ public class PathRuleManager : MonoBehaviour {
       }
     }
     PathTile.GeneralTileClassification gc = PathTile.GeneralClassificationForClassification(tile.TileClass);
-    for(int i = 1; i < 10; i++) {
+    for(int i = 1; i < (int)PathTile.GeneralTileClassification.GeneralTileClassCount; i++) {
       PathTile.GeneralTileClassification genericClass = (PathTile.GeneralTileClassification)i;
       if (gc != genericClass) {
         tile.Spec.TilesSinceClass[genericClass] = attachTo.Spec.TilesSinceClass[genericClass] + 1;
@@ -228,7 +228,7 @@ public class PathRuleManager : MonoBehaviour {
     }
     FastObstacleBreakMax = Mathf.Max(2, 6-(int)Mathf.Floor((attachTo.Spec.TotalTiles-TilesUntilFastObstacle)/25));
     FastObstacleTileMax = 3 + (int)Mathf.Floor((attachTo.Spec.TotalTiles-TilesUntilFastObstacle)/25);
-    for(int i = 2; i < 10; i++) {
+    for(int i = 2; i < (int)PathTile.GeneralTileClassification.GeneralTileClassCount; i++) {
       PathTile.GeneralTileClassification pc = (PathTile.GeneralTileClassification)i;
       if (attachTo.Spec.TotalTiles > TilesUntilTileClasses[pc]) {
         if (FastTurnEngaged && pc == PathTile.GeneralTileClassification.Turn) {
@@ -243,7 +243,7 @@ public class PathRuleManager : MonoBehaviour {
           }
         }
         bool mustHaveDistance = true;
-        for(int j = 2; j < 10; j++) {
+        for(int j = 2; j < (int)PathTile.GeneralTileClassification.GeneralTileClassCount; j++) {
           PathTile.GeneralTileClassification earlierClass = (PathTile.GeneralTileClassification)j;
           if (attachTo.Spec.TilesSinceClass[earlierClass] < TilesBetweenClasses[earlierClass][pc]) {
             mustHaveDistance = false;
@@ -493,23 +493,23 @@ public class PathRuleManager : MonoBehaviour {
       }
       TilesBetweenClasses[tb.classA][tb.classB] = tb.TilesBetween;
     }
-    for (int i = 2; i < 10; i++) {
+    for (int i = 2; i < (int)PathTile.GeneralTileClassification.GeneralTileClassCount; i++) {
       PathTile.GeneralTileClassification cA = (PathTile.GeneralTileClassification)i;
       if (!TilesUntilTileClasses.ContainsKey(cA)) {
         TilesUntilTileClasses[cA] = 0;
       }
     }
-    for (int i = 2; i < 10; i++) {
+    for (int i = 2; i < (int)PathTile.GeneralTileClassification.GeneralTileClassCount; i++) {
       PathTile.GeneralTileClassification cA = (PathTile.GeneralTileClassification)i;
       if (!TilesBetweenClasses.ContainsKey(cA)) {
         Dictionary<PathTile.GeneralTileClassification, int> temp = new Dictionary<PathTile.GeneralTileClassification, int>();
-        for (int j = 2; j < 10; j++) {
+        for (int j = 2; j < (int)PathTile.GeneralTileClassification.GeneralTileClassCount; j++) {
           PathTile.GeneralTileClassification cB = (PathTile.GeneralTileClassification)j;
           temp[cB] = 0;
           TilesBetweenClasses[cA] = temp;
         }
       } else {
-        for(int j = 2; j < 10; j++) {
+        for(int j = 2; j < (int)PathTile.GeneralTileClassification.GeneralTileClassCount; j++) {
           PathTile.GeneralTileClassification cB = (PathTile.GeneralTileClassification)j;
           if (!TilesBetweenClasses[cA].ContainsKey(cB)) {
             TilesBetweenClasses[cA][cB] = 0;

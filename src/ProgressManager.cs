@@ -555,7 +555,7 @@ public class ProgressManager : MonoBehaviour
 	public int NumberOfCollectablesObtained()
 	{
 		int count = 0;
-		for(int i = 0; i < 12; i++)
+		for(int i = 0; i < (int)Collectible.CollectibleType.Max; i++)
 		{
 			if(HasCollectible((Collectible.CollectibleType)i))
 			{
