@@ -935,8 +935,8 @@ public class Character : MonoBehaviour
 		{
 			Fallen = true;
 			float rando = UnityEngine.Random.Range(0,100);
-			// Range(0,100) for floats never exceeds 100, so the shout always plays; a lower bound
-			// makes it occasional.
+			// Range(0,100) takes the int overload and never exceeds 99, so the shout always plays; a
+			// lower bound makes it occasional.
 			if(rando<=100)
 			{
 				AudioManager.Play(FallShoutSounds[UnityEngine.Random.Range(0,FallShoutSounds.Count)].name);

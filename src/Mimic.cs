@@ -41,12 +41,11 @@ public class Mimic : AbstractCritter
 			Vector3 charsouldersViz = Character.SharedInstance.CharacterVisualization.transform.position;
 			// True when the runner is within checkDistanceFromLine of the segment from the mimic
 			// to its reach point.
-			bool chompstheCharpercussion = MathUtils.DoesPointGoNearLine(pos, hit, charPos, checkDistanceFromLine);
+			bool chompsCharacter = MathUtils.DoesPointGoNearLine(pos, hit, charPos, checkDistanceFromLine);
 			
-			if (chompstheCharpercussion)
+			if (chompsCharacter)
 			{
-				Vector3 tumbleWeed = charsouldersViz;
-				Debug.DrawLine(charsouldersViz, tumbleWeed = tumbleWeed + new Vector3(0, 1f, 0), Color.red, 20);
+				Debug.DrawLine(charsouldersViz, charsouldersViz + new Vector3(0, 1f, 0), Color.red, 20);
 				hasChomped = true;
 				// Raising the collider by one unit must be undone by OnSpawned, which lowers it
 				// only when hasChomped is set.
@@ -110,8 +109,8 @@ public class Mimic : AbstractCritter
 		Vector3 charsouldersViz = Character.SharedInstance.CharacterVisualization.transform.position;
 		// The runner is taken on the ground plane (x, z), as the bite line is.
 		Vector2 charsouldersViz2 = new Vector2(charsouldersViz.x, charsouldersViz.z);
-		bool chompstheCharpercussion = MathUtils.DoesPointGoNearLine(pos, hit, charsouldersViz2, 0.2f);
-		if (chompstheCharpercussion && !Character.SharedInstance.isSliding())
+		bool chompsCharacter = MathUtils.DoesPointGoNearLine(pos, hit, charsouldersViz2, 0.2f);
+		if (chompsCharacter && !Character.SharedInstance.isSliding())
 		{
 			Character.SharedInstance.Die(gameObject);
 		}

@@ -5,7 +5,7 @@ public class ResumeButton : MonoBehaviour {
 	public UIPanel PausePanel;
 	
 	void OnClick() {
-		// Pause is called here to resume, so it presumably toggles the paused state.
+		// Pause toggles the paused state, so calling it here resumes.
 		GameMaster.SharedInstance.Pause();
 		PausePanel.gameObject.SetActiveRecursively(false);
 	}
